@@ -1,0 +1,71 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Sfs2X.Entities.Data;
+using Sfs2X.Util;
+
+/// <summary>
+/// Another player's seat view; a bankrupt flag dims the seat, shows the bankrupt mark and counts as
+/// not alive.
+/// </summary>
+public class BQTmntPlayer_Classic : BQNetPlayer_Classic
+{
+    public RectTransform bankruptRT;
+
+    public override void Awake()
+    {
+        base.Awake();
+
+        dim_die.gameObject.SetActive(false);
+        bankruptRT.gameObject.SetActive(false);
+    }
+
+    public override void SC_StandBy( int dealerId )
+    {
+        base.SC_StandBy(dealerId);
+
+        dim_die.gameObject.SetActive(seatInfo.is_bankrupted);
+    }
+
+    public override void SetSeatInfo(sUserSeat seatinfo)
+    {
+        base.SetSeatInfo(seatinfo);
+
+        if (seatInfo.is_bankrupted)
+        {
+            // Dimming is set only here when bankrupt; the refill or stand-by path clears it.
+            dim_die.gameObject.SetActive(true);
+
+            if (!bankruptRT.gameObject.activeInHierarchy)
+            {
+                bankruptRT.gameObject.SetActive(true);
+            }
+        }
+        else
+        {
+            bankruptRT.gameObject.SetActive(false);
+        }
+    }
+
+    public override void RefillSuccess()
+    {
+        base.RefillSuccess();
+
+        dim_die.gameObject.SetActive(false);
+    }
+
+    /// <summary>
+    /// Bankruptcy overrides the base result, so bankrupt seats get no blinds, deals or arranging.
+    /// </summary>
+    public override bool IsAlive()
+    {
+        var alive = base.IsAlive();
+
+        if(seatInfo.is_bankrupted)
+        {
+            alive = false;
+        }
+
+        return alive;
+
+    }
+}

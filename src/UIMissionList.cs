@@ -1,0 +1,120 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+/// <summary>
+/// Lists the missions of one category, adding one item per frame, and updates single items by quest
+/// id.
+/// </summary>
+public class UIMissionList : MonoBehaviour
+{
+    public GameObject goMissionList;
+    public UIMissionListItem uiMissionListItem;
+    private string strMissionCategory;
+    private bool bListing;
+
+    /// <summary>
+    /// Stopping on disable ends the list coroutine without its own reset, so the flag is cleared
+    /// here to let the next SetInfo list again.
+    /// </summary>
+    private void OnDisable()
+    {
+        bListing = false;
+        BQUtil.RemoveAllChildren(goMissionList);
+    }
+
+    public void SetInfo(string mc)
+    {
+        strMissionCategory = mc;
+        StartCoroutine(_SetInfo());
+    }
+    private IEnumerator _SetInfo()
+    {
+        BQPlugin.ShowProgress(true, string.Empty);
+        // Waits one frame so the progress indicator can draw; it is hidden again as soon as the
+        // listing coroutine starts, not when it ends.
+        yield return null;
+
+        StartCoroutine(UpdateMissionListbox());
+
+        BQPlugin.ShowProgress(false, string.Empty);
+    }
+
+    private IEnumerator UpdateMissionListbox()
+    {
+        // Drops a request while a listing runs, so two lists are never built together.
+        if (bListing)
+        {
+            yield break;
+        }
+        bListing = true;
+
+        List<MissionInfo> missionList = null;
+        // Only the four known categories are handled; any other leaves missionList null.
+        switch (strMissionCategory)
+        {
+            case "play":
+                missionList = BQSingleton<BQDataManager>.Instance.missionPlayList;
+                break;
+            case "money":
+                missionList = BQSingleton<BQDataManager>.Instance.missionMoneyList;
+                break;
+            case "social":
+                missionList = BQSingleton<BQDataManager>.Instance.missionSocialList;
+                break;
+            case "other":
+                missionList = BQSingleton<BQDataManager>.Instance.missionOthersList;
+                break;
+        }
+
+        BQUtil.RemoveAllChildren(goMissionList);
+
+        int o = 0;
+        while (o < missionList.Count)
+        {
+            UIMissionListItem listItem = (UIMissionListItem)Instantiate(uiMissionListItem);
+            listItem.transform.SetParent(goMissionList.transform, false);
+            listItem.transform.localScale = Vector3.one;
+            listItem.SetInfo(strMissionCategory, missionList[o]);
+            // One item per frame to avoid a stall on long lists.
+            yield return null;
+            ++o;
+        }
+        bListing = false;
+    }
+
+    /// <summary>
+    /// Marks the first item with this quest id as completed; does nothing if none matches.
+    /// </summary>
+    public void SetMissionItemToComplete(int nMissionId)
+    {
+        UIMissionListItem[] tem = goMissionList.GetComponentsInChildren<UIMissionListItem>();
+        if (tem != null && tem.Length > 0)
+        {
+            for (int i = 0; i < tem.Length; ++i)
+            {
+                if (tem[i].GetMissionInfo() != null && tem[i].GetMissionInfo().quest_id == nMissionId)
+                {
+                    tem[i].SetToComplete();
+                    break;
+                }
+            }
+        }
+    }
+
+    public void SetMissionItemToNextMission(int nMissionId, MissionInfo nextMissionInfo)
+    {
+        UIMissionListItem[] tem = goMissionList.GetComponentsInChildren<UIMissionListItem>();
+        if (tem != null && tem.Length > 0)
+        {
+            for (int i = 0; i < tem.Length; ++i)
+            {
+                if (tem[i].GetMissionInfo() != null && tem[i].GetMissionInfo().quest_id == nMissionId)
+                {
+                    tem[i].SetToNextMission(nextMissionInfo);
+                    break;
+                }
+            }
+        }
+    }
+}

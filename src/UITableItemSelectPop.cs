@@ -1,0 +1,111 @@
+using System.Collections.Generic;
+using SmartLocalization;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using UnityEngine;
+
+public class UITableItemSelectPop : UIBasePop {
+	public static UITableItemSelectPop active = null;
+
+	public GameObject goContents;
+	public UITableItemListItem uiTableItemListItem;
+
+	private int nTargetSeat;
+
+	public override void Awake ()
+	{
+		base.Awake ();
+		
+		active = this;
+	}
+	
+	public void SetInfo(int nTs)
+	{
+		nTargetSeat = nTs;
+		
+		BQUtil.RemoveAllChildren (goContents);
+
+        for (int i = 0; i < BQSingleton<BQDataManager>.Instance.xlTableItem.data.Count; i++)
+		{
+			UITableItemListItem uiTabelIi = (UITableItemListItem)Instantiate(uiTableItemListItem);
+			uiTabelIi.transform.SetParent(goContents.transform, false);
+			uiTabelIi.transform.localScale = Vector3.one;
+			uiTabelIi.SetInfo(BQSingleton<BQDataManager>.Instance.xlTableItem.data[i]);
+		}
+	}
+
+    public void UnselectAllItem() {
+        UITableItemListItem[] uiCiList = goContents.GetComponentsInChildren<UITableItemListItem>();
+        if(uiCiList != null && uiCiList.Length > 0) {
+            for (int i = 0; i < uiCiList.Length; i++) {
+                uiCiList[i].Unselect();
+            }
+        }
+    }
+
+    public void OnTableItemClicked(int item_id)
+    {
+        if (item_id > 0)
+        {
+            SendTableItem(nTargetSeat, item_id);
+        }
+    }
+
+    int GetSelectedTableItemId() {
+        int nItemId = 0;
+        UITableItemListItem[] uiCiList = goContents.GetComponentsInChildren<UITableItemListItem>();
+        if(uiCiList != null && uiCiList.Length > 0) {
+            for (int i = 0; i < uiCiList.Length; i++) {
+                if(uiCiList[i].IsSelected()){
+                    nItemId = uiCiList[i].GetItemIndex();
+                    break;
+                }
+            }
+        }
+        return nItemId;
+    }
+
+    void SendTableItem(int nTs, int nItemId) {
+
+		if (BQSingleton<BQDataManager>.Instance != null & BQSingleton<BQDataManager>.Instance.myUserInfo != null)
+		{
+			List<sUserSeat> userSeats = BQSingleton<BQDataManager>.Instance.curGameRoomInfo.GetUserSeats();
+
+			if(userSeats != null)
+			{
+				foreach(sUserSeat seatInfo in userSeats)
+				{
+					if (seatInfo.userId == BQSingleton<BQDataManager>.Instance.myUserInfo.user_id)
+					{
+						for(int i = 0; i < BQSingleton<BQDataManager>.Instance.xlTableItem.data.Count; i++)
+						{
+							if(BQSingleton<BQDataManager>.Instance.xlTableItem.data[i].item_id == nItemId)
+							{
+								long total_cost = (nTs == -1) ? (userSeats.Count * BQSingleton<BQDataManager>.Instance.xlTableItem.data[i].item_price) : BQSingleton<BQDataManager>.Instance.xlTableItem.data[i].item_price;
+
+								if(UIBaseScene.active != null && total_cost > seatInfo.bankChip)
+								{
+									UIBaseScene.active.ActiveOneBtnMessagePop(LanguageManager.Instance.GetTextValue("TableItem.CanNotBuy"), null, true);
+									return;
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+
+        ISFSObject dt = new SFSObject();
+        dt.PutInt("target_seat", nTs);
+        dt.PutInt("item_id", nItemId);
+        // 서버에 보내고
+        BQSingleton<BQNetManager>.Instance.smartFox.Send(new ExtensionRequest("use_table_item", dt));
+        // 닫는다.
+        ClearPop();
+    }
+
+	public void OnCloseBtn()
+	{
+		ClearPop();
+	}
+}
