@@ -31,7 +31,7 @@ public class BQPlugin {
     /// bFlag == true: 자바보호액티비티화면 show
     /// bFlag == false: 자바보호프로그레스창 hide
     /// </summary>
-	public static void ShowProgress(bool bFlag, string strMsg)
+	public static void ShowProgress(bool bFlag, string strMsg = "")
 	{
         // Progress calls are posted with runOnUiThread because Android views may only be touched
         // on the UI thread.

@@ -150,7 +150,7 @@ public class BQUtil
 
 	// 자식들에 붙어있는 UI들을 같이 Fade된다.
 
-	public static void CrossFadeAlphaAllUIChildren(GameObject go, float alpha, float duration, bool ignoreTimeScale)
+	public static void CrossFadeAlphaAllUIChildren(GameObject go, float alpha, float duration, bool ignoreTimeScale = false)
 	{
 		if (go != null) {
 			CanvasGroup cg = go.GetComponent<CanvasGroup>();

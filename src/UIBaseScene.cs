@@ -246,7 +246,7 @@ public class UIBaseScene : MonoBehaviour {
 		outData.PutInt("league_id", nLeagueId);
 		BQSingleton<BQNetManager>.Instance.smartFox.Send(new ExtensionRequest("join_tournament_queue", outData));
 	}
-	public void SendToServer_ReqLeaveTournamentQueue(string strCmd, string strParam) {
+	public void SendToServer_ReqLeaveTournamentQueue(string strCmd, string strParam = "") {
 		SFSObject outData = new SFSObject();
 		outData.PutUtfString("leave_code", strCmd);
 		outData.PutUtfString("param", strParam);
@@ -931,7 +931,7 @@ public class UIBaseScene : MonoBehaviour {
 		}
 	}
 	
-	public void ActiveOneBtnMessagePop(string strMsg, System.Action callback, bool bOkClear, string strOkBtn = "") {
+	public void ActiveOneBtnMessagePop(string strMsg, System.Action callback = null, bool bOkClear = true, string strOkBtn = "") {
 		if(goOneBtnMessagePop != null) {
 			GameObject newObj = (GameObject)Instantiate(goOneBtnMessagePop);
 			newObj.transform.SetParent(goDynamicPopupRoot.transform, false);
@@ -945,7 +945,7 @@ public class UIBaseScene : MonoBehaviour {
 		}
 	}
 	
-	public void ActiveTwoBtnMessagePop(string strMsg, System.Action callback, bool bOkClear, string strOkBtn = "") {
+	public void ActiveTwoBtnMessagePop(string strMsg, System.Action callback, bool bOkClear = true, string strOkBtn = "") {
 		if(goTwoBtnMessagePop != null) {
 			GameObject newObj = (GameObject)Instantiate(goTwoBtnMessagePop);
 			newObj.transform.SetParent(goDynamicPopupRoot.transform, false);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using Common.Protocol;
 
 /// <summary>
 /// Row in the social-network invite list; holds one FBUser and a check toggle that Select and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Common.Protocol;
 using Sfs2X.Entities.Variables;
 
 /// <summary>
@@ -181,7 +180,7 @@ public class UIFriendListItem : MonoBehaviour {
 			}
 			else
 			{
-				Common.Protocol.Xl_RoomType.Data roomType = BQSingleton<BQDataManager>.Instance.xlRoomType.GetData(roomInfo.room_type);
+				Xl_RoomType.Data roomType = BQSingleton<BQDataManager>.Instance.xlRoomType.GetData(roomInfo.room_type);
 				if (roomType != null)
 				{
 					if (roomType.min_chip > BQSingleton<BQDataManager>.Instance.myUserInfo.chip)

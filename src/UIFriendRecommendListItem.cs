@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Common.Protocol;
 
 /// <summary>
 /// Recommend row built either from an FBUser or a FriendInfo; the set one decides what the buttons

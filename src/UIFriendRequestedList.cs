@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using Common.Protocol;
 
 /// <summary>
 /// Incoming friend request tab; one row per entry in friendRequestedList.

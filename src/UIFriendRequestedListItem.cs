@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Common.Protocol;
 
 /// <summary>
 /// Row for one incoming friend request with accept, reject and profile buttons.

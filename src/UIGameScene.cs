@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using SmartLocalization;
-using SimpleJSON;
 
 using Sfs2X;
 using Sfs2X.Core;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using SimpleJSON;
 using SmartLocalization;
 
 public class UIInvitePlayerListItem : MonoBehaviour

@@ -9,7 +9,7 @@ public class UINoticeBadge : MonoBehaviour
 	/// <summary>
 	/// 알림 뱃지 타입
 	/// </summary>
-	public eNoticeBadgeType badgeType = eNoticeBadgeType.NBT_NOTHING;
+	public eNoticeBadgeType badgeType = eNoticeBadgeType.NBT_NONE;
 
 	/// <summary>
 	/// 개수 TEXT
@@ -18,8 +18,8 @@ public class UINoticeBadge : MonoBehaviour
 
 	void Start()
 	{
-		// An NBT_NOTHING badge is hidden once and never polled.
-		if (this.badgeType == eNoticeBadgeType.NBT_NOTHING)
+		// An NBT_NONE badge is hidden once and never polled.
+		if (this.badgeType == eNoticeBadgeType.NBT_NONE)
 		{
 			HideBadge();
 		}

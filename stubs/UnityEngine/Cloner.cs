@@ -70,18 +70,10 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly) continue;
-					if (!own && (!Engine.IsSerialized(f) || !Serializable(f.FieldType))) continue;
+					if (!own && (!Engine.IsSerialized(f) || !Engine.Serializable(f.FieldType))) continue;
 					f.SetValue(to, Remap(f.GetValue(from), f.FieldType, map, 0));
 				}
 			}
-		}
-
-		static bool Serializable(Type t)
-		{
-			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
-			if (t.IsArray) return Serializable(t.GetElementType());
-			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
-			return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Assembly == Engine.engine);
 		}
 
 		static object Remap(object v, Type type, Dictionary<Object, Object> map, int depth)

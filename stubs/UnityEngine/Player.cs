@@ -359,6 +359,15 @@ namespace UnityEngine
 		{
 			return !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 		}
+		/// <summary>A type the engine serializes: plain values, assets, [Serializable] classes, and arrays and lists of them.</summary>
+		public static bool Serializable(Type t)
+		{
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+			if (t.IsArray) return Serializable(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
+			return t.IsDefined(typeof(SerializableAttribute), false) || (t.IsValueType && t.Assembly == engine);
+		}
+
 		public static IEnumerable<FieldInfo> ProjectFields(Type type)
 		{
 			for (Type t = type; t != null && t.Assembly != engine; t = t.BaseType)
