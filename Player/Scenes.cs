@@ -1,6 +1,8 @@
 // The scene table: each scene by name in build-index order, with its root objects and their
 // components, which views and popups sit under which root, and the prefabs that fields clone.
 // What a scene file would have set beyond this is filled by the engine stand-in.
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Scenes
@@ -8,5 +10,170 @@ public static class Scenes
 	public static void Register()
 	{
 		Player.Scenes.Clear();
+		Add("Logo", () => new GameObject("LogoView", typeof(UILogoView)));
+		Add("Intro", IntroScene);
+		Add("Main", MainScene);
+	}
+
+	static void Add(string name, Action build)
+	{
+		Player.Scenes.Add(new KeyValuePair<string, Action>(name, build));
+	}
+
+	static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		var g = new GameObject(name, components);
+		g.transform.SetParent(parent.transform, false);
+		return g;
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		return Child(parent, name, typeof(T)).GetComponent<T>();
+	}
+
+	/// <summary>A popup waits hidden under its root; the scene shows and hides it once at Start.</summary>
+	static T Pop<T>(GameObject root, string name) where T : Component
+	{
+		T pop = Child<T>(root, name);
+		pop.gameObject.SetActive(false);
+		return pop;
+	}
+
+	static T Prefab<T>(string name) where T : Component
+	{
+		return Player.Prefab(name, typeof(T)).GetComponent<T>();
+	}
+
+	/// <summary>The canvas with the scene's component, the view root and the popup roots, and the message prefabs.</summary>
+	static T Scene<T>() where T : UIBaseScene
+	{
+		var canvas = new GameObject("Canvas", typeof(Canvas));
+		T scene = canvas.AddComponent<T>();
+		scene.goViewRoot = Child(canvas, "Views");
+		scene.goSlidingPopupRoot = Child(canvas, "SlidingPopups");
+		scene.goScalePopupRoot = Child(canvas, "ScalePopups");
+		scene.goWebViewPopupRoot = Child(canvas, "WebViewPopups");
+		scene.goDynamicPopupRoot = Child(canvas, "DynamicPopups");
+		scene.uiWaitingPop = Child<UIWaitingPop>(canvas, "WaitingPop");
+		scene.goMessagePop = Player.Prefab("MessagePop", typeof(UIMessagePop));
+		scene.goOneBtnMessagePop = Player.Prefab("OneBtnMessagePop", typeof(UIOneBtnMessagePop));
+		scene.goTwoBtnMessagePop = Player.Prefab("TwoBtnMessagePop", typeof(UITwoBtnMessagePop));
+		scene.goOptionPop = Player.Prefab("OptionPop", typeof(UIOptionPop));
+		scene.goSendMessagePop = Player.Prefab("SendMessagePop", typeof(UISendMessagePop));
+		return scene;
+	}
+
+	static void IntroScene()
+	{
+		UIIntroScene scene = Scene<UIIntroScene>();
+		Child(scene.goViewRoot, "LoginView", typeof(UILoginView)).SetActive(false);
+		Pop<UIUpdateClientWarningPop>(scene.goScalePopupRoot, "UpdateClientWarningPop");
+	}
+
+	static void MainScene()
+	{
+		UIMainScene scene = Scene<UIMainScene>();
+		GameObject canvas = scene.gameObject;
+
+		var lobby = Child(scene.goViewRoot, "MainLobbyView", typeof(UIMainLobbyView)).GetComponent<UIMainLobbyView>();
+		lobby.uiTimeBonusButtonInLeftMenu = Child<UITimeBonusButton>(lobby.gameObject, "TimeBonusButtonInLeftMenu");
+		lobby.uiTimeBonusButtonInEventMenu = Child<UITimeBonusButton>(lobby.gameObject, "TimeBonusButtonInEventMenu");
+		Child<UITicketInfo>(lobby.gameObject, "TicketInfo");
+		lobby.gameObject.SetActive(false);
+
+		GameObject sliding = scene.goSlidingPopupRoot, scale = scene.goScalePopupRoot, web = scene.goWebViewPopupRoot;
+
+		var myInfo = Pop<UIMyInfoSlidingPop>(sliding, "MyInfoSlidingPop");
+		myInfo.uiPlayerInfoPan = Child<UIPlayerInfoPan>(myInfo.gameObject, "PlayerInfoPan");
+		myInfo.uiPlayRecordPan = Child<UIPlayRecordPan>(myInfo.gameObject, "PlayRecordPan");
+
+		var shop = Pop<UIShopPop>(sliding, "ShopPop");
+		shop.uiShopChipList = Child<UIShopChipList>(shop.gameObject, "ShopChipList");
+		shop.uiShopChipList.uiShopChipListItem = Prefab<UIShopChipListItem>("ShopChipListItem");
+		shop.uiShopDiamondList = Child<UIShopDiamondList>(shop.gameObject, "ShopDiamondList");
+		shop.uiShopDiamondList.uiShopDiamondListItem = Prefab<UIShopDiamondListItem>("ShopDiamondListItem");
+		shop.uiShopTicketList = Child<UIShopTicketList>(shop.gameObject, "ShopTicketList");
+		shop.uiShopTicketList.uiShopTicketListItem = Prefab<UIShopTicketListItem>("ShopTicketListItem");
+
+		var box = Pop<UIBoxPop>(sliding, "BoxPop");
+		box.uiMessageList = Child<UIBoxMessageList>(box.gameObject, "MessageList");
+		box.uiMessageList.uiBoxMessageListItem = Prefab<UIBoxMessageListItem>("BoxMessageListItem");
+		box.uiGiftList = Child<UIBoxGiftList>(box.gameObject, "GiftList");
+		box.uiGiftList.uiBoxGiftListItem = Prefab<UIBoxGiftListItem>("BoxGiftListItem");
+		box.uiItemList = Child<UIBoxItemList>(box.gameObject, "ItemList");
+		box.uiItemList.uiBoxItemListItem = Prefab<UIBoxItemListItem>("BoxItemListItem");
+
+		var friends = Pop<UIFriendsPop>(sliding, "FriendsPop");
+		friends.uiFriendList = Child<UIFriendList>(friends.gameObject, "FriendList");
+		friends.uiFriendList.uiFriendListItem = Prefab<UIFriendListItem>("FriendListItem");
+		friends.uiFriendRecommendList = Child<UIFriendRecommendList>(friends.gameObject, "FriendRecommendList");
+		friends.uiFriendRecommendList.uiFriendRecommendListItem = Prefab<UIFriendRecommendListItem>("FriendRecommendListItem");
+		friends.uiFriendRequestedList = Child<UIFriendRequestedList>(friends.gameObject, "FriendRequestedList");
+		friends.uiFriendRequestedList.uiFriendRequestedListItem = Prefab<UIFriendRequestedListItem>("FriendRequestedListItem");
+		friends.uiFriendInviteList = InviteList(friends.gameObject);
+
+		var missions = Pop<UIMissionPop>(sliding, "MissionPop");
+		var missionItem = Prefab<UIMissionListItem>("MissionListItem");
+		missions.uiMissionPlayList = MissionList(missions.gameObject, "MissionPlayList", missionItem);
+		missions.uiMissionMoneyList = MissionList(missions.gameObject, "MissionMoneyList", missionItem);
+		missions.uiMissionSocialList = MissionList(missions.gameObject, "MissionSocialList", missionItem);
+		missions.uiMissionOthersList = MissionList(missions.gameObject, "MissionOthersList", missionItem);
+
+		Pop<UIRoomListPop>(sliding, "RoomListPop").uiRoomListItem = Prefab<UIRoomListItem>("RoomListItem");
+		Pop<UITournamentPop>(sliding, "TournamentPop");
+		Pop<UIMinigameWheelPop>(sliding, "MinigameWheelPop").wheelpieces = new BQWheelPiece[18];
+
+		var buyinItem = Prefab<UIBuyinListItem>("BuyinListItem");
+		Pop<UIPlayNowOptionPop>(scale, "PlayNowOptionPop").uiBuyinListItem = buyinItem;
+		Pop<UIRoomMakePop>(scale, "RoomMakePop").uiBuyinListItem = buyinItem;
+		Pop<UIRoomSearchPop>(scale, "RoomSearchPop");
+
+		var other = Pop<UIOtherUserInfoPop>(scale, "OtherUserInfoPop");
+		other.uiOtherPlayerInfoPan = Child<UIOtherPlayerInfoPan>(other.gameObject, "OtherPlayerInfoPan");
+		other.uiPlayRecordPan = Child<UIPlayRecordPan>(other.gameObject, "PlayRecordPan");
+
+		var rankReward = Pop<UITnmtRankRewardPop>(scale, "TnmtRankRewardPop");
+		rankReward.uiTnmtRankPan = Child<UITnmtRankPan>(rankReward.gameObject, "TnmtRankPan");
+		rankReward.uiTnmtRankPan.uiTnmtRankListItem = Prefab<UITnmtRankListItem>("TnmtRankListItem");
+		rankReward.uiTnmtRewardsPan = Child<UITnmtRewardsPan>(rankReward.gameObject, "TnmtRewardsPan");
+		rankReward.uiTnmtRewardsPan.uiTnmtRewardsListItem = Prefab<UITnmtRewardsListItem>("TnmtRewardsListItem");
+		rankReward.uiTnmtLastweekPan = Child<UITnmtLastweekPan>(rankReward.gameObject, "TnmtLastweekPan");
+		rankReward.uiTnmtLastweekPan.uiTnmtLastweekListItem = Prefab<UITnmtLastweekListItem>("TnmtLastweekListItem");
+
+		var inviteFB = Pop<UIInviteFBFriendsPop>(scale, "InviteFBFriendsPop");
+		inviteFB.uiFriendInviteList = InviteList(inviteFB.gameObject);
+		Pop<UIMinigameSlotPop>(scale, "MinigameSlotPop");
+		Pop<UIBankruptcyShopPop>(scale, "BankruptcyShopPop");
+		Pop<UIBoxMessagePop>(scale, "BoxMessagePop");
+		Pop<UIChangePhotoPop>(scale, "ChangePhotoPop");
+		Pop<UICropPhotoPop>(scale, "CropPhotoPop");
+		Pop<UISelectPhotoPop>(scale, "SelectPhotoPop");
+		Pop<UIDailyBonusPop>(scale, "DailyBonusPop");
+		Pop<UIWelcomeBonusPop>(scale, "WelcomeBonusPop");
+		Pop<UIEditNickPop>(scale, "EditNickPop");
+		Pop<UIFacebookAlertPop>(scale, "FacebookAlertPop");
+		Pop<UIDisconnectWarningPop>(scale, "DisconnectWarningPop");
+		Pop<UIEventNewsPop>(web, "EventNewsPop");
+		Pop<UIThirdPartyPaymentPop>(web, "ThirdPartyPaymentPop");
+
+		Child<UIAlarmPop>(canvas, "AlarmPop");
+		Child<UIInviteRoomPop>(canvas, "InviteRoomPop");
+		Child<UITnmtMatchingPop>(canvas, "TnmtMatchingPop");
+	}
+
+	static UIFriendInviteList InviteList(GameObject parent)
+	{
+		var list = Child<UIFriendInviteList>(parent, "FriendInviteList");
+		list.uiFriendRewardListItem = Prefab<UIFriendRewardListItem>("FriendRewardListItem");
+		list.uiFriendInviteListItem = Prefab<UIFriendInviteListItem>("FriendInviteListItem");
+		return list;
+	}
+
+	static UIMissionList MissionList(GameObject parent, string name, UIMissionListItem item)
+	{
+		var list = Child<UIMissionList>(parent, name);
+		list.uiMissionListItem = item;
+		return list;
 	}
 }

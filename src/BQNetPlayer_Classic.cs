@@ -285,7 +285,7 @@ public class BQNetPlayer_Classic : BQGamePlayer
   /// Deals the next bone into slot ownBones.Count, which means slots fill strictly in order 0 to 3.
   /// Folded seats and full hands ignore further deals.
   /// </summary>
-  public override void TakeBone(BQBoneDeck.Bone bone, bool bHidden)
+  public override void TakeBone(BQBoneDeck.Bone bone, bool bHidden = false)
   {
     if(bFold || ownBones.Count == 4)
       return;

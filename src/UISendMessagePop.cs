@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Writes a mail to a friend (by friend id) or answers a received one (to its sender's user id).
+/// Writes a mail to a player: a friend, or the sender of a received mail (both by account id).
 /// </summary>
 public class UISendMessagePop : UIBasePop
 {
@@ -11,12 +11,9 @@ public class UISendMessagePop : UIBasePop
 	public InputField ifBody;
 
 	private long nFriendId;
-	private long nSenderId;
-	private bool bReply;
 
 	public void SetInfo(FriendInfo friendInfo)
 	{
-		bReply = false;
 		nFriendId = friendInfo.friend_id;
 		txtReceiver.text = friendInfo.nick;
 		ifTitle.text = string.Empty;
@@ -25,8 +22,7 @@ public class UISendMessagePop : UIBasePop
 
 	public void SetInfo(BoxContentInfo boxContentInfo, string strTitle)
 	{
-		bReply = true;
-		nSenderId = boxContentInfo.sender_id;
+		nFriendId = boxContentInfo.sender_id;
 		txtReceiver.text = boxContentInfo.sender_name;
 		ifTitle.text = strTitle;
 		ifBody.text = string.Empty;
@@ -38,10 +34,7 @@ public class UISendMessagePop : UIBasePop
 		if (string.IsNullOrEmpty(ifTitle.text) || string.IsNullOrEmpty(ifBody.text))
 			return;
 
-		if (bReply)
-			UIBaseScene.active.SendToServer_ReqSendMailByUserId((int)nSenderId, ifTitle.text, ifBody.text);
-		else
-			UIBaseScene.active.SendToServer_ReqSendMailByFriendId(nFriendId, ifTitle.text, ifBody.text);
+		UIBaseScene.active.SendToServer_ReqSendMailByFriendId(nFriendId, ifTitle.text, ifBody.text);
 
 		ClearPop();
 	}

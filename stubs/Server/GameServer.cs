@@ -39,7 +39,17 @@ namespace Server
 		{
 			Port = port;
 			AddIntroCommands();
+			AddLobbyCommands();
+			AddMailCommands();
+			AddFriendCommands();
+			AddTableCommands();
 		}
+
+		// Each area of commands registers itself from its own file.
+		partial void AddLobbyCommands();
+		partial void AddMailCommands();
+		partial void AddFriendCommands();
+		partial void AddTableCommands();
 
 		public void Start()
 		{
@@ -47,6 +57,7 @@ namespace Server
 			listener.Start();
 			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			new Thread(Accept) { IsBackground = true }.Start();
+			StartPaymentPages(); // Lobby.cs: the third-party payment pages (sets XimpayUrl)
 		}
 
 		public void Stop()

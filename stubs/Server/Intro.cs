@@ -84,6 +84,7 @@ namespace Server
 			reply["user"] = UserJson(s);
 			reply["rooms"] = new JsonArray(Rooms.Values.Select(r => (JsonNode)RoomJson(r, false)).ToArray());
 			s.Send(reply);
+			LobbyLogin(a); // Lobby.cs: daily bonus, welcome gift
 			PushUserVars(s);
 			SendExt(s, "welcome_to_domino_99", Welcome(a));
 			a.WelcomeBonus = false;
@@ -123,7 +124,7 @@ namespace Server
 			o.PutBool("is_tutorial_done", a.TutorialDone);
 			o.PutBool("is_first_login", a.LoginCount == 1);
 			o.PutBool("is_judgementday", JudgementDay);
-			o.PutBool("ximpay", false);
+			o.PutBool("ximpay", Ximpay);
 			o.PutUtfString("ximpay_url", XimpayUrl);
 			o.PutUtfString("eventnews_url", EventNewsUrl);
 			o.PutInt("change_nickname_cost", ChangeNicknameCost);

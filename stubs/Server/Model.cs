@@ -13,7 +13,7 @@ using Sfs2X.Util;
 namespace Server
 {
 	/// <summary>A player's account; the starting values are a new account's.</summary>
-	public class Account
+	public partial class Account
 	{
 		public long Id;
 		public string Name;          // the login name (SFS user name); a Facebook account's is its Facebook id
@@ -38,7 +38,7 @@ namespace Server
 	}
 
 	/// <summary>One connection (an SFS user once logged in); a bot has no connection.</summary>
-	public class Session
+	public partial class Session
 	{
 		readonly GameServer server;
 		readonly TcpClient client;
@@ -92,7 +92,7 @@ namespace Server
 		}
 	}
 
-	public class GameRoom
+	public partial class GameRoom
 	{
 		public int Id;
 		public string Name;

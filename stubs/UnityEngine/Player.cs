@@ -386,10 +386,10 @@ namespace UnityEngine
 				{
 					Array arr = (Array)v ?? Array.CreateInstance(ft.GetElementType(), ArrayLength);
 					for (int i = 0; i < arr.Length; i++)
-						if (arr.GetValue(i) as Object == null) arr.SetValue(Make(c, ft.GetElementType(), f.Name + i), i);
+						if (arr.GetValue(i) as Object == null) arr.SetValue(Make(c, ft.GetElementType(), f.Name + i, false), i);
 					f.SetValue(c, arr);
 				}
-				else if (v as Object == null && Fillable(ft)) f.SetValue(c, Make(c, ft, f.Name));
+				else if (v as Object == null && Fillable(ft)) f.SetValue(c, Make(c, ft, f.Name, true));
 				else if (v == null && ft == typeof(string)) f.SetValue(c, "");
 			}
 		}
@@ -404,10 +404,11 @@ namespace UnityEngine
 			if (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
 			return t;
 		}
-		static Object Make(Component owner, Type t, string name)
+		/// <summary>An element of an array is always a child of its own; a single field may share an object already there.</summary>
+		static Object Make(Component owner, Type t, string name, bool share)
 		{
 			if (IsAsset(t)) return Asset.Placeholder(t, name);
-			if (t.Assembly != engine)
+			if (share && t.Assembly != engine)
 			{
 				Component found = owner.transform.root.gameObject.GetComponentsInChildren(t, true).FirstOrDefault()
 					?? LoadedScenes().SelectMany(s => s.roots).SelectMany(r => r.GetComponentsInChildren(t, true)).FirstOrDefault();
