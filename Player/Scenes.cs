@@ -79,7 +79,10 @@ public static class Scenes
 		var lobby = Child(scene.goViewRoot, "MainLobbyView", typeof(UIMainLobbyView)).GetComponent<UIMainLobbyView>();
 		lobby.uiTimeBonusButtonInLeftMenu = Child<UITimeBonusButton>(lobby.gameObject, "TimeBonusButtonInLeftMenu");
 		lobby.uiTimeBonusButtonInEventMenu = Child<UITimeBonusButton>(lobby.gameObject, "TimeBonusButtonInEventMenu");
-		Child<UITicketInfo>(lobby.gameObject, "TicketInfo");
+		var chips = Child<UIMoneyInfo>(lobby.gameObject, "ChipInfo");
+		var diamonds = Child<UIMoneyInfo>(lobby.gameObject, "DiamondInfo");
+		diamonds.shopTab = BQGlobal.eShopTabType.STT_DIAMOND;
+		var tickets = Child<UITicketInfo>(lobby.gameObject, "TicketInfo");
 		lobby.gameObject.SetActive(false);
 
 		GameObject sliding = scene.goSlidingPopupRoot, scale = scene.goScalePopupRoot, web = scene.goWebViewPopupRoot;
@@ -103,6 +106,9 @@ public static class Scenes
 		box.uiGiftList.uiBoxGiftListItem = Prefab<UIBoxGiftListItem>("BoxGiftListItem");
 		box.uiItemList = Child<UIBoxItemList>(box.gameObject, "ItemList");
 		box.uiItemList.uiBoxItemListItem = Prefab<UIBoxItemListItem>("BoxItemListItem");
+		box.trTopChip = chips.transform;
+		box.trTopDiamond = diamonds.transform;
+		box.trTopTicket = tickets.transform;
 
 		var friends = Pop<UIFriendsPop>(sliding, "FriendsPop");
 		friends.uiFriendList = Child<UIFriendList>(friends.gameObject, "FriendList");

@@ -318,13 +318,13 @@ namespace Server
 			int lvup = (int)lv["lvup_spin"];
 			bool up = lvup > 0 && a.WheelLevelSpins >= lvup && WheelLevel(a.WheelLevel + 1) != null;
 			if (up) { a.WheelLevel++; a.WheelLevelSpins = 0; }
-			CountMission(a, "spin_wheel", 1);
 			PushUserVars(s);
 			SFSObject r = WheelState(a);
 			r.PutBool("has_wheel_lv_up", up);
 			r.PutLong("win_amount", win);
 			r.PutInt("wheel_num", (int)slot["number"]);
 			SendExt(s, "spin_wheel", r);
+			CountMission(a, "spin_wheel", 1);
 			return s.Name + ": " + cost + " tickets, slot " + (int)slot["number"] + " X" + (int)slot["X"] + " -> " + win + " chips, " + a.WheelSpinsToday + "/" + WheelSpinMax + (up ? ", wheel level up to " + a.WheelLevel : "");
 		}
 
