@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class Scenes
 {
@@ -13,6 +14,8 @@ public static class Scenes
 		Add("Logo", () => new GameObject("LogoView", typeof(UILogoView)));
 		Add("Intro", IntroScene);
 		Add("Main", MainScene);
+		Add("Game", () => TableScene<UIGameScene, BQNetMode_Classic, BQNetPlayer_Classic, BQNetOwnerPlayer_Classic>());
+		Add("TnmtGame", TnmtGameScene);
 	}
 
 	static void Add(string name, Action build)
@@ -181,5 +184,73 @@ public static class Scenes
 		var list = Child<UIMissionList>(parent, name);
 		list.uiMissionListItem = item;
 		return list;
+	}
+
+	/// <summary>A table: the HUD view, the mode with its seven seats and the owner's seat (each made from a seat prefab), and the table's popups.</summary>
+	static M TableScene<T, M, P, O>() where T : UIGameScene where M : BQNetMode_Classic where P : BQNetPlayer_Classic where O : BQNetOwnerPlayer_Classic
+	{
+		T scene = Scene<T>();
+		var hud = Child<UIHudView>(scene.goViewRoot, "HudView");
+		var chat = Child<UIChatBox>(hud.gameObject, "ChatBox");
+		chat.uiChatContents = Child<UIChatContents>(chat.gameObject, "ChatContents");
+		chat.uiChatContents.uiQuickWordListItem = Prefab<UIQuickWordListItem>("QuickWordListItem");
+		chat.uiEmoticonContents = Child<UIEmoticonContents>(chat.gameObject, "EmoticonContents");
+		chat.uiEmoticonContents.uiEmoticonListItem = Prefab<UIEmoticonListItem>("EmoticonListItem");
+		chat.uiWhisperContents = Child<UIWhisperContents>(chat.gameObject, "WhisperContents");
+		chat.uiWhisperContents.uiWhisperUserListItem = Prefab<UIWhisperUserListItem>("WhisperUserListItem");
+		hud.uiChatBox = chat;
+		hud.uiInvitePlayerPan = Child<UIInvitePlayerPan>(hud.gameObject, "InvitePlayerPan");
+		hud.uiInvitePlayerPan.uiInvitePlayerListItem = Prefab<UIInvitePlayerListItem>("InvitePlayerListItem");
+		Child<UIMenuBoard>(hud.gameObject, "MenuBoard");
+		Child<UINetStatus>(hud.gameObject, "NetStatus");
+		hud.gameObject.SetActive(false);
+
+		M mode = Child<M>(scene.gameObject, "Table");
+		P seat = Seat<P>("Seat");
+		mode.otherPlayer = new BQNetPlayer_Classic[7];
+		for (int i = 0; i < mode.otherPlayer.Length; i++)
+		{
+			mode.otherPlayer[i] = UnityEngine.Object.Instantiate(seat, mode.transform);
+			mode.otherPlayer[i].name = "Seat" + i;
+		}
+		O owner = Seat<O>("OwnerSeat");
+		owner.firstPipCount = Child(owner.gameObject, "firstPipCount", typeof(Image), typeof(CanvasGroup)).GetComponent<Image>();
+		owner.secondPipCount = Child(owner.gameObject, "secondPipCount", typeof(Image), typeof(CanvasGroup)).GetComponent<Image>();
+		mode.ownerPlayer = UnityEngine.Object.Instantiate(owner, mode.transform);
+		mode.ownerPlayer.name = "OwnerSeat";
+
+		GameObject scale = scene.goScalePopupRoot;
+		var myInfo = Pop<UIMyInfoScalePop>(scale, "MyInfoScalePop");
+		myInfo.uiPlayerInfoPan = Child<UIPlayerInfoPan>(myInfo.gameObject, "PlayerInfoPan");
+		myInfo.uiPlayRecordPan = Child<UIPlayRecordPan>(myInfo.gameObject, "PlayRecordPan");
+		var other = Pop<UIOtherUserInfoPop>(scale, "OtherUserInfoPop");
+		other.uiOtherPlayerInfoPan = Child<UIOtherPlayerInfoPan>(other.gameObject, "OtherPlayerInfoPan");
+		other.uiPlayRecordPan = Child<UIPlayRecordPan>(other.gameObject, "PlayRecordPan");
+		Pop<UITableItemSelectPop>(scale, "TableItemSelectPop").uiTableItemListItem = Prefab<UITableItemListItem>("TableItemListItem");
+		Pop<UICardRankPop>(scale, "CardRankPop");
+		Pop<UINonInputWarningPop>(scale, "NonInputWarningPop");
+		Pop<UIDisconnectWarningPop>(scale, "DisconnectWarningPop");
+		return mode;
+	}
+
+	/// <summary>A seat prefab; its status balloon is drawn on an image of its own.</summary>
+	static P Seat<P>(string name) where P : BQNetPlayer_Classic
+	{
+		P seat = Prefab<P>(name);
+		seat.statusballoon = Child(seat.gameObject, "statusballoon", typeof(Image), typeof(BQStatusBalloon)).GetComponent<BQStatusBalloon>();
+		return seat;
+	}
+
+	static void TnmtGameScene()
+	{
+		BQTmntMode_Classic mode = TableScene<UITnmtGameScene, BQTmntMode_Classic, BQTmntPlayer_Classic, BQTmntOwnerPlayer_Classic>();
+		mode.prizeIconflier = Child<BQPrizeIconFlier>(mode.gameObject, "PrizeIconFlier");
+		mode.prizeIconflier.iconsrc = Player.Prefab("PrizeIcon", typeof(UnityEngine.UI.Image));
+		GameObject root = mode.transform.parent.gameObject;
+		UIGameScene scene = root.GetComponent<UIGameScene>();
+		Pop<UITnmtBankruptcyPop>(scene.goScalePopupRoot, "TnmtBankruptcyPop");
+		Pop<UITnmtBlindPop>(scene.goScalePopupRoot, "TnmtBlindPop");
+		Pop<UITournamentResultPop>(scene.goScalePopupRoot, "TournamentResultPop");
+		Child<UITnmtWaitRefillPop>(root, "TnmtWaitRefillPop");
 	}
 }

@@ -1,41 +1,26 @@
 // Stand-in for the game's multiplayer server: the tables (quick_join, create_room, joining, sitting, leaving, bots, room variables, heartbeat).
-/*
- Protocol settled for the tables (mode "original"; the hand itself is in TableHand.cs):
- - Game rooms: group "games", IsGame, MaxUsers = max_player (5 or 7), MaxSpectators 5, all room variables set before anybody
-   joins, bots seated first (SFS players with no connection). A human joining as a player gets the first free seat; the seat's
-   stack is min(buy_in, account chip), taken from the account (user var chip = the bank). Leaving or standing up gives the stack
-   back to the account. The room goes when no human is left in it.
- - Room variables: room_type INT, mode STRING "original", speed STRING "normal"|"fast", max_player INT, buy_in {value LONG},
-   blind_amount {value LONG}, current_bet_amount {value LONG}, winner_prize {value LONG} (0), round INT (0), league_id INT (0),
-   game_status STRING, boss_seat INT (always an occupied seat while any is), current_turn_seat INT (-1 = no turn),
-   betting_pots {"0".."n": {pot_limit LONG, pot_players INT_ARRAY seats, dead_chip LONG}} (gathered chips only),
-   seat_map {"seat": INT user id}, user_seats {"user id": INT seat}, spec_seats SFSArray of INT user ids,
-   SEAT_n {id INT, pot LONG (put in this hand), is_playing BOOL (dealt in and not folded), done_betting BOOL, last_bet_amount LONG
-   (gathered part of pot), done_confirm BOOL, chip LONG (stack), bank_chip LONG (account), card_count INT, autofold_count INT
-   (turns timed out in a row), is_afk BOOL, is_bankrupted BOOL, crown_id "", nick, league_rank INT, league_score LONG}.
-   seat_map always goes in the same update as (and before) a new seat's SEAT_n; a freed seat's SEAT_n is left as it was.
- - Tiles: the 28 tiles {a, b} with 0 <= a <= b <= 6; on the wire an SFSArray [INT a, INT b] = [downpip, uppip]
-   (the client builds it with BQBoneDeck.GetBone(pair[1], pair[0]) = GetBone(uppip, downpip)).
- - Bets: the client's betting {bet_type, raise_amount LONG}: CHECK (nothing to call; with something to call it counts as CALL),
-   CALL (puts in min(call, stack)), BET / RAISE (put in call + raise_amount, at most the stack; raise_amount <= 0 means the blind),
-   FOLD. notice_betting_turn {options: SFSArray of "CHECK","BET","CALL","RAISE","ALLIN","FOLD", betting_seat, raise_max = stack - call
-   (0 when nobody could answer a raise)}; notice_betting_action {bet_type, better (user id), seat_num, raise_amount (how much the bet
-   level went up, 0 for CHECK/CALL/FOLD), is_allin}.
- - A hand: STAND_BY -> BLIND (is_playing, blinds posted and gathered, boss_seat = dealer) -> DEAL_HANDS + my_hand {"0","1","2"} to each
-   dealt-in user -> FIRST_BET (current_turn_seat, notice_betting_turn; after each action notice_betting_action, then SEAT_n +
-   current_bet_amount, then the next turn) -> END_BETTING (betting_pots, last_bet_amount = pot) -> DEAL_LAST + last_hand {"3"} ->
-   LAST_BET -> END_BETTING -> CONFIRM_HAND (SEAT_n.done_confirm as each confirms; bots at once) -> OPEN_HANDS, then open_hands
-   {user_hands {seat: {"0".."3" in the confirmed order, hand_score [front, back]}}, pot_result [{prize_amount, pot_winner {seat: LONG}}],
-   hand_winners, front_hand_winners, back_hand_winners}, then SEAT_n.chip with the winnings -> STAND_BY. Betting starts at the boss
-   seat. When all but one fold: END_BETTING then OPEN_HANDS with no hands shown. A pair is worth its pip sum mod 10; each pot is
-   split in two halves, the front half to the best front pair(s) among its players, the back half to the best back pair(s).
- - Timing (GameServer fields, milliseconds): turn = TurnNormalMs / TurnFastMs / TurnOtherMs by speed (the client's 11 / 6 / 8 s) plus
-   TurnGraceMs, then the player folds; CONFIRM_HAND lasts the turn time plus ConfirmGraceMs, then unconfirmed hands keep the dealt order;
-   pauses StandByMs, BlindMs, DealMs (+ DealPerPlayerMs), LastDealMs, GatherMs, OpenHandsMs (+ OpenPerHandMs, OpenPerPotMs);
-   bots act after BotActMs; inroom_heartbeat {} every HeartbeatMs. IdleWarnTurns time-outs in a row set is_afk (reset_idle clears it),
-   IdleKickTurns send the player to the lobby with kicked_idle_check_alert; a stack under the blind is refilled from the bank
-   (notice_refill_buyin {buy_in = amount moved, bank_chip}) or the player is sent to the lobby with kicked_noblind_alert.
-*/
+// Settled here (the hand is in TableHand.cs):
+// - Rooms: group "games", IsGame, MaxUsers = max_player (5|7), 5 spectators; every variable is set and the bots (connectionless
+//   users on Friends.cs's BotAccount) are seated before anybody joins. A player takes the first free seat with a stack of
+//   min(buy_in, chips) from the account (user var chip = the bank); standing up or leaving returns the stack. No human left: room goes.
+// - Room vars: room_type, max_player, boss_seat, current_turn_seat (-1 = none), round, league_id INT; mode, speed, game_status STRING;
+//   buy_in, blind_amount, current_bet_amount, winner_prize {value LONG}; betting_pots {"i": {pot_limit LONG, pot_players INT[] seats,
+//   dead_chip LONG}} (gathered chips only); seat_map {"seat": user id}; user_seats {"user id": seat}; spec_seats [user ids];
+//   SEAT_n (Seat.Var): pot = put in this hand, last_bet_amount = the part already gathered, is_playing = dealt in and not folded,
+//   chip = stack, bank_chip = account, autofold_count = time-outs in a row. seat_map goes first in the update of a new SEAT_n.
+// - Tiles: the 28 tiles (0|0), (0|1) .. (6|6) as [downpip, uppip] INTs, downpip the lower (BQBoneDeck.GetBone(pair[1], pair[0])).
+// - Bets (betting {bet_type, raise_amount}): CHECK (CALL if there is something to call), CALL = min(call, stack), BET / RAISE = call +
+//   raise_amount (the blind if <= 0, at most the stack), FOLD. notice_betting_turn {options of CHECK BET CALL RAISE ALLIN FOLD,
+//   betting_seat, raise_max = stack - call}; notice_betting_action {bet_type, better, seat_num, raise_amount = rise of the bet level, is_allin}.
+// - A hand: STAND_BY, BLIND (blinds posted and gathered), DEAL_HANDS + my_hand {"0".."2"}, FIRST_BET (turns from the boss seat:
+//   current_turn_seat, notice_betting_turn; per action notice_betting_action, SEAT_n, current_bet_amount), END_BETTING (betting_pots),
+//   DEAL_LAST + last_hand {"3"}, LAST_BET, END_BETTING, CONFIRM_HAND (done_confirm), OPEN_HANDS + open_hands, SEAT_n chips, STAND_BY.
+//   All but one fold: END_BETTING, OPEN_HANDS with no hands. Each pot: half to the best front pair(s), half to the best back pair(s).
+// - Timing (GameServer fields, ms): a turn lasts TurnNormalMs / TurnFastMs / TurnOtherMs (by speed) + TurnGraceMs, then FOLD;
+//   CONFIRM_HAND the turn time + ConfirmGraceMs; pauses StandByMs, BlindMs, DealMs + DealPerPlayerMs each, LastDealMs, GatherMs,
+//   RoundEndMs, OpenHandsMs + OpenPerHandMs + OpenPerPotMs; bots after BotActMs; inroom_heartbeat every HeartbeatMs.
+//   IdleWarnTurns time-outs in a row: is_afk; IdleKickTurns: back to the lobby (kicked_idle_check_alert). A stack under the blind is
+//   refilled from the bank (notice_refill_buyin) or its player goes back to the lobby (kicked_noblind_alert).
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -481,7 +481,7 @@ namespace Server
 				if (t.Turn == seat.Index) { t.Step++; TableAdvance(t); }
 				else if (t.RoundOver()) TableAdvance(t);
 			}
-			else if (t.Status == "CONFIRM_HAND" && t.Live.All(x => x.Confirmed)) OpenHands(t);
+			else if (t.Status == "CONFIRM_HAND" && (t.Live.Count() < 2 || t.Live.All(x => x.Confirmed))) OpenHands(t);
 		}
 
 		/// <summary>After each hand, for every account dealt in: the play record (Mail.cs); for the humans also the missions (Mail.cs),

@@ -22,6 +22,7 @@ namespace UnityEngine
 				return copy;
 			}
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
+			if (source.isPrefab) Engine.FillPrefab(source);
 			var map = new Dictionary<Object, Object>();
 			bool was = Engine.deferActivation;
 			Engine.deferActivation = true;
@@ -41,7 +42,7 @@ namespace UnityEngine
 
 		static GameObject Copy(GameObject s, Transform parent, Dictionary<Object, Object> map)
 		{
-			var d = new GameObject(s.name);
+			var d = new GameObject(s.name) { filled = s.filled };
 			d.self = s.self;
 			map[s] = d;
 			Transform st = s.transform, dt = d.transform;

@@ -71,7 +71,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool self = true;
-		internal bool isPrefab;
+		internal bool isPrefab, prefabFilled, filled;
 		internal SceneData sceneData;
 		internal bool awakeDone;
 

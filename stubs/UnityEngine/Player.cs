@@ -374,6 +374,16 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (IsSerialized(f)) yield return f;
 		}
+		/// <summary>A prefab's references are filled before its first clone (it may be cloned while its scene is being built).</summary>
+		public static void FillPrefab(GameObject prefab)
+		{
+			if (prefab.prefabFilled) return;
+			prefab.prefabFilled = true;
+			List<Component> pending = pendingFill;
+			pendingFill = null;
+			foreach (Component c in prefab.GetComponentsInChildren(typeof(Component), true)) Fill(c);
+			pendingFill = pending;
+		}
 		public static void Fill(Component c)
 		{
 			if (c.GetType().Assembly == engine) return;
@@ -404,17 +414,21 @@ namespace UnityEngine
 			if (t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)) return null;
 			return t;
 		}
-		/// <summary>An element of an array is always a child of its own; a single field may share an object already there.</summary>
+		/// <summary>
+		/// An element of an array is always a child of its own; a single field may share an object
+		/// that the scene table or the code placed, never one made by filling another field.
+		/// </summary>
 		static Object Make(Component owner, Type t, string name, bool share)
 		{
 			if (IsAsset(t)) return Asset.Placeholder(t, name);
 			if (share && t.Assembly != engine)
 			{
-				Component found = owner.transform.root.gameObject.GetComponentsInChildren(t, true).FirstOrDefault()
-					?? LoadedScenes().SelectMany(s => s.roots).SelectMany(r => r.GetComponentsInChildren(t, true)).FirstOrDefault();
+				GameObject root = owner.transform.root.gameObject;
+				Func<GameObject, Component> placed = r => r.GetComponentsInChildren(t, true).FirstOrDefault(c => !c.gameObject.filled);
+				Component found = placed(root) ?? (root.isPrefab ? null : LoadedScenes().SelectMany(s => s.roots).Select(placed).FirstOrDefault(c => c != null));
 				if (found != null) return found;
 			}
-			var child = new GameObject(name);
+			var child = new GameObject(name) { filled = true };
 			child.transform.SetParent(owner.transform, false);
 			if (t == typeof(GameObject)) return child;
 			if (typeof(Transform).IsAssignableFrom(t)) return child.transform;
