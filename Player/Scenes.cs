@@ -16,6 +16,8 @@ public static class Scenes
 		Add("Main", MainScene);
 		Add("Game", () => TableScene<UIGameScene, BQNetMode_Classic, BQNetPlayer_Classic, BQNetOwnerPlayer_Classic>());
 		Add("TnmtGame", TnmtGameScene);
+		Add("Tutorial", TutorialScene);
+		Add("TutorialGame", TutorialGameScene);
 	}
 
 	static void Add(string name, Action build)
@@ -252,5 +254,66 @@ public static class Scenes
 		Pop<UITnmtBlindPop>(scene.goScalePopupRoot, "TnmtBlindPop");
 		Pop<UITournamentResultPop>(scene.goScalePopupRoot, "TournamentResultPop");
 		Child<UITnmtWaitRefillPop>(root, "TnmtWaitRefillPop");
+	}
+
+	/// <summary>A step of the tutorial with the line it shows.</summary>
+	static T Step<T>(GameObject parent, string name, string line) where T : Component
+	{
+		T step = Child<T>(parent, name);
+		Child<Text>(step.gameObject, "Text").text = line;
+		step.gameObject.SetActive(false);
+		return step;
+	}
+
+	/// <summary>The tutorial, loaded over the lobby: its steps, the skip button and its two popups.</summary>
+	static void TutorialScene()
+	{
+		var mgr = new GameObject("Tutorial", typeof(BQTutorialMgr)).GetComponent<BQTutorialMgr>();
+		GameObject g = mgr.gameObject;
+		mgr.seqs = new BQTutorialSeq[]
+		{
+			Step<BQTutorialSeq>(g, "seq_0_welcome", "Welcome! Let's learn to play a hand."),
+			Step<BQTutseq_Delay>(g, "seq_1_delay", "Getting the table ready..."),
+			Step<BQTutorialSeq>(g, "seq_2_game", "Your table"),
+			Step<BQTutorialSeq>(g, "seq_3_complete", "Well done! The tutorial is complete."),
+		};
+		mgr.seqs[2].bPlayGame = true;
+		mgr.skippop = Child(g, "skippop");
+		Child<Text>(mgr.skippop, "Text").text = "Skip the tutorial?";
+		mgr.skippop.SetActive(false);
+		mgr.endtutpop = Child(g, "endtutpop");
+		Child<Text>(mgr.endtutpop, "Text").text = "You can play the tutorial again from the settings.";
+		mgr.endtutpop.SetActive(false);
+		mgr.blockimg = Child<Image>(g, "blockimg");
+		mgr.blockimg.enabled = false;
+	}
+
+	/// <summary>The tutorial's scripted table and the steps that stop its hand.</summary>
+	static void TutorialGameScene()
+	{
+		UITutorialScene scene = Scene<UITutorialScene>();
+		Child(scene.goViewRoot, "TutorialHudView", typeof(BQTutorialHudView)).SetActive(false);
+		var mode = Child<BQTutoMode_Classic>(scene.gameObject, "Table");
+		GameObject steps = Child(scene.gameObject, "Steps");
+		mode.seqs = new BQGameTutseq[]
+		{
+			Step<BQGameTutseq_Hightlight>(steps, "step_seat", "This is you. Everyone puts in the blind."),
+			Step<BQGameTutseq_Hightlight>(steps, "step_pot", "The blinds go to the pot in the middle."),
+			Step<BQGameTutseq_Hightlight>(steps, "step_bones", "You get three tiles, then a fourth."),
+			Step<BQGameTutseq_Input>(steps, "step_call", "Tap Call to match the bet."),
+			Step<BQGameTutseq_Input>(steps, "step_open", "Drag to open your last tile."),
+			Step<BQGameTutseq_Input>(steps, "step_bet", "You have a good hand: tap Bet."),
+			Step<BQGameTutseq_Input>(steps, "step_confirm", "Make two pairs and tap Confirm."),
+			Step<BQGameTutseq_Hightlight>(steps, "step_result", "The higher pairs win the pot!"),
+			Step<BQGameTutseq_Endseq>(steps, "step_end", "Back to the lobby"),
+		};
+		foreach (BQGameTutseq step in mode.seqs)
+			if (step is BQGameTutseq_Input input)
+			{
+				Button target = Child<Button>(step.gameObject, "Target");
+				target.onClick.AddListener(input.OnTargetClick);
+				target.enabled = false;
+				input.targetbtns = new[] { target };
+			}
 	}
 }

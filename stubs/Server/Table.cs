@@ -388,7 +388,7 @@ namespace Server
 			if (!t.Humans.Any()) CloseTable(t);
 		}
 
-		/// <summary>Removes the room (ROOM_REMOVE) and its bots (other connectionless users just leave it).</summary>
+		/// <summary>Removes the room (ROOM_REMOVE) and its bots (other connectionless users just leave it); a hand in progress is void.</summary>
 		void CloseTable(Table t)
 		{
 			if (t.Closed) return;
@@ -398,6 +398,12 @@ namespace Server
 			{
 				x.Account.Chip += x.Chip;
 				x.Chip = 0;
+			}
+			foreach (Seat x in t.Hand)   // a hand cut short is void: what each seat put in goes back to its account
+			{
+				x.Account.Chip += x.Pot;
+				x.Pot = 0;
+				if (!x.User.IsBot && x.User.Zone == GameZone) PushUserVars(x.User);
 			}
 			Session[] bots = t.Room.Users.Keys.Where(u => u.TableBot).ToArray();
 			if (Rooms.ContainsKey(t.Room.Id)) RemoveRoom(t.Room);
