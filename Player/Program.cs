@@ -1,7 +1,9 @@
 // The start: stands in for the engine's player. It loads scene 0, runs frames in real time at
 // Application.targetFrameRate and reads commands from standard input, one a line:
 //   tap Class.Method [args]   calls the public handler on the active object of that class
-//                             (Class[n] picks the n-th active one, counting from 0)
+//                             (Class[n] picks the n-th active one, counting from 0), or on the
+//                             asset of that ScriptableObject class that Resources loads by its
+//                             name; an array argument left out is the object's own list of it
 //   tap path/to/Button        taps the button, toggle or other clickable object at that path
 //   type Class.field text     types text into that InputField
 //   back                      presses the back key
@@ -126,7 +128,7 @@ public class Shell
 		string target = parts[0];
 		int dot = target.LastIndexOf('.');
 		if (target.Contains('/') || dot < 0) { TapPath(rest); return; }
-		Component c = Find(target.Substring(0, dot));
+		object c = FindTarget(target.Substring(0, dot));
 		string name = target.Substring(dot + 1);
 		string[] args = parts.Length > 1 ? parts[1].Split(' ', StringSplitOptions.RemoveEmptyEntries) : new string[0];
 		MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(x => x.Name == name)
@@ -137,10 +139,29 @@ public class Shell
 		for (int i = 0; i < ps.Length; i++)
 		{
 			string word = i == ps.Length - 1 ? string.Join(" ", args.Skip(i)) : i < args.Length ? args[i] : "";
-			values[i] = i >= args.Length && ps[i].HasDefaultValue ? ps[i].DefaultValue : Convert(word, ps[i].ParameterType);
+			values[i] = i >= args.Length && ps[i].HasDefaultValue ? ps[i].DefaultValue
+				: i >= args.Length && ps[i].ParameterType.IsArray ? OwnList(c, ps[i].ParameterType) : Convert(word, ps[i].ParameterType);
 		}
 		try { m.Invoke(c, values); }
 		catch (TargetInvocationException ex) { UnityEngine.Debug.LogException(ex.InnerException); }
+	}
+	/// <summary>The active component of that class, or the asset of that ScriptableObject class in Resources.</summary>
+	static object FindTarget(string spec)
+	{
+		System.Type asset = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(spec)).FirstOrDefault(t => t != null && t.IsSubclassOf(typeof(ScriptableObject)));
+		if (asset == null) return Find(spec);
+		return Resources.Load(spec, asset) ?? throw new Exception("no asset " + spec + " in Resources");
+	}
+	/// <summary>An array argument left out: the target's own list (or array) of that element type.</summary>
+	static Array OwnList(object target, System.Type array)
+	{
+		System.Type list = typeof(System.Collections.Generic.List<>).MakeGenericType(array.GetElementType());
+		FieldInfo f = target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(x => x.FieldType == list || x.FieldType == array);
+		if (f == null) throw new Exception(target.GetType().Name + " has no list of " + array.GetElementType().Name);
+		var items = (System.Collections.ICollection)f.GetValue(target);
+		Array values = Array.CreateInstance(array.GetElementType(), items.Count);
+		items.CopyTo(values, 0);
+		return values;
 	}
 	static object Convert(string word, System.Type t)
 	{

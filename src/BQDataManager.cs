@@ -80,6 +80,19 @@ public class BQDataManager : BQSingleton<BQDataManager>
 		DontDestroyOnLoad(this);
 	}
 
+	private float fEventSecond;
+
+	/// <summary>The time bonus counts down once a second between the server's answers and stops at -1, claimable.</summary>
+	void Update()
+	{
+		fEventSecond += Time.deltaTime;
+		if (fEventSecond < 1f)
+			return;
+		fEventSecond -= 1f;
+		if (eventInfo.time_bonus_resets_in >= 0)
+			eventInfo.time_bonus_resets_in--;
+	}
+
 	/// <summary>Loads the tables, sprite set, curve set and config from Resources, once.</summary>
 	public void LoadData()
 	{

@@ -3,8 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// One step of the tutorial at the scripted table (TutorialGame). BQTutoMode_Classic begins its
-/// steps in order between the moves of the hand; OnNext ends the step and the hand goes on. For
-/// the first delay seconds bDelaying is set and the step takes no tap.
+/// steps in order between the moves of the hand; OnNext lets the hand go on, and the step is ended
+/// when the next one begins. For the first delay seconds bDelaying is set and the step takes no tap.
 /// </summary>
 public class BQGameTutseq : MonoBehaviour
 {
@@ -39,8 +39,8 @@ public class BQGameTutseq : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ends the step and lets the table go on; ignored while the step is delaying. Also the handler
-	/// of a tap-to-go-on button on the step.
+	/// Lets the table go on; ignored while the step is delaying. Also the handler of a tap-to-go-on
+	/// button on the step.
 	/// </summary>
 	public void OnNext()
 	{

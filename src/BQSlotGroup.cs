@@ -270,7 +270,7 @@ public class BQSlotGroup : MonoBehaviour
                     iconname = icons[i].GetIconSprName();
 
                     int spridx = UnityEngine.Random.Range(0, blurediconnames.Count);
-                    icons[i].SetIconSpr(blurediconnames[spridx] , false);
+                    icons[i].SetIconSpr(blurediconnames[spridx] , true);
                     blurediconnames.RemoveAt(spridx);
 
                     blurediconnames.Add(iconname);

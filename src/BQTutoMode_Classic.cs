@@ -6,9 +6,11 @@ using System.Collections.Generic;
 /// The scripted table of the tutorial (TutorialGame). It plays one hand from the data below with
 /// no server: seats the users, takes the blinds, deals, plays the scripted bets, opens the hands
 /// and pays the pot to winnerSeat. At each gate the hand stops and begins the next steps of seqs
-/// until one of them waits; it goes on when that step calls OnNext. The gates, in order: the seated
-/// table, the blinds, the first three bones, before each of my bets, the last bone (mine is opened
-/// after it), the hand confirm, the result. Steps left after the hand run one after another.
+/// until one of them waits; it goes on when that step calls OnNext. A step that has moved on stays
+/// shown while the table plays on, and is ended when the next step takes its place. The gates, in
+/// order: the seated table, the blinds, the first three bones, before each of my bets, the last
+/// bone (mine is opened after it), the hand confirm, the result. Steps left after the hand run one
+/// after another.
 /// </summary>
 public class BQTutoMode_Classic : BQGameMode
 {
@@ -91,7 +93,8 @@ public class BQTutoMode_Classic : BQGameMode
 	}
 
 	/// <summary>
-	/// Called by the running step's OnNext: ends it and lets the hand go on.
+	/// Called by the running step's OnNext: lets the hand go on. A step that has already moved on is
+	/// not moved on again.
 	/// </summary>
 	public void OnNextSeq(BQGameTutseq seq)
 	{
@@ -99,16 +102,18 @@ public class BQTutoMode_Classic : BQGameMode
 			return;
 
 		bSeqRunning = false;
-		seq.EndSeq();
 	}
 
 	/// <summary>
-	/// A gate: begins the next steps until one of them does not end at once, then waits for it.
+	/// A gate: ends the step shown before and begins the next steps until one of them does not move
+	/// on at once, then waits for it.
 	/// </summary>
 	IEnumerator RunSeqCrtn()
 	{
 		while (curseqnum < seqs.Length)
 		{
+			if (curseq != null)
+				curseq.EndSeq();
 			curseq = seqs[curseqnum];
 			curseqnum++;
 

@@ -43,6 +43,8 @@ namespace Server
 			AddMailCommands();
 			AddFriendCommands();
 			AddTableCommands();
+			AddTournamentCommands();
+			AddTableExtraCommands();
 		}
 
 		// Each area of commands registers itself from its own file.
@@ -50,6 +52,8 @@ namespace Server
 		partial void AddMailCommands();
 		partial void AddFriendCommands();
 		partial void AddTableCommands();
+		partial void AddTournamentCommands();
+		partial void AddTableExtraCommands();
 
 		public void Start()
 		{

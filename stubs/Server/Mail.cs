@@ -57,7 +57,7 @@ namespace Server
 
 	public partial class GameServer
 	{
-		public long WelcomeChips = 50000, LevelUpChipsPerLevel = 5000;
+		public long WelcomeChips = 50000;
 		public int WelcomeTickets = 3;
 		public string SystemSenderName = "System";
 
@@ -259,8 +259,7 @@ namespace Server
 
 		string SendMail(Session s, ISFSObject p)
 		{
-			// `id` is an SFS user id, but a reply from the box sends the message's sender_id (an account id) there: the account id is tried second.
-			Account to = p.ContainsKey("id") ? AccountOfUser(p.GetInt("id")) ?? AccountWithId(p.GetInt("id")) : AccountWithId(p.GetLong("friend_id"));
+			Account to = p.ContainsKey("id") ? AccountOfUser(p.GetInt("id")) : AccountWithId(p.GetLong("friend_id"));
 			if (to == null) { SendError(s, "send_mail", "Error.UserNotFound"); return s.Name + ": receiver not found " + p.ToJson(); }
 			bool blocked = IsBlocked(to, s.Account);
 			MailItem m = blocked ? null : AddMessage(to, s.Account, p.GetUtfString("title"), p.GetUtfString("body"));
@@ -373,8 +372,8 @@ namespace Server
 				+ (levels > 0 ? " (level " + a.Level + ")" : "") + (next != null ? ", next mission " + next.Ind : ", chain done");
 		}
 
-		/// <summary>Adds experience; each level reached (exp_max = level*1000) puts a Mail.Title.LevelUp chip gift in the box and, if notice,
-		/// pushes notice_level_up {level}. Returns the levels gained; the caller pushes the user variables.</summary>
+		/// <summary>Adds experience; for each level reached (exp_max = level*1000) it pushes notice_level_up {level} if notice.
+		/// Returns the levels gained; the caller pushes the user variables.</summary>
 		public int AddExp(Account a, long exp, bool notice = true)
 		{
 			int levels = 0;
@@ -384,7 +383,6 @@ namespace Server
 				a.Exp -= a.ExpMax;
 				a.Level++;
 				levels++;
-				AddGift(a, null, "chip", LevelUpChipsPerLevel * a.Level, "Mail.Title.LevelUp", a.Level.ToString());
 				Session s = OnlineSessionOf(a);
 				if (!notice || s == null) continue;
 				var o = new SFSObject();

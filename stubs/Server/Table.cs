@@ -2,7 +2,7 @@
 // Settled here (the hand is in TableHand.cs):
 // - Rooms: group "games", IsGame, MaxUsers = max_player (5|7), 5 spectators; every variable is set and the bots (connectionless
 //   users on Friends.cs's BotAccount) are seated before anybody joins. A player takes the first free seat with a stack of
-//   min(buy_in, chips) from the account (user var chip = the bank); standing up or leaving returns the stack. No human left: room goes.
+//   min(buy_in, chips) from the account (user var chip = the bank); standing up or leaving returns the stack (not at a tournament's table: Tournament.cs). No human left: room goes.
 // - Room vars: room_type, max_player, boss_seat, current_turn_seat (-1 = none), round, league_id INT; mode, speed, game_status STRING;
 //   buy_in, blind_amount, current_bet_amount, winner_prize {value LONG}; betting_pots {"i": {pot_limit LONG, pot_players INT[] seats,
 //   dead_chip LONG}} (gathered chips only); seat_map {"seat": user id}; user_seats {"user id": seat}; spec_seats [user ids];
@@ -105,7 +105,7 @@ namespace Server
 			{
 				new SFSRoomVariable("room_type", RoomType), new SFSRoomVariable("mode", Mode), new SFSRoomVariable("speed", Speed),
 				new SFSRoomVariable("max_player", MaxPlayer), LongVar("buy_in", BuyIn), LongVar("blind_amount", Blind),
-				LongVar("current_bet_amount", CurrentBet), LongVar("winner_prize", 0), new SFSRoomVariable("round", 0), new SFSRoomVariable("league_id", 0),
+				LongVar("current_bet_amount", CurrentBet), LongVar("winner_prize", WinnerPrize), new SFSRoomVariable("round", Round), new SFSRoomVariable("league_id", LeagueId),
 				StatusVar(), TurnVar(), PotsVar(),
 			};
 			vars.AddRange(SeatMapVars());
@@ -141,11 +141,11 @@ namespace Server
 			o.PutInt("card_count", Cards);
 			o.PutInt("autofold_count", Timeouts);
 			o.PutBool("is_afk", Afk);
-			o.PutBool("is_bankrupted", false);
-			o.PutUtfString("crown_id", "");
+			o.PutBool("is_bankrupted", Bankrupt);
+			o.PutUtfString("crown_id", Crown);
 			o.PutUtfString("nick", Account.Nick);
-			o.PutInt("league_rank", 0);
-			o.PutLong("league_score", 0L);
+			o.PutInt("league_rank", LeagueRank);
+			o.PutLong("league_score", LeagueScore);
 			return new SFSRoomVariable("SEAT_" + Index, o);
 		}
 	}
@@ -347,7 +347,7 @@ namespace Server
 		/// <summary>Frees a seat: its stack goes back to the account; a seat in the hand folds (its chips stay in the pot).</summary>
 		void TableUnsit(Table t, Seat seat)
 		{
-			seat.Account.Chip += seat.Chip;
+			if (t.Mode != "tournament") seat.Account.Chip += seat.Chip;
 			seat.Chip = 0;
 			seat.Gone = true;
 			t.Seats[seat.Index] = null;
@@ -399,7 +399,7 @@ namespace Server
 				x.Account.Chip += x.Chip;
 				x.Chip = 0;
 			}
-			foreach (Seat x in t.Hand)   // a hand cut short is void: what each seat put in goes back to its account
+			foreach (Seat x in t.Hand.Where(h => t.Mode != "tournament" && t.Status != "OPEN_HANDS"))   // a hand cut short before its result is void: what each seat put in goes back to its account (a tournament's chips are not the accounts')
 			{
 				x.Account.Chip += x.Pot;
 				x.Pot = 0;

@@ -430,6 +430,7 @@ namespace Server
 				x.Playing = x.Folded = x.AllIn = x.Acted = x.Confirmed = false;
 				x.Cards = 0;
 			}
+			if (t.Mode == "tournament") { TournamentStandBy(t); return; }   // bankruptcies, refills and rounds instead (Tournament.cs)
 			foreach (Seat x in t.Taken.ToArray())
 			{
 				if (t.Closed) return;

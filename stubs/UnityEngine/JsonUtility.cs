@@ -40,7 +40,7 @@ namespace UnityEngine
 			var list = new List<FieldInfo>();
 			for (Type t = type; t != null && t != typeof(object) && t.Assembly != Engine.engine; t = t.BaseType)
 				list.InsertRange(0, t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(f => Engine.IsSerialized(f) && Engine.Serializable(f.FieldType)));
-			if (type.Assembly == Engine.engine && type.IsValueType) list.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public));
+			if (type.Assembly == Engine.engine && (type.IsValueType || type.IsDefined(typeof(SerializableAttribute), false))) list.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public));
 			return list;
 		}
 
