@@ -2,7 +2,8 @@
 // Settled here (the hand is in TableHand.cs):
 // - Rooms: group "games", IsGame, MaxUsers = max_player (5|7), 5 spectators; every variable is set and the bots (connectionless
 //   users on Friends.cs's BotAccount) are seated before anybody joins. A player takes the first free seat with a stack of
-//   min(buy_in, chips) from the account (user var chip = the bank); standing up or leaving returns the stack (not at a tournament's table: Tournament.cs). No human left: room goes.
+//   min(buy_in, chips) from the account (user var chip = the bank); standing up or leaving returns the stack. No human left: room goes.
+//   (A tournament's table, Tournament.cs, seats its players itself and gives no stack back.)
 // - Room vars: room_type, max_player, boss_seat, current_turn_seat (-1 = none), round, league_id INT; mode, speed, game_status STRING;
 //   buy_in, blind_amount, current_bet_amount, winner_prize {value LONG}; betting_pots {"i": {pot_limit LONG, pot_players INT[] seats,
 //   dead_chip LONG}} (gathered chips only); seat_map {"seat": user id}; user_seats {"user id": seat}; spec_seats [user ids];
