@@ -5,11 +5,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class BonusTests
 {
-	static string Text(string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
-
 	static void FacebookUserInLobby(TestGame game)
 	{
 		PlayerPrefs.SetInt("TutorialSkipped", 1);

@@ -4,24 +4,18 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ChatTests
 {
-	static string Text(string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
-
 	static BQNetMode_Classic Table { get { return BQGameMode.active as BQNetMode_Classic; } }
 
 	/// <summary>A guest in the lobby, its opening popups closed; the table's pauses run ten times faster, as the Player's clock does, and the bots keep quiet unless a test makes them talk.</summary>
 	static TestGame Lobby(TestGame game)
 	{
-		Server.GameServer s = game.Server;
-		s.StandByMs = 300; s.BlindMs = 150; s.DealMs = 150; s.DealPerPlayerMs = 30; s.LastDealMs = 150; s.GatherMs = 120; s.RoundEndMs = 70;
-		s.OpenHandsMs = 200; s.OpenPerHandMs = 120; s.OpenPerPotMs = 300; s.BotActMs = 80; s.HeartbeatMs = 300;
-		s.TurnNormalMs = s.TurnFastMs = 2000; s.TurnGraceMs = 100; s.ConfirmGraceMs = 150; s.BotLineMs = 600000;
-		PlayerPrefs.SetInt("TutorialSkipped", 1);
-		game.GuestInLobby().Run("wait 1.5");
-		while (game.WaitFor(() => UnityEngine.Object.FindObjectsOfType<UIBasePop>().Length > 0, 1.5f)) game.Run("back");   // the lobby's entry popups
-		return game;
+		Server.GameServer s = game.FastTables();
+		s.BotLineMs = 600000;
+		return game.GuestPastPopups();
 	}
 
 	/// <summary>The guest seated at a quick-play table; returns the server's table.</summary>

@@ -12,15 +12,10 @@ using Sfs2X.Requests;
 using Sfs2X.Util;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class FriendTests
 {
-	static string Text(string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
-
-	static string Text(string key, object arg) { return string.Format(Text(key), arg); }
-
-	static bool InLobby() { return UIMainLobbyView.active != null && UIMainLobbyView.active.isActiveAndEnabled; }
-
 	/// <summary>A Facebook user (with these Facebook friends, "id:name,...") in the lobby; its account on the server.</summary>
 	static Server.Account FacebookInLobby(TestGame game, string friends = null)
 	{

@@ -5,13 +5,10 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class MailTests
 {
-	static string Text(string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
-
-	static bool InLobby() { return UIMainLobbyView.active != null && UIMainLobbyView.active.isActiveAndEnabled; }
-
 	static TestGame FacebookInLobby(TestGame game, string fbId)
 	{
 		PlayerPrefs.SetInt("TutorialSkipped", 1);

@@ -4,13 +4,10 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ProfileTests
 {
-	static string Text(string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
-
-	static bool InLobby() { return UIMainLobbyView.active != null && UIMainLobbyView.active.isActiveAndEnabled; }
-
 	/// <summary>Logs in to an account of this device (or of this Facebook id) that has had its welcome bonus, today's bonus and today's news,
 	/// so that no entry popup opens over the profile; with a Facebook id the profile is opened (only Facebook users may edit nick and photo).</summary>
 	static Server.Account Returning(TestGame game, string fbId = null)

@@ -3,11 +3,10 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class ShopTests
 {
-	static string Text(string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
-
 	static TestGame Lobby(TestGame game)
 	{
 		PlayerPrefs.SetInt("TutorialSkipped", 1);

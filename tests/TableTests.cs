@@ -6,22 +6,16 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class TableTests
 {
-	static string Text(string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
-
 	/// <summary>A guest in the lobby; the server's table pauses run ten times faster, as the Player's clock does.</summary>
 	static TestGame Lobby(TestGame game)
 	{
-		Server.GameServer s = game.Server;
-		s.StandByMs = 300; s.BlindMs = 150; s.DealMs = 150; s.DealPerPlayerMs = 30; s.LastDealMs = 150; s.GatherMs = 120; s.RoundEndMs = 70;
-		s.OpenHandsMs = 200; s.OpenPerHandMs = 120; s.OpenPerPotMs = 300; s.BotActMs = 80; s.HeartbeatMs = 300;
-		s.TurnNormalMs = s.TurnFastMs = 2000; s.TurnGraceMs = 100; s.ConfirmGraceMs = 150; s.TableBotsMin = s.TableBotsMax = 2;
-		PlayerPrefs.SetInt("TutorialSkipped", 1);
-		game.GuestInLobby().Run("wait 1.5");
-		while (game.WaitFor(() => UnityEngine.Object.FindObjectsOfType<UIBasePop>().Length > 0, 1.5f)) game.Run("back");   // the lobby's entry popups
-		return game;
+		Server.GameServer s = game.FastTables();
+		s.TableBotsMin = s.TableBotsMax = 2;
+		return game.GuestPastPopups();
 	}
 
 	static BQNetMode_Classic Table { get { return BQGameMode.active as BQNetMode_Classic; } }

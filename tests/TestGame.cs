@@ -65,12 +65,40 @@ public sealed class TestGame : IDisposable
 
 	public bool Shows(string text) { return Screen.Contains(text); }
 
+	/// <summary>A text of the language in use, filled in where it has places.</summary>
+	public static string Text(string key, params object[] args)
+	{
+		string text = SmartLocalization.LanguageManager.Instance.GetTextValue(key);
+		return args.Length == 0 ? text : string.Format(text, args);
+	}
+
+	public static bool InLobby() { return UIMainLobbyView.active != null && UIMainLobbyView.active.isActiveAndEnabled; }
+
 	/// <summary>Signs up and logs in as a new guest and waits for the lobby.</summary>
 	public TestGame GuestInLobby()
 	{
 		Start("wait 1", "tap UILoginView.OnGuestLoginBtn");
-		if (!WaitFor(() => UIMainLobbyView.active != null && UIMainLobbyView.active.isActiveAndEnabled))
+		if (!WaitFor(InLobby))
 			throw new Exception("no lobby:\n" + Screen + Output);
+		return this;
+	}
+
+	/// <summary>The server's table pauses run ten times faster, as the Player's clock does.</summary>
+	public Server.GameServer FastTables()
+	{
+		Server.GameServer s = Server;
+		s.StandByMs = 300; s.BlindMs = 150; s.DealMs = 150; s.DealPerPlayerMs = 30; s.LastDealMs = 150; s.GatherMs = 120; s.RoundEndMs = 70;
+		s.OpenHandsMs = 200; s.OpenPerHandMs = 120; s.OpenPerPotMs = 300; s.BotActMs = 80; s.HeartbeatMs = 300;
+		s.TurnNormalMs = s.TurnFastMs = 2000; s.TurnGraceMs = 100; s.ConfirmGraceMs = 150;
+		return s;
+	}
+
+	/// <summary>A new guest in the lobby with no tutorial, its entry popups closed with the back key.</summary>
+	public TestGame GuestPastPopups()
+	{
+		PlayerPrefs.SetInt("TutorialSkipped", 1);
+		GuestInLobby().Run("wait 1.5");
+		while (WaitFor(() => UnityEngine.Object.FindObjectsOfType<UIBasePop>().Length > 0, 1.5f)) Run("back");
 		return this;
 	}
 

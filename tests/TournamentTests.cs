@@ -5,18 +5,14 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestGame;
 
 public class TournamentTests
 {
-	static string Text(string key) { return SmartLocalization.LanguageManager.Instance.GetTextValue(key); }
-
 	/// <summary>A guest in the lobby; the server's table and tournament pauses run ten times faster, as the Player's clock does.</summary>
 	static TestGame Lobby(TestGame game)
 	{
-		Server.GameServer s = game.Server;
-		s.StandByMs = 300; s.BlindMs = 150; s.DealMs = 150; s.DealPerPlayerMs = 30; s.LastDealMs = 150; s.GatherMs = 120; s.RoundEndMs = 70;
-		s.OpenHandsMs = 200; s.OpenPerHandMs = 120; s.OpenPerPotMs = 300; s.BotActMs = 80; s.HeartbeatMs = 300;
-		s.TurnNormalMs = s.TurnFastMs = 2000; s.TurnGraceMs = 100; s.ConfirmGraceMs = 150;
+		Server.GameServer s = game.FastTables();
 		s.TnmtQueueBotMs = 300; s.TnmtReadyWaitMs = 1000; s.TnmtCountdownMs = 300; s.TnmtRefillMs = 1000;
 		PlayerPrefs.SetInt("TutorialSkipped", 1);
 		PlayerPrefs.SetInt("daily_bonus_index", 1);   // a new guest's first day: after the welcome bonus, no more popups over the tournament's

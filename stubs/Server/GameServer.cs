@@ -61,12 +61,13 @@ namespace Server
 			listener.Start();
 			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			new Thread(Accept) { IsBackground = true }.Start();
-			StartPaymentPages(); // Lobby.cs: the third-party payment pages (sets XimpayUrl)
+			StartHttp();
 		}
 
 		public void Stop()
 		{
 			listener?.Stop();
+			httpListener?.Stop();
 			lock (Sync) foreach (Session s in Sessions.ToArray()) s.Close();
 		}
 

@@ -4,11 +4,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using System.Threading;
 using Sfs2X.Entities.Data;
 using Sfs2X.Util;
 
@@ -40,7 +38,6 @@ namespace Server
 		readonly JsonArray wheelLevels = LobbyTable("Xl_wheel_level"), wheelWins = LobbyTable("Xl_wheel_win"), dailyBonus = LobbyTable("Xl_Daily_Bonus");
 		readonly Random lobbyRandom = new Random();
 		readonly Dictionary<string, string> payTokens = new Dictionary<string, string>(); // third-party payment token -> account name ("" if unknown)
-		TcpListener payListener;
 
 		partial void AddLobbyCommands()
 		{
@@ -329,41 +326,6 @@ namespace Server
 		}
 
 		// ---- the third-party payment pages (HTTP on loopback; nothing is ever paid there) ----
-
-		/// <summary>Starts the payment pages' listener on a free port and points XimpayUrl (sent in the welcome push) at it.</summary>
-		void StartPaymentPages()
-		{
-			payListener = new TcpListener(IPAddress.Loopback, 0);
-			payListener.Start();
-			XimpayUrl = "http://" + Host + ":" + ((IPEndPoint)payListener.LocalEndpoint).Port + "/ximpay/";
-			new Thread(() =>
-			{
-				try { while (true) { TcpClient c = payListener.AcceptTcpClient(); new Thread(() => ServePaymentPage(c)) { IsBackground = true }.Start(); } }
-				catch (Exception) { }
-			}) { IsBackground = true }.Start();
-		}
-
-		void ServePaymentPage(TcpClient c)
-		{
-			using (c)
-				try
-				{
-					NetworkStream st = c.GetStream();
-					var rd = new StreamReader(st, Encoding.ASCII);
-					string[] req = (rd.ReadLine() ?? "").Split(' ');
-					while (!string.IsNullOrEmpty(rd.ReadLine())) { }
-					string target = req.Length > 1 ? req[1] : "/", path = target.Split('?')[0], query = target.Contains('?') ? target.Substring(target.IndexOf('?') + 1) : "";
-					string prms = query.Split('&').Where(x => x.StartsWith("params=")).Select(x => WebUtility.UrlDecode(x.Substring(7))).FirstOrDefault() ?? "";
-					int status;
-					string type, body;
-					lock (Sync) status = PaymentPage(path, prms, out type, out body);
-					byte[] b = Encoding.UTF8.GetBytes(body);
-					st.Write(Encoding.ASCII.GetBytes("HTTP/1.1 " + status + (status == 200 ? " OK" : status == 400 ? " Bad Request" : " Not Found") + "\r\nContent-Type: " + type
-						+ "; charset=utf-8\r\nContent-Length: " + b.Length + "\r\nConnection: close\r\n\r\n"));
-					st.Write(b);
-				}
-				catch (Exception) { }
-		}
 
 		/// <summary>getToken4Payment.php?params=-||tfb||-||-||-||-||-||device||-||- answers a token (the whole body);
 		/// payments.html?params=-||tfb||-||-||-||-||-||device||platform||-||token&amp;svcCd=..&amp;via=.. answers the payment page.</summary>

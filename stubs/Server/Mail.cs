@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
-using System.Threading;
 using Sfs2X.Entities.Data;
 
 namespace Server
@@ -70,9 +68,6 @@ namespace Server
 
 		readonly List<MissionRow> missionRows = LoadMissions();
 		long nextDepoId, nextQuestUuid;
-		TcpListener photoListener;
-		/// <summary>The port of the profile-photo HTTP listener (0 until the first upload starts it).</summary>
-		public int PhotoPort { get; private set; }
 
 		partial void AddMailCommands()
 		{
@@ -517,55 +512,12 @@ namespace Server
 			return s.Name + ": " + jpeg.Length + " bytes, " + ChangePhotoCost + " diamonds -> " + a.PhotoUrl + ", finish_profile_photo";
 		}
 
-		/// <summary>The URL of an account's uploaded picture; starts the photo HTTP listener on a free port of 127.0.0.1 on first use.</summary>
-		string PhotoUrlOf(Account a, int version)
-		{
-			if (photoListener == null)
-			{
-				photoListener = new TcpListener(IPAddress.Loopback, 0);
-				photoListener.Start();
-				PhotoPort = ((IPEndPoint)photoListener.LocalEndpoint).Port;
-				new Thread(ServePhotos) { IsBackground = true }.Start();
-				Log("profile photos served on http://" + Host + ":" + PhotoPort + "/photo/<account id>.jpg");
-			}
-			return "http://" + Host + ":" + PhotoPort + "/photo/" + a.Id + ".jpg?v=" + version;
-		}
+		/// <summary>The URL of an account's uploaded picture, served by this server's pages (Http.cs).</summary>
+		string PhotoUrlOf(Account a, int version) => HttpRoot + "/photo/" + a.Id + ".jpg?v=" + version;
 
-		void ServePhotos()
-		{
-			try
-			{
-				while (true)
-				{
-					TcpClient c = photoListener.AcceptTcpClient();
-					new Thread(() => ServePhoto(c)) { IsBackground = true }.Start();
-				}
-			}
-			catch (Exception) { }
-		}
-
-		/// <summary>Answers GET /photo/{account id}.jpg with the account's JPEG, anything else with 404.</summary>
-		void ServePhoto(TcpClient c)
-		{
-			using (c)
-				try
-				{
-					NetworkStream ns = c.GetStream();
-					var rd = new StreamReader(ns, Encoding.ASCII);
-					string[] req = (rd.ReadLine() ?? "").Split(' ');
-					while (!string.IsNullOrEmpty(rd.ReadLine())) { }
-					string path = req.Length > 1 ? req[1].Split('?')[0] : "";
-					byte[] body = null;
-					if (path.StartsWith("/photo/") && path.EndsWith(".jpg") && long.TryParse(path[7..^4], out long id))
-						lock (Sync) body = AccountWithId(id)?.PhotoJpeg;
-					string head = body != null ? "HTTP/1.1 200 OK\r\nContent-Type: image/jpeg\r\n" : "HTTP/1.1 404 Not Found\r\nContent-Type: text/plain\r\n";
-					body ??= Encoding.ASCII.GetBytes("not found");
-					ns.Write(Encoding.ASCII.GetBytes(head + "Content-Length: " + body.Length + "\r\nConnection: close\r\n\r\n"));
-					if (req[0] != "HEAD") ns.Write(body);
-					Log("photo HTTP " + string.Join(" ", req.Take(2)) + " -> " + (head.Contains("200") ? body.Length + " bytes" : "404"));
-				}
-				catch (Exception) { }
-		}
+		/// <summary>/photo/{account id}.jpg: the account's JPEG, or null.</summary>
+		byte[] PhotoPage(string path) =>
+			path.StartsWith("/photo/") && path.EndsWith(".jpg") && long.TryParse(path[7..^4], out long id) ? AccountWithId(id)?.PhotoJpeg : null;
 
 		// ---- account ----
 
