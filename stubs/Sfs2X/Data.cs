@@ -78,7 +78,6 @@ namespace Sfs2X.Entities.Data
 
 		public static SFSObject NewInstance() => new SFSObject();
 		/// <summary>Reads plain JSON (types inferred: whole numbers int, or long when too big).</summary>
-		public static SFSObject NewFromJsonData(string json) => (SFSObject)Wire.FromPlain(JsonNode.Parse(json));
 
 		object Get(string key) => data.TryGetValue(key, out object v) ? v : null;
 		public bool ContainsKey(string key) => data.ContainsKey(key);

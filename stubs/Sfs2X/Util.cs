@@ -16,10 +16,6 @@ namespace Sfs2X.Util
 		public int Port { get; set; } = 9933;
 		public string Zone { get; set; } = "";
 		public bool Debug { get; set; }
-		public bool UseBlueBox { get; set; }
-		public int HttpPort { get; set; } = 8080;
-		public string UdpHost { get; set; }
-		public int UdpPort { get; set; }
 	}
 
 	public class ClientDisconnectionReason

@@ -159,7 +159,6 @@ namespace UnityEngine
 			r.Start(() => r.asset = Load(path, type));
 			return r;
 		}
-		public static void UnloadUnusedAssets() { }
 	}
 
 	public sealed class ResourceRequest : AsyncOperation

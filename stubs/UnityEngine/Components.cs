@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
-		public int sortingOrder { get; set; }
 	}
 
 	/// <summary>The tint the UI's renderer would draw a graphic with.</summary>
@@ -22,14 +21,12 @@ namespace UnityEngine
 		public void SetAlpha(float alpha) { tint.a = alpha; }
 		public float GetAlpha() { return tint.a; }
 		public void SetColor(Color color) { tint = color; }
-		public Color GetColor() { return tint; }
 	}
 
 	public sealed class CanvasGroup : Behaviour
 	{
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool blocksRaycasts { get; set; } = true;
 		public bool ignoreParentGroups { get; set; }
 	}
 
@@ -54,8 +51,6 @@ namespace UnityEngine
 		public void ResetTrigger(string name) { triggers.Remove(name); }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public void Play(string stateName) { state = stateName; }
 		public void Play(string stateName, int layer) { state = stateName; }
 		public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
@@ -66,7 +61,6 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		bool playing;
 		float endsAt;
 		/// <summary>A clip plays for its length, a looping one until it is stopped.</summary>

@@ -14,8 +14,6 @@ namespace UnityEngine.SceneManagement
 		public string name { get { return data?.name; } }
 		public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
 		public bool isLoaded { get { return data != null && data.isLoaded; } }
-		public bool IsValid() { return data != null; }
-		public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
 	}
 
 	public static class SceneManager

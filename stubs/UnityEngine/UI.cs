@@ -39,7 +39,6 @@ namespace UnityEngine.EventSystems
 	{
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public GameObject pointerPress { get; set; }
 	}
 	public interface IEventSystemHandler { }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
@@ -54,7 +53,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
 		public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
 		/// <summary>Fades the renderer's tint at once: nothing is drawn to fade over time.</summary>
@@ -178,7 +176,6 @@ namespace UnityEngine.UI
 		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 		public bool isFocused { get; private set; }
 		public void ActivateInputField() { isFocused = true; }
-		public void DeactivateInputField() { isFocused = false; }
 		string IShown.Shown() { return "<input: " + value + ">"; }
 	}
 
@@ -195,7 +192,6 @@ namespace UnityEngine.UI
 			get { return v; }
 			set { float n = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue); if (n == v) return; v = n; onValueChanged.Invoke(n); }
 		}
-		public float normalizedValue { get { return maxValue == minValue ? 0 : (v - minValue) / (maxValue - minValue); } set { this.value = minValue + (maxValue - minValue) * value; } }
 		string IShown.Shown() { return "<slider " + v + ">"; }
 	}
 
@@ -213,7 +209,6 @@ namespace UnityEngine.UI
 			set { int n = Mathf.Clamp(value, 0, Math.Max(0, options.Count - 1)); if (n == v) return; v = n; if (captionText != null && n < options.Count) captionText.text = options[n].text; onValueChanged.Invoke(n); }
 		}
 		public void AddOptions(List<string> list) { options.AddRange(list.Select(s => new OptionData(s))); }
-		public void ClearOptions() { options.Clear(); v = 0; }
 		internal override void OnCreated()
 		{
 			var caption = new GameObject("Label");
@@ -232,7 +227,6 @@ namespace UnityEngine.UI
 		public Vector2 normalizedPosition { get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); } set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; } }
 		public Vector2 velocity { get; set; }
 		public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-		public void StopMovement() { velocity = Vector2.zero; }
 		internal override void OnCreated()
 		{
 			var c = new GameObject("Content");
