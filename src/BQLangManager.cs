@@ -21,26 +21,22 @@ public class BQLangManager : BQSingleton<BQLangManager>
 	public string GetMissionName(int ind)
 	{
 		Xl_mission_lang.Data data = xlMissionLang.GetData(ind);
-		if (data == null)
-			return string.Empty;
-		switch (BQOption.strLanguage)
-		{
-		case "ko": return data.mission_name_ko;
-		case "id": return data.mission_name_id;
-		default: return data.mission_name_en;
-		}
+		return data == null ? string.Empty : ByLanguage(data.mission_name_en, data.mission_name_id, data.mission_name_ko);
 	}
 
 	public string GetMissionDescription(int ind)
 	{
 		Xl_mission_lang.Data data = xlMissionLang.GetData(ind);
-		if (data == null)
-			return string.Empty;
+		return data == null ? string.Empty : ByLanguage(data.mission_dec_en, data.mission_dec_id, data.mission_dec_ko);
+	}
+
+	static string ByLanguage(string strEn, string strId, string strKo)
+	{
 		switch (BQOption.strLanguage)
 		{
-		case "ko": return data.mission_dec_ko;
-		case "id": return data.mission_dec_id;
-		default: return data.mission_dec_en;
+		case "ko": return strKo;
+		case "id": return strId;
+		default: return strEn;
 		}
 	}
 }

@@ -38,30 +38,29 @@ public class BQResultPot : MonoBehaviour
 
 	IEnumerator LocalMoveCrtn( Vector3 to )
 	{
-		Vector3 from = transform.localPosition;
-		float elapse = 0f;
-		while( elapse < settleDur )
-		{
-			transform.localPosition = Vector3.Lerp( from, to, elapse / settleDur );
-			elapse += Time.deltaTime;
-			yield return null;
-		}
-		transform.localPosition = to;
+		yield return Slide( to, settleDur, false );
 	}
 
 	IEnumerator MoveCrtn( BQGamePlayer p, Vector3 to )
 	{
-		Vector3 from = transform.position;
-		float elapse = 0f;
-		while( elapse < flyDur )
-		{
-			transform.position = Vector3.Lerp( from, to, elapse / flyDur );
-			elapse += Time.deltaTime;
-			yield return null;
-		}
-		transform.position = to;
+		yield return Slide( to, flyDur, true );
 
 		p.TakePrize( gold );
 		gameObject.SetActive( false );
+	}
+
+	/// <summary>Moves in a straight line to the position (world or local) over dur seconds.</summary>
+	IEnumerator Slide( Vector3 to, float dur, bool bWorld )
+	{
+		Vector3 from = bWorld ? transform.position : transform.localPosition;
+		float elapse = 0f;
+		while( elapse < dur )
+		{
+			Vector3 pos = Vector3.Lerp( from, to, elapse / dur );
+			if( bWorld ) transform.position = pos; else transform.localPosition = pos;
+			elapse += Time.deltaTime;
+			yield return null;
+		}
+		if( bWorld ) transform.position = to; else transform.localPosition = to;
 	}
 }

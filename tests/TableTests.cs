@@ -52,6 +52,15 @@ public class TableTests
 		lock (game.Server.Sync) game.Server.Commands["betting"](t.Seats[seat].User, p);
 	}
 
+	/// <summary>The user seated by quick play at a table whose bots wait for the test to play their turns.</summary>
+	static Server.Table SeatedWithWaitingBots(TestGame game)
+	{
+		Lobby(game).Server.BotActMs = 100000;
+		game.Run("tap UIMainLobbyView.OnPlayNowBtn");
+		Assert.True(Seated(game), game.Screen);
+		return ServerTable(game);
+	}
+
 	static Server.Seat Me(TestGame game, Server.Table t) { lock (game.Server.Sync) return t.Taken.First(x => x.Account == game.Account); }
 
 	/// <summary>The table the user is at, on the server.</summary>
@@ -208,10 +217,7 @@ public class TableTests
 	{
 		using (var game = new TestGame())
 		{
-			Lobby(game).Server.BotActMs = 100000;
-			game.Run("tap UIMainLobbyView.OnPlayNowBtn");
-			Assert.True(Seated(game), game.Screen);
-			Server.Table t = ServerTable(game);
+			Server.Table t = SeatedWithWaitingBots(game);
 			Server.Seat me = Me(game, t);
 			BotBets(game, t, 4, "CHECK", 0);
 			Turn(game).Run("tap OwnerSeat/callBtn/btn", "tap OwnerSeat/raiseBtn/btn");   // options CHECK, BET, FOLD
@@ -320,10 +326,7 @@ public class TableTests
 	{
 		using (var game = new TestGame())
 		{
-			Lobby(game).Server.BotActMs = 100000;
-			game.Run("tap UIMainLobbyView.OnPlayNowBtn");
-			Assert.True(Seated(game), game.Screen);
-			Server.Table t = ServerTable(game);
+			Server.Table t = SeatedWithWaitingBots(game);
 			lock (game.Server.Sync) t.Seats[4].Chip = 50000;
 			BotBets(game, t, 4, "BET", 10000);
 			Turn(game);
@@ -340,10 +343,7 @@ public class TableTests
 	{
 		using (var game = new TestGame())
 		{
-			Lobby(game).Server.BotActMs = 100000;
-			game.Run("tap UIMainLobbyView.OnPlayNowBtn");
-			Assert.True(Seated(game), game.Screen);
-			Server.Table t = ServerTable(game);
+			Server.Table t = SeatedWithWaitingBots(game);
 			Server.Seat me = Me(game, t);
 			BotBets(game, t, 4, "BET", 400);
 			Turn(game);

@@ -110,10 +110,10 @@ namespace UnityEngine
 		public static string PathOf(GameObject g) { return g.transform.parent == null ? g.name : PathOf(g.transform.parent.gameObject) + "/" + g.name; }
 
 		// ---- life cycle ----
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		public static MethodInfo FindMethod(Type type, string name, int argCount = 0)
 		{
-			string key = type.FullName + "." + name + "/" + argCount;
+			var key = (type, name, argCount);
 			if (methods.TryGetValue(key, out MethodInfo found)) return found;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
