@@ -12,17 +12,14 @@ public class BonusTests
 	static void FacebookUserInLobby(TestGame game)
 	{
 		PlayerPrefs.SetInt("TutorialSkipped", 1);
-		Environment.SetEnvironmentVariable("FB_USER_ID", "777001");
-		game.Start("wait 1", "tap UILoginView.OnFacebookLoginBtn");
-		Assert.True(game.WaitFor(() => UIMainLobbyView.active != null && UIMainLobbyView.active.isActiveAndEnabled), game.Screen);
+		game.FacebookInLobby();
 	}
 
-	/// <summary>A new guest in the lobby, once the welcome bonus popup that opens the entry chain shows
+	/// <summary>A new Facebook user in the lobby, once the welcome bonus popup that opens the entry chain shows
 	/// and the lobby's event_info (today's daily-bonus index) is in.</summary>
-	static void GuestAtWelcome(TestGame game)
+	static void UserAtWelcome(TestGame game)
 	{
-		PlayerPrefs.SetInt("TutorialSkipped", 1);
-		game.GuestInLobby();
+		FacebookUserInLobby(game);
 		Assert.True(game.WaitFor(() => UIWelcomeBonusPop.active.isActiveAndEnabled), game.Screen);
 		Assert.True(game.WaitFor(() => BQSingleton<BQDataManager>.Instance.eventInfo.last_weekly_bonus_idx == 1), "no event_info");
 	}
@@ -61,8 +58,7 @@ public class BonusTests
 	{
 		using (var game = new TestGame())
 		{
-			PlayerPrefs.SetInt("TutorialSkipped", 1);
-			game.GuestInLobby();
+			FacebookUserInLobby(game);
 			Server.Account a = game.Account;
 			lock (game.Server.Sync) { a.WheelLevel = 2; a.WheelLevelSpins = 9; }
 			long chips = a.Chip;
@@ -101,7 +97,7 @@ public class BonusTests
 	{
 		using (var game = new TestGame())
 		{
-			GuestAtWelcome(game);
+			UserAtWelcome(game);
 			game.Run("tap UIMainLobbyView.OnEventBtn", "tap UIEventBox.OnDailyBonusBtn", "wait 1");
 			Xl_Daily_Bonus days = BQSingleton<BQDataManager>.Instance.xlDailyBonus;
 			Assert.Contains("DailyBonusPop/Day1/txtReward: \"Chips\\n<b>" + BQUtil.ConvertGoldstring(days.GetData(1).count, true) + "</b>\"", game.Screen);
@@ -119,11 +115,12 @@ public class BonusTests
 	{
 		using (var game = new TestGame())
 		{
-			GuestAtWelcome(game);
+			UserAtWelcome(game);
 			game.Run("tap UIWelcomeBonusPop.OnOkBtn");
 			Assert.True(game.WaitFor(() => UIDailyBonusPop.active.isActiveAndEnabled), game.Screen);
 			game.Run("tap UIDailyBonusPop.OnOkBtn");
 			Assert.True(game.WaitFor(() => game.Shows("[device] WebView: (web view) " + game.Server.EventNewsUrl)), game.Screen);
+			Assert.Contains("Event news", new System.Net.Http.HttpClient().GetStringAsync(game.Server.EventNewsUrl).Result);
 			game.Run("tap EventNewsPop/tglDontShowToday", "tap UIEventNewsPop.OnCloseBtn", "wait 1");
 			Assert.DoesNotContain("WebView", game.Screen);
 
@@ -145,7 +142,7 @@ public class BonusTests
 	{
 		using (var game = new TestGame())
 		{
-			GuestAtWelcome(game);
+			UserAtWelcome(game);
 			// Nothing in the game opens the slot machine: it opens with its own ActivePop.
 			UIBaseScene.active.goScalePopupRoot.GetComponentInChildren<UIMinigameSlotPop>(true).ActivePop();
 			game.Run("wait 1");
@@ -171,8 +168,7 @@ public class BonusTests
 	{
 		using (var game = new TestGame())
 		{
-			PlayerPrefs.SetInt("TutorialSkipped", 1);
-			game.GuestInLobby();
+			FacebookUserInLobby(game);
 			Server.Account a = game.Account;
 			lock (game.Server.Sync) a.WheelLevel = 5;
 			OpenWheel(game, "10/10");
@@ -194,8 +190,7 @@ public class BonusTests
 	{
 		using (var game = new TestGame())
 		{
-			PlayerPrefs.SetInt("TutorialSkipped", 1);
-			game.GuestInLobby();
+			FacebookUserInLobby(game);
 			Server.Account a = game.Account;
 			long chips = a.Chip;
 			OpenWheel(game, "10/10");

@@ -12,10 +12,7 @@ public class MailTests
 	static TestGame FacebookInLobby(TestGame game, string fbId)
 	{
 		PlayerPrefs.SetInt("TutorialSkipped", 1);
-		Environment.SetEnvironmentVariable("FB_USER_ID", fbId);
-		game.Start("wait 1", "tap UILoginView.OnFacebookLoginBtn");
-		Assert.True(game.WaitFor(InLobby), game.Screen + game.Output);
-		game.Run("wait 3");   // the entry popups open first
+		game.FacebookInLobby(fbId).Run("wait 3");   // the entry popups open first
 		return game;
 	}
 
@@ -166,8 +163,10 @@ public class MailTests
 			game.Run("tap UIAlarmPop.OnGoBtn");
 			Assert.True(game.WaitFor(() => game.Shows("MissionPlayList/goMissionList/MissionListItem(Clone)/btnClaim/Text: \"Claim\"")), game.Screen);
 			Assert.Contains("Tabs/tglPlay: (on)", game.Screen);
+			Assert.True(game.WaitFor(() => BQSingleton<BQDataManager>.Instance.alertInfo.alert_quest));   // the lobby's badge, until the claim
 			game.Run("tap UIMissionListItem.OnClaimBtn");
 			Assert.True(game.WaitFor(() => game.Shows("MissionListItem(Clone)/txtProgress: \"0/20\"")), game.Screen);
+			Assert.True(game.WaitFor(() => !BQSingleton<BQDataManager>.Instance.alertInfo.alert_quest));
 			Assert.True(game.WaitFor(() => game.Shows("ChipInfo/txtAmount: \"" + (chips + 10000).ToString("#,##0") + "\"")), game.Screen);
 
 			lock (game.Server.Sync) game.Server.CountMission(a, "spin_wheel", 1);
@@ -200,7 +199,6 @@ public class MailTests
 		using (var game = new TestGame())
 		{
 			PlayerPrefs.SetInt("TutorialSkipped", 1);
-			game.Server.JudgementDay = false;
 			game.GuestInLobby();
 			game.Run("wait 3", "tap UIMainLobbyView.OnMissionBtn");
 			Assert.True(game.WaitFor(() => UIFacebookAlertPop.active.isActiveAndEnabled), game.Screen + game.Output);

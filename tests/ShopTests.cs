@@ -7,10 +7,11 @@ using static TestGame;
 
 public class ShopTests
 {
-	static TestGame Lobby(TestGame game)
+	/// <summary>A new Facebook user (or a guest) in the lobby, once the shop list is in.</summary>
+	static TestGame Lobby(TestGame game, bool guest = false)
 	{
 		PlayerPrefs.SetInt("TutorialSkipped", 1);
-		game.GuestInLobby();
+		if (guest) game.GuestInLobby(); else game.FacebookInLobby();
 		if (!game.WaitFor(() => BQSingleton<BQDataManager>.Instance.cashShopList.Count > 0, 5)) throw new Exception("no shop list:\n" + game.Output);
 		return game;
 	}
@@ -101,11 +102,12 @@ public class ShopTests
 	{
 		using (var game = new TestGame())
 		{
-			// An account of this device that is down to 1,000 chips, has had today's bonus and news.
+			// The Facebook user's account, down to 1,000 chips, has had today's bonus and news.
 			lock (game.Server.Sync)
 			{
-				Server.Account a = game.Server.NewAccount("guest", null, null);
-				a.DeviceId = Environment.GetEnvironmentVariable("GAME_DEVICE_ID").ToUpperInvariant();
+				Server.Account a = game.Server.NewAccount("facebook", "777001", null);
+				a.FbId = "777001";
+				a.LoginCount = 1;   // not its first log-in: no invitation popup
 				a.Chip = 1000;
 				a.WelcomeBonus = false;
 				a.DailyBonusDay = DateTime.Now.Date;
@@ -162,8 +164,7 @@ public class ShopTests
 	{
 		using (var game = new TestGame())
 		{
-			game.Server.JudgementDay = false;
-			Lobby(game).Run("tap UIMainLobbyView.OnShopBtn", "wait 1", "tap UIShopChipListItem[0].OnPurchaseBtn");
+			Lobby(game, true).Run("tap UIMainLobbyView.OnShopBtn", "wait 1", "tap UIShopChipListItem[0].OnPurchaseBtn");
 			Assert.Contains("FacebookAlertPop/Text", game.Screen);
 			game.Run("tap UIFacebookAlertPop.OnCloseBtn", "wait 1");
 			Assert.DoesNotContain("FacebookAlertPop/Text", game.Screen);

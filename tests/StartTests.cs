@@ -104,7 +104,7 @@ public class StartTests
 		using (var game = new TestGame())
 		{
 			PlayerPrefs.SetInt("TutorialSkipped", 1);
-			game.GuestInLobby();
+			game.FacebookInLobby();
 			Assert.True(game.WaitFor(() => UIWelcomeBonusPop.active != null && UIWelcomeBonusPop.active.isActiveAndEnabled), game.Screen);
 			game.Run("tap UIWelcomeBonusPop.OnOkBtn");
 			Assert.True(game.WaitFor(() => UIDailyBonusPop.active.isActiveAndEnabled), game.Screen);

@@ -128,19 +128,25 @@ public class TableTests
 	}
 
 	[Fact]
-	public void RoomListWatchesARoomTheChipsDontFit()
+	public void RoomListWatchesARoomTheChipsDontFitAndRefusesItsSeats()
 	{
 		using (var game = new TestGame())
 		{
 			Lobby(game);
-			Server.Table rich = MakeTable(game, 102020, "fast", 5);
-			game.Run("wait 1", "tap UIMainLobbyView.OnRoomListBtn", "wait 1", "tap UIRoomListItem.OnBtn");
-			Assert.Contains(Text("RoomListItem.Popup.TooLittleChips"), game.Screen);
+			Server.Session me;
+			lock (game.Server.Sync) { game.Account.Chip = 210000; game.Server.PushUserVars(me = game.Server.Sessions.First(x => x.Account == game.Account)); }
+			Server.Table small = MakeTable(game, 101010, "fast", 5);
+			game.Run("wait 1", "tap UIMainLobbyView.OnRoomListBtn", "wait 1", "tap RoomListPop/Classes/tglRookie", "wait 1", "tap UIRoomListItem.OnBtn");
+			Assert.Contains(Text("RoomListItem.Popup.TooMuchChips"), game.Screen);
 			game.Run("tap UITwoBtnMessagePop.OnOkBtn");
-			Assert.True(game.WaitFor(() => Table != null && rich.Taken.Where(x => x.Bot).All(bot => ShowsSeat(game, bot))), game.Screen);
+			Assert.True(game.WaitFor(() => Table != null && small.Taken.Where(x => x.Bot).All(bot => ShowsSeat(game, bot))), game.Screen);
 			Assert.False(Table.ownerPlayer.gameObject.activeSelf);
 			Assert.True(BQSingleton<BQDataManager>.Instance.myUserInfo.is_spectator);
-			lock (game.Server.Sync) Assert.Null(rich.SeatOf(game.Server.Sessions.First(x => x.Account == game.Account)));
+
+			game.Run("tap BQNetPlayer_Classic[0].OnSitdown");
+			Assert.True(game.WaitFor(() => game.Shows(Text("Error.InvalidRequest"))), game.Screen);
+			Assert.True(BQSingleton<BQDataManager>.Instance.myUserInfo.is_spectator);
+			lock (game.Server.Sync) Assert.Null(small.SeatOf(me));
 		}
 	}
 

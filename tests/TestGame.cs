@@ -83,6 +83,16 @@ public sealed class TestGame : IDisposable
 		return this;
 	}
 
+	/// <summary>Logs in as the Facebook user of that id and waits for the lobby.</summary>
+	public TestGame FacebookInLobby(string fbId = "777001")
+	{
+		Environment.SetEnvironmentVariable("FB_USER_ID", fbId);
+		Start("wait 1", "tap UILoginView.OnFacebookLoginBtn");
+		if (!WaitFor(InLobby))
+			throw new Exception("no lobby:\n" + Screen + Output);
+		return this;
+	}
+
 	/// <summary>The server's table pauses run ten times faster, as the Player's clock does.</summary>
 	public Server.GameServer FastTables()
 	{

@@ -9,7 +9,7 @@ using static TestGame;
 
 public class TournamentTests
 {
-	/// <summary>A guest in the lobby; the server's table and tournament pauses run ten times faster, as the Player's clock does.</summary>
+	/// <summary>A guest in the lobby, past the purchase gate; the server's table and tournament pauses run ten times faster, as the Player's clock does.</summary>
 	static TestGame Lobby(TestGame game)
 	{
 		Server.GameServer s = game.FastTables();
@@ -18,6 +18,7 @@ public class TournamentTests
 		PlayerPrefs.SetInt("daily_bonus_index", 1);   // a new guest's first day: after the welcome bonus, no more popups over the tournament's
 		PlayerPrefs.SetInt("event_news_dont_show_today", 1);
 		PlayerPrefs.SetString("event_news_last_date", DateTime.Now.ToShortDateString());
+		s.JudgementDay = true;
 		game.GuestInLobby();
 		if (!game.WaitFor(() => UIWelcomeBonusPop.active.isActiveAndEnabled && BQSingleton<BQDataManager>.Instance.eventInfo.last_weekly_bonus_idx == 1)) throw new Exception("no welcome bonus:\n" + game.Screen);
 		game.Run("tap UIWelcomeBonusPop.OnOkBtn", "tap UIMainLobbyView.OnTournamentBtn");

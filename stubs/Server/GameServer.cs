@@ -92,7 +92,7 @@ namespace Server
 		/// <summary>Runs an action later, under the lock.</summary>
 		public void Later(int ms, Action action) => Task.Delay(ms).ContinueWith(_ =>
 		{
-			lock (Sync) { try { action(); } catch (Exception e) { Log("error in timer: " + e); } }
+			lock (Sync) { try { action(); RefreshAlerts(); } catch (Exception e) { Log("error in timer: " + e); } }
 		});
 
 		/// <summary>Users logged in to the game zone.</summary>
@@ -143,6 +143,7 @@ namespace Server
 					break;
 				default: Log("unknown request " + t + ", ignored"); break;
 			}
+			RefreshAlerts(); // Lobby.cs
 		}
 
 		internal void Closed(Session s)

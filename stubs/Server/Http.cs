@@ -1,5 +1,5 @@
 // Part of the stand-in for the game's multiplayer server: its pages over HTTP on this machine, the
-// third-party payment pages (Lobby.cs) and the uploaded profile photos (Mail.cs).
+// third-party payment pages (Lobby.cs), the uploaded profile photos (Mail.cs) and the event news page.
 using System;
 using System.IO;
 using System.Linq;
@@ -22,6 +22,7 @@ namespace Server
 			httpListener.Start();
 			HttpRoot = "http://" + Host + ":" + ((IPEndPoint)httpListener.LocalEndpoint).Port;
 			XimpayUrl = HttpRoot + "/ximpay/";
+			EventNewsUrl = HttpRoot + "/event_news";
 			new Thread(() =>
 			{
 				try { while (true) { TcpClient c = httpListener.AcceptTcpClient(); new Thread(() => ServeHttp(c)) { IsBackground = true }.Start(); } }
@@ -49,6 +50,13 @@ namespace Server
 							body = PhotoPage(path);
 							if (body != null) { status = 200; type = "image/jpeg"; }
 							Log("photo HTTP " + string.Join(" ", req.Take(2)) + " -> " + (body != null ? body.Length + " bytes" : "404"));
+						}
+						else if (path == "/event_news")
+						{
+							status = 200;
+							type = "text/html; charset=utf-8";
+							body = Encoding.UTF8.GetBytes("<html><body><h1>Event news</h1><p>No events at the moment.</p></body></html>");
+							Log("event news HTTP " + string.Join(" ", req.Take(2)));
 						}
 						else
 						{

@@ -13,9 +13,9 @@ namespace Server
 	{
 		// Settings. A client older than LowestVersion must update; older than LatestVersion may update.
 		public string LatestVersion = "1.0.0", LowestVersion = "1.0.0";
-		public bool JudgementDay = true;
+		public bool JudgementDay;
 		public int ChangeNicknameCost = 5, ChangePhotoCost = 5, MaxFriend = 200, IdleCheckMs = 3000;
-		public string EventNewsUrl = "http://127.0.0.1/event_news", XimpayUrl = "http://127.0.0.1/ximpay/";
+		public string EventNewsUrl, XimpayUrl; // pages of the server's own HTTP root (Http.cs)
 
 		void AddIntroCommands()
 		{

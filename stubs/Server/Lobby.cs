@@ -15,7 +15,7 @@ namespace Server
 	public partial class Account
 	{
 		public bool ChipShopAlert = true, TicketShopAlert = true, DiaShopAlert = true; // on until that shop tab is checked
-		public bool AlertQuest, AlertFriend, AlertDepo;                                // set by other areas (SetAlert)
+		public bool AlertQuest, AlertFriend, AlertDepo;                                // as last sent in alert_obj
 		public DateTime TimeBonusClaimed = DateTime.MinValue;                         // never claimed: claimable at once
 		public int DailyBonusIdx;                                                     // 0 = none yet, else the Xl_Daily_Bonus ind paid last
 		public DateTime DailyBonusDay;
@@ -30,9 +30,6 @@ namespace Server
 		public bool Ximpay = true;
 		public long TimeBonusTermSec = 600, TimeBonusChips = 10000;
 		public int WheelSpinMax = 10;
-
-		/// <summary>Raised before alert_obj is answered, so other areas may set the account's alert flags.</summary>
-		public event Action<Account> AlertRefresh;
 
 		readonly SFSObject shop = LoadShop();
 		readonly JsonArray wheelLevels = LobbyTable("Xl_wheel_level"), wheelWins = LobbyTable("Xl_wheel_win"), dailyBonus = LobbyTable("Xl_Daily_Bonus");
@@ -124,30 +121,19 @@ namespace Server
 
 		// ---- alerts ----
 
-		/// <summary>Sets one of the account's alert flags ("quest", "friend", "depo", "chip", "ticket", "diamond"); a change is pushed as alert_obj to its user.</summary>
-		public void SetAlert(Account a, string which, bool on)
+		/// <summary>Pushes alert_obj to each user in the lobby whose badges changed since they were last sent: a mission reward, a friend request or a mail waiting, or not.</summary>
+		void RefreshAlerts()
 		{
-			bool was;
-			switch (which)
-			{
-				case "quest": was = a.AlertQuest; a.AlertQuest = on; break;
-				case "friend": was = a.AlertFriend; a.AlertFriend = on; break;
-				case "depo": was = a.AlertDepo; a.AlertDepo = on; break;
-				case "chip": was = a.ChipShopAlert; a.ChipShopAlert = on; break;
-				case "ticket": was = a.TicketShopAlert; a.TicketShopAlert = on; break;
-				case "diamond": was = a.DiaShopAlert; a.DiaShopAlert = on; break;
-				default: return;
-			}
-			Session s = ZoneUsers.FirstOrDefault(x => x.Account == a);
-			if (was != on && s != null) SendAlerts(s, "alert_obj");
+			foreach (Session s in ZoneUsers.Where(x => !x.Account.ServerOwned).ToArray())
+				if (s.Account.AlertQuest != HasMissionToClaim(s.Account) || s.Account.AlertFriend != FriendRequests.Any(r => r.To == s.Account) || s.Account.AlertDepo != HasNewMail(s.Account))
+					SendAlerts(s, "alert_obj");
 		}
 
-		/// <summary>Answers {alert_obj: AlertInfo with shop_alert: ShopAlertInfo}; the badges also light for a mail, a mission reward or a friend request waiting.</summary>
+		/// <summary>Answers {alert_obj: AlertInfo with shop_alert: ShopAlertInfo}; the badges light for a mail, a mission reward or a friend request waiting.</summary>
 		string SendAlerts(Session s, string cmd)
 		{
 			Account a = s.Account;
-			AlertRefresh?.Invoke(a);
-			bool quest = a.AlertQuest || HasMissionToClaim(a), friend = a.AlertFriend || FriendRequests.Any(r => r.To == a), depo = a.AlertDepo || HasNewMail(a);
+			bool quest = a.AlertQuest = HasMissionToClaim(a), friend = a.AlertFriend = FriendRequests.Any(r => r.To == a), depo = a.AlertDepo = HasNewMail(a);
 			var shopAlert = new SFSObject();
 			shopAlert.PutBool("has_chip_shop_alert", a.ChipShopAlert);
 			shopAlert.PutBool("has_ticket_shop_alert", a.TicketShopAlert);

@@ -264,7 +264,8 @@ namespace Server
 			int want = p.GetInt("seat_num");
 			int idx = want >= 0 && want < t.MaxPlayer && t.Seats[want] == null ? want : Array.IndexOf(t.Seats, null);
 			if (idx < 0) { SendError(s, "change_sit_status", "Error.RoomFull"); return s.Name + ": no free seat"; }
-			if (Math.Min(t.BuyIn, s.Account.Chip) < t.Blind) { SendError(s, "change_sit_status", "Error.NotEnoughChip"); return s.Name + ": not enough chips"; }
+			string err = t.Mode == "tournament" ? (Math.Min(t.BuyIn, s.Account.Chip) < t.Blind ? "Error.NotEnoughChip" : null) : TableTypeFor(s.Account, t.RoomType, out _);
+			if (err != null) { SendError(s, "change_sit_status", err); return s.Name + " chip=" + s.Account.Chip + ": " + err; }
 			SetSpectator(s, t.Room, false);
 			TableSit(t, s, idx);
 			return s.Name + " sits down in seat " + idx + " (asked " + want + ") in room " + t.Room.Id;
