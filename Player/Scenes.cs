@@ -86,7 +86,15 @@ public static class Scenes
 		lobby.uiEventBox = Child<UIEventBox>(lobby.gameObject, "EventBox");
 		lobby.uiTimeBonusButtonInEventMenu = TimeBonusButton(lobby.uiEventBox.gameObject, "TimeBonusButtonInEventMenu", "event");
 		lobby.uiEventBox.goTimeBonusBtn = lobby.uiTimeBonusButtonInEventMenu.gameObject;
+		Badge(lobby.uiTimeBonusButtonInEventMenu, eNoticeBadgeType.NBT_TIME_BONUS_BUTTON);
+		Badge(Button(lobby.uiEventBox.gameObject, "btnWheelOfBonus", lobby.uiEventBox.OnWheelOfBonusBtn), eNoticeBadgeType.NBT_WHEEL_BONUS_BUTTON);
 		lobby.uiEventBox.gameObject.SetActive(false);
+		Badge(Child<Button>(lobby.gameObject, "btnLeftMenu"), eNoticeBadgeType.NBT_NOTICE_CORNER_MENU_BUTTON);   // the corner menu opens by its animation
+		Badge(Button(lobby.gameObject, "btnEvent", lobby.OnEventBtn), eNoticeBadgeType.NBT_EVENT_BUTTON);
+		Badge(Button(lobby.gameObject, "btnShop", lobby.OnShopBtn), eNoticeBadgeType.NBT_SHOP_BUTTON);
+		Badge(Button(lobby.gameObject, "btnBox", lobby.OnBoxBtn), eNoticeBadgeType.NBT_BOX_BUTTON);
+		Badge(Button(lobby.gameObject, "btnFriend", lobby.OnFriendBtn), eNoticeBadgeType.NBT_FRIENDS_BUTTON);
+		Badge(Button(lobby.gameObject, "btnMission", lobby.OnMissionBtn), eNoticeBadgeType.NBT_MISSION_BUTTON);
 		var chips = Child<UIMoneyInfo>(lobby.gameObject, "ChipInfo");
 		var diamonds = Child<UIMoneyInfo>(lobby.gameObject, "DiamondInfo");
 		diamonds.shopTab = BQGlobal.eShopTabType.STT_DIAMOND;
@@ -98,6 +106,7 @@ public static class Scenes
 		var myInfo = Pop<UIMyInfoSlidingPop>(sliding, "MyInfoSlidingPop");
 		myInfo.uiPlayerInfoPan = Child<UIPlayerInfoPan>(myInfo.gameObject, "PlayerInfoPan");
 		myInfo.uiPlayRecordPan = Child<UIPlayRecordPan>(myInfo.gameObject, "PlayRecordPan");
+		(myInfo.tglPlayerInfo, myInfo.tglPlayRecord) = ProfileTabs(myInfo.uiPlayRecordPan, myInfo.OnPlayerInfoValueChanged, myInfo.OnPlayRecordValueChanged);
 
 		var shop = Pop<UIShopPop>(sliding, "ShopPop");
 		shop.uiShopChipList = Child<UIShopChipList>(shop.gameObject, "ShopChipList");
@@ -110,6 +119,9 @@ public static class Scenes
 		shop.tglChip = Tab(shopTabs, "tglChip", shop.OnChipValueChanged);
 		shop.tglDiamond = Tab(shopTabs, "tglDiamond", shop.OnDiamondValueChanged);
 		shop.tglTicket = Tab(shopTabs, "tglTicket", shop.OnTicketValueChanged);
+		Badge(shop.tglChip, eNoticeBadgeType.NBT_SHOP_CHIP_TAB);
+		Badge(shop.tglDiamond, eNoticeBadgeType.NBT_SHOP_DIAMOND_TAB);
+		Badge(shop.tglTicket, eNoticeBadgeType.NBT_SHOP_TICKET_TAB);
 
 		var box = Pop<UIBoxPop>(sliding, "BoxPop");
 		box.uiMessageList = Child<UIBoxMessageList>(box.gameObject, "MessageList");
@@ -129,10 +141,15 @@ public static class Scenes
 		box.tglMessage = Tab(boxTabs, "tglMessage", box.OnMessageValueChanged);
 		box.tglGift = Tab(boxTabs, "tglGift", box.OnGiftValueChanged);
 		box.tglItem = Tab(boxTabs, "tglItem", box.OnItemValueChanged);
+		Badge(box.tglMessage, eNoticeBadgeType.NBT_BOX_MESSAGE_TAB);
+		Badge(box.tglGift, eNoticeBadgeType.NBT_BOX_GIFT_TAB);
+		Badge(box.tglItem, eNoticeBadgeType.NBT_BOX_ITEM_TAB);
 		UIBoxMessageListItem messageItem = box.uiMessageList.uiBoxMessageListItem;
 		messageItem.animDelete = DeleteClip(messageItem.gameObject);
 		messageItem.btnRead_NotYet = Labelled(messageItem.gameObject, "btnRead_NotYet", "New", typeof(Button)).GetComponent<Button>();
 		messageItem.btnRead_Done = Labelled(messageItem.gameObject, "btnRead_Done", "Read", typeof(Button)).GetComponent<Button>();
+		PersistentCall.Add(messageItem.btnRead_NotYet, messageItem, "OnReadBtn");
+		PersistentCall.Add(messageItem.btnRead_Done, messageItem, "OnReadBtn");
 		box.uiGiftList.uiBoxGiftListItem.animDelete = DeleteClip(box.uiGiftList.uiBoxGiftListItem.gameObject);
 		foreach (MonoBehaviour l in new MonoBehaviour[] { box.uiMessageList, box.uiGiftList, box.uiItemList }) l.gameObject.SetActive(false);
 
@@ -149,6 +166,10 @@ public static class Scenes
 		friends.tglRecommend = Tab(friendTabs, "tglRecommend", friends.OnRecommendTab);
 		friends.tglRequested = Tab(friendTabs, "tglRequested", friends.OnRequestedTab);
 		friends.tglInvite = Tab(friendTabs, "tglInvite", friends.OnInviteTab);
+		Badge(friends.tglFriend, eNoticeBadgeType.NBT_FRIENDS_MY_TAB);
+		Badge(friends.tglRequested, eNoticeBadgeType.NBT_FRIENDS_REQUEST_TAB);
+		Badge(friends.tglRecommend, eNoticeBadgeType.NBT_FRIENDS_RECOMMENDED_TAB);
+		Badge(friends.tglInvite, eNoticeBadgeType.NBT_FRIENDS_INVITE_TAB);
 		UIFriendList friendList = friends.uiFriendList;
 		var friendFilters = Child<ToggleGroup>(friendList.gameObject, "Filters");
 		friendList.tglOnline = Tab(friendFilters, "tglOnline", friendList.OnOnlineValueChanged);
@@ -172,9 +193,15 @@ public static class Scenes
 		missions.tglMoney = Tab(missionTabs, "tglMoney", missions.OnMoneyValueChanged);
 		missions.tglSocial = Tab(missionTabs, "tglSocial", missions.OnSocialValueChanged);
 		missions.tglOthers = Tab(missionTabs, "tglOthers", missions.OnOthersValueChanged);
+		Badge(missions.tglPlay, eNoticeBadgeType.NBT_MISSION_PLAY_TAB);
+		Badge(missions.tglMoney, eNoticeBadgeType.NBT_MISSION_MONEY_TAB);
+		Badge(missions.tglSocial, eNoticeBadgeType.NBT_MISSION_SOCIAL_TAB);
+		Badge(missions.tglOthers, eNoticeBadgeType.NBT_MISSION_OTHERS_TAB);
 		missionItem.anim = missionItem.gameObject.AddComponent<Animator>();
 		ClipEvent.Add(missionItem.anim, "Refresh", "OnNextMissionByAni", 0.5f);
-		missionItem.btnClaim = Labelled(missionItem.gameObject, "btnClaim", "Claim", typeof(Button)).GetComponent<Button>();
+		missionItem.goReward = Child(missionItem.gameObject, "goReward");
+		missionItem.btnClaim = Labelled(missionItem.goReward, "btnClaim", "Claim", typeof(Button)).GetComponent<Button>();
+		PersistentCall.Add(missionItem.btnClaim, missionItem, "OnClaimBtn");
 		missionItem.goCompleted = Labelled(missionItem.gameObject, "goCompleted", "Completed");
 		foreach (UIMissionList l in new[] { missions.uiMissionPlayList, missions.uiMissionMoneyList, missions.uiMissionSocialList, missions.uiMissionOthersList }) l.gameObject.SetActive(false);
 
@@ -281,6 +308,23 @@ public static class Scenes
 		return t;
 	}
 
+	/// <summary>A button that calls its handler.</summary>
+	static Button Button(GameObject parent, string name, UnityEngine.Events.UnityAction handler)
+	{
+		Button b = Child<Button>(parent, name);
+		b.onClick.AddListener(handler);
+		return b;
+	}
+
+	/// <summary>The red badge on a button or tab: its type picks the rule that shows or hides it, and its Text shows the count.</summary>
+	static void Badge(Component on, eNoticeBadgeType type)
+	{
+		GameObject badge = Child(on.gameObject, "NoticeBadge", typeof(Image), typeof(UINoticeBadge));
+		badge.GetComponent<Image>().sprite = Resources.Load<Sprite>("notice_badge");
+		badge.GetComponent<UINoticeBadge>().badgeType = type;
+		Child<Text>(badge, "txtAmount");
+	}
+
 	/// <summary>One toggle of a set that no handler watches: turning it on turns the others of the set off.</summary>
 	static Toggle Radio(ToggleGroup group, string name)
 	{
@@ -298,17 +342,24 @@ public static class Scenes
 		return t;
 	}
 
-	/// <summary>The other player's profile: its two tabs, the player info and the play record.</summary>
+	/// <summary>The other player's profile: its two tabs, the player info and the play record, and the "Facebook users only" bubble.</summary>
 	static UIOtherUserInfoPop OtherUserInfoPop(GameObject root)
 	{
 		var other = Pop<UIOtherUserInfoPop>(root, "OtherUserInfoPop");
 		other.uiOtherPlayerInfoPan = Child<UIOtherPlayerInfoPan>(other.gameObject, "OtherPlayerInfoPan");
 		other.uiPlayRecordPan = Child<UIPlayRecordPan>(other.gameObject, "PlayRecordPan");
-		other.uiPlayRecordPan.gameObject.SetActive(false);
-		var tabs = Child<ToggleGroup>(other.gameObject, "Tabs");
-		other.tglPlayerInfo = Tab(tabs, "tglPlayerInfo", other.OnPlayerInfoValueChanged);
-		other.tglPlayRecord = Tab(tabs, "tglPlayRecord", other.OnPlayRecordValueChanged);
+		(other.tglPlayerInfo, other.tglPlayRecord) = ProfileTabs(other.uiPlayRecordPan, other.OnPlayerInfoValueChanged, other.OnPlayRecordValueChanged);
+		other.rtFacebookAlert = Child(other.gameObject, "rtFacebookAlert", typeof(RectTransform), typeof(CanvasGroup)).GetComponent<RectTransform>();   // the bubble fades out
+		other.txtFacebookAlert = Child<Text>(other.rtFacebookAlert.gameObject, "txtFacebookAlert");
 		return other;
+	}
+
+	/// <summary>A profile's two tabs beside its play record, which waits hidden behind the player info.</summary>
+	static (Toggle, Toggle) ProfileTabs(UIPlayRecordPan record, UnityEngine.Events.UnityAction<bool> onPlayerInfo, UnityEngine.Events.UnityAction<bool> onPlayRecord)
+	{
+		record.gameObject.SetActive(false);
+		var tabs = Child<ToggleGroup>(record.transform.parent.gameObject, "Tabs");
+		return (Tab(tabs, "tglPlayerInfo", onPlayerInfo), Tab(tabs, "tglPlayRecord", onPlayRecord));
 	}
 
 	/// <summary>A time-bonus button; its type ("left" or "event") routes the claim's reply to it, and its reward text fades with a canvas group.</summary>
@@ -411,6 +462,11 @@ public static class Scenes
 			mode.otherPlayer[i].name = "Seat" + i;
 		}
 		O owner = Seat<O>("OwnerSeat");
+		owner.bettingBtnGroup = Child(owner.gameObject, "bettingBtnGroup");   // the four betting buttons show and hide together
+		owner.raiseBtn = Child<BQBettingBtn>(owner.bettingBtnGroup, "raiseBtn");
+		owner.checkBtn = Child<BQBettingBtn>(owner.bettingBtnGroup, "checkBtn");
+		owner.callBtn = Child<BQBettingBtn>(owner.bettingBtnGroup, "callBtn");
+		owner.dieBtn = Child<BQBettingBtn>(owner.bettingBtnGroup, "dieBtn");
 		owner.firstPipCount = Child(owner.gameObject, "firstPipCount", typeof(Image), typeof(CanvasGroup)).GetComponent<Image>();
 		owner.secondPipCount = Child(owner.gameObject, "secondPipCount", typeof(Image), typeof(CanvasGroup)).GetComponent<Image>();
 		mode.ownerPlayer = UnityEngine.Object.Instantiate(owner, mode.transform);
@@ -433,6 +489,7 @@ public static class Scenes
 		var myInfo = Pop<UIMyInfoScalePop>(scale, "MyInfoScalePop");
 		myInfo.uiPlayerInfoPan = Child<UIPlayerInfoPan>(myInfo.gameObject, "PlayerInfoPan");
 		myInfo.uiPlayRecordPan = Child<UIPlayRecordPan>(myInfo.gameObject, "PlayRecordPan");
+		(myInfo.tglPlayerInfo, myInfo.tglPlayRecord) = ProfileTabs(myInfo.uiPlayRecordPan, myInfo.OnPlayerInfoValueChanged, myInfo.OnPlayRecordValueChanged);
 		OtherUserInfoPop(scale);
 		TableItems(mode, Pop<UITableItemSelectPop>(scale, "TableItemSelectPop"));
 		var cardRank = Pop<UICardRankPop>(scale, "CardRankPop");

@@ -176,13 +176,13 @@ public class BQDataManager : BQSingleton<BQDataManager>
 		return mi.is_rewarded ? 2 : (mi.is_completed ? 0 : 1);
 	}
 
-	/// <summary>Friends who logged in within the last week.</summary>
+	/// <summary>Friends offline who logged in within the last 30 days, as the Active filter lists them.</summary>
 	public int GetActiveFriendCount()
 	{
 		int nCount = 0;
 		foreach (FriendInfo fi in friendList.Values)
 		{
-			if (fi.is_online || fi.last_login_ago < 7 * 24 * 60 * 60)
+			if (!fi.is_online && fi.last_login_ago <= 60 * 60 * 24 * 30)
 				nCount++;
 		}
 		return nCount;

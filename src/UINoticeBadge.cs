@@ -29,9 +29,8 @@ public class UINoticeBadge : MonoBehaviour
 			// no count.
 			txtAmount = this.gameObject.GetComponentInChildren<Text>();
 			
-			// Runs every 0.5 s. Because HideBadge deactivates this GameObject, and Unity stops
-			// InvokeRepeating on inactive objects, a hidden badge only comes back if something
-			// else re-enables it.
+			// Runs every 0.5 s. HideBadge deactivates this GameObject, but InvokeRepeating goes on
+			// while it is inactive, so a hidden badge comes back when its rule holds again.
 			InvokeRepeating("CheckNotice", 0f, 0.5f);
 		}
 	}

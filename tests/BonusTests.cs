@@ -172,12 +172,14 @@ public class BonusTests
 			Server.Account a = game.Account;
 			lock (game.Server.Sync) a.WheelLevel = 5;
 			OpenWheel(game, "10/10");
+			Assert.True(game.Shows("btnWheelOfBonus/NoticeBadge"), game.Screen);
 			game.Run("tap UIMinigameWheelPop.OnStartWheel", "wait 1");
 			Assert.Contains(Text("Error.NotEnoughTicket"), game.Screen);
 
 			game.Run("tap UIOneBtnMessagePop.OnOkBtn", "tap UIMinigameWheelPop.OnCloseBtn", "wait 1");
 			lock (game.Server.Sync) { a.WheelLevel = 1; a.WheelSpinsToday = game.Server.WheelSpinMax; }
 			OpenWheel(game, "0/10");
+			Assert.True(game.WaitFor(() => !game.Shows("btnWheelOfBonus/NoticeBadge")), game.Screen);   // spun out
 			game.Run("tap UIMinigameWheelPop.OnStartWheel", "wait 1");
 			Assert.Contains(Text("Error.NotEnoughSpin"), game.Screen);
 			Assert.Equal(game.Server.WheelSpinMax, a.WheelSpinsToday);

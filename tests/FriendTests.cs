@@ -124,7 +124,7 @@ public class FriendTests
 			}
 			OpenFriends(game, "Andi,Budi,Dewi");
 			Assert.Contains("txtOnlineCount: \"Online (1)\"", game.Screen);
-			Assert.Contains("txtActiveCount: \"Active (2)\"", game.Screen);
+			Assert.Contains("txtActiveCount: \"Active (1)\"", game.Screen);   // as the Active filter lists
 			Assert.Contains("txtAllCount: \"All (3/200)\"", game.Screen);
 
 			game.Run("tap FriendList/Filters/tglOnline");
@@ -203,7 +203,7 @@ public class FriendTests
 			{
 				bea.Send("request_friend", "request_friend_target", me.Name);
 				Assert.True(game.WaitFor(() => game.Shows("AlarmPop/txtComment: \"" + Text("AlarmPop.FriendComment", "Bea") + "\"")), game.Screen);
-				Assert.True(game.WaitFor(() => BQSingleton<BQDataManager>.Instance.alertInfo.alert_friend));   // the lobby's badge, until all are answered
+				Assert.True(game.WaitFor(() => game.Shows("btnFriend/NoticeBadge")), game.Screen);   // until all are answered
 				game.Run("tap UIAlarmPop.OnAcceptBtn");
 				Assert.True(game.WaitFor(() => BQSingleton<BQDataManager>.Instance.friendList.ContainsKey(bea.Account.Name)), game.Screen);
 				Assert.True(Friends(game, me, bea.Account));
@@ -217,7 +217,7 @@ public class FriendTests
 			Assert.True(game.WaitFor(() => requests() == "Citra"), game.Screen);
 			game.Run("tap UIFriendRequestedListItem.OnRejectBtn");
 			Assert.True(game.WaitFor(() => requests() == ""), game.Screen);
-			Assert.True(game.WaitFor(() => !BQSingleton<BQDataManager>.Instance.alertInfo.alert_friend));
+			Assert.True(game.WaitFor(() => !game.Shows("btnFriend/NoticeBadge")), game.Screen);
 			Assert.True(Friends(game, me, budi));
 			Assert.False(Friends(game, me, citra));
 			lock (game.Server.Sync) Assert.DoesNotContain(game.Server.FriendRequests, r => r.To == me);

@@ -68,7 +68,7 @@ public class MailTests
 			game.GuestInLobby();
 			game.Run("tap UIMainLobbyView.OnBoxBtn");
 			Assert.True(game.WaitFor(() => game.Shows("btnRead_NotYet/Text: \"New\"")), game.Screen);
-			game.Run("tap UIBoxMessageListItem.OnReadBtn");
+			game.Run("tap btnRead_NotYet");
 			Assert.True(game.WaitFor(() => game.Shows("btnRead_Done/Text: \"Read\"")), game.Screen);
 			Assert.Contains("BoxMessagePop/txtTitle: \"" + Text("Mail.Title.Welcome") + "\"", game.Screen);
 			Assert.Contains("BoxMessagePop/txtBody: \"" + string.Format(Text("Mail.Body.Welcome"), "50,000") + "\"", game.Screen);
@@ -138,6 +138,7 @@ public class MailTests
 			lock (game.Server.Sync) { chips = a.Chip; tickets = a.Ticket; }
 			game.Run("tap UIMainLobbyView.OnBoxBtn", "wait 1", "tap Tabs/tglGift");
 			Assert.True(game.WaitFor(() => Lines(game, "BoxGiftListItem(Clone)/txtAmount").Count == 2), game.Screen);
+			Assert.True(game.WaitFor(() => game.Shows("tglGift/NoticeBadge/txtAmount: \"2\"")), game.Screen);
 
 			game.Run("tap UIBoxGiftListItem.OnGetBtn");
 			Assert.True(game.WaitFor(() => game.Shows("TicketInfo/txtTicket: \"" + (tickets + 3) + "\"")), game.Screen);
@@ -148,6 +149,13 @@ public class MailTests
 			Assert.True(game.WaitFor(() => game.Shows("ChipInfo/txtAmount: \"" + (chips + 50000).ToString("#,##0") + "\"")), game.Screen);
 			Assert.True(game.WaitFor(() => UIBoxPop.active.uiGiftList.txtNoGift.isActiveAndEnabled), game.Screen);
 			lock (game.Server.Sync) Assert.DoesNotContain(game.Server.MailboxOf(a), m => m.IsGift);
+			Assert.True(game.WaitFor(() => !game.Shows("tglGift/NoticeBadge")), game.Screen);
+
+			// With the welcome read the box's badge goes, and it comes back when a gift arrives.
+			game.Run("tap Tabs/tglMessage", "wait 1", "tap btnRead_NotYet");
+			Assert.True(game.WaitFor(() => !game.Shows("btnBox/NoticeBadge")), game.Screen);
+			game.Server.Later(0, () => game.Server.AddGift(a, null, "chip", 1000));
+			Assert.True(game.WaitFor(() => game.Shows("btnBox/NoticeBadge")), game.Screen);
 		}
 	}
 
@@ -161,20 +169,23 @@ public class MailTests
 			lock (game.Server.Sync) { chips = a.Chip; game.Server.CountMission(a, "play_hand", 5); }
 			Assert.True(game.WaitFor(() => game.Shows("AlarmPop/txtComment: \"" + string.Format(Text("AlarmPop.MissionComment"), "Beginner") + "\"")), game.Screen);
 			game.Run("tap UIAlarmPop.OnGoBtn");
-			Assert.True(game.WaitFor(() => game.Shows("MissionPlayList/goMissionList/MissionListItem(Clone)/btnClaim/Text: \"Claim\"")), game.Screen);
+			Assert.True(game.WaitFor(() => game.Shows("MissionPlayList/goMissionList/MissionListItem(Clone)/goReward/btnClaim/Text: \"Claim\"")), game.Screen);
 			Assert.Contains("Tabs/tglPlay: (on)", game.Screen);
-			Assert.True(game.WaitFor(() => BQSingleton<BQDataManager>.Instance.alertInfo.alert_quest));   // the lobby's badge, until the claim
-			game.Run("tap UIMissionListItem.OnClaimBtn");
+			Assert.True(game.WaitFor(() => game.Shows("btnMission/NoticeBadge")), game.Screen);   // until the claim
+			game.Run("tap goReward/btnClaim");
 			Assert.True(game.WaitFor(() => game.Shows("MissionListItem(Clone)/txtProgress: \"0/20\"")), game.Screen);
-			Assert.True(game.WaitFor(() => !BQSingleton<BQDataManager>.Instance.alertInfo.alert_quest));
+			Assert.True(game.WaitFor(() => !game.Shows("btnMission/NoticeBadge")), game.Screen);
 			Assert.True(game.WaitFor(() => game.Shows("ChipInfo/txtAmount: \"" + (chips + 10000).ToString("#,##0") + "\"")), game.Screen);
 
 			lock (game.Server.Sync) game.Server.CountMission(a, "spin_wheel", 1);
 			Assert.True(game.WaitFor(() => game.Shows("AlarmPop/txtTitle: \"Lucky Spin\"")), game.Screen);
 			game.Run("tap UIAlarmPop.OnGoBtn");
-			Assert.True(game.WaitFor(() => game.Shows("MissionOthersList/goMissionList/MissionListItem(Clone)/btnClaim/Text: \"Claim\"")), game.Screen);
-			game.Run("tap UIMissionListItem.OnClaimBtn");
+			Assert.True(game.WaitFor(() => game.Shows("MissionOthersList/goMissionList/MissionListItem(Clone)/goReward/btnClaim/Text: \"Claim\"")), game.Screen);
+			game.Run("tap goReward/btnClaim");
 			Assert.True(game.WaitFor(() => game.Shows("MissionOthersList/goMissionList/MissionListItem(Clone)/goCompleted/Text: \"Completed\"")), game.Screen);
+			game.Run("tap UIMissionPop.OnCloseBtn", "wait 1", "tap btnMission", "wait 1", "tap MissionPop/Tabs/tglOthers");
+			Assert.True(game.WaitFor(() => game.Shows("MissionOthersList/goMissionList/MissionListItem(Clone)/goCompleted/Text: \"Completed\"")), game.Screen);
+			Assert.False(game.Shows("btnClaim"), game.Screen);   // hidden with the reward
 			lock (game.Server.Sync) Assert.True(game.Server.MissionsOf(a).Single(m => m.Ind == 31).Rewarded);
 		}
 	}
@@ -212,7 +223,8 @@ public class MailTests
 			UIOtherUserInfoPop.active.ActivePop();
 			Assert.True(game.WaitFor(() => game.Shows("OtherPlayerInfoPan/txtNickname: \"Andi\"")), game.Screen);
 			game.Run("tap UIOtherPlayerInfoPan.OnWriteBtn");
-			Assert.Contains("\"" + Text("OtherPlayerInfoPan.FBAlert1") + "\"", game.Screen);
+			Assert.Contains("rtFacebookAlert/txtFacebookAlert: \"" + Text("OtherPlayerInfoPan.FBAlert1") + "\"", game.Screen);
+			Assert.True(game.WaitFor(() => !game.Shows("rtFacebookAlert")), game.Screen);   // it fades out
 			Assert.False(game.Shows("SendMessagePop(Clone)"));
 		}
 	}

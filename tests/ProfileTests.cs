@@ -42,10 +42,14 @@ public class ProfileTests
 			Server.Account a = Returning(game);
 			lock (game.Server.Sync) game.Server.RecordHand(a, true, 20000, 5000, 9);
 			game.Run("tap UIMainLobbyView.OnMyinfoBtn");
-			Assert.True(game.WaitFor(() => game.Shows("PlayRecordPan/txtTotalHandsPlayed: \"1\"")), game.Screen);
-			Assert.Contains("PlayerInfoPan/txtNickname: \"" + a.Nick + "\"", game.Screen);
+			Assert.True(game.WaitFor(() => game.Shows("PlayerInfoPan/txtNickname: \"" + a.Nick + "\"")), game.Screen);
 			Assert.Contains("PlayerInfoPan/txtLevel: \"Lv.1 (0/1000)\"", game.Screen);
 			Assert.Contains("PlayerInfoPan/txtUserId: \"" + a.Name + "\"", game.Screen);
+			Assert.DoesNotContain("PlayRecordPan", game.Screen);
+
+			game.Run("tap MyInfoSlidingPop/Tabs/tglPlayRecord");
+			Assert.Contains("PlayRecordPan/txtTotalHandsPlayed: \"1\"", game.Screen);
+			Assert.DoesNotContain("PlayerInfoPan", game.Screen);
 			Assert.Contains("PlayRecordPan/txtChips: \"$" + a.Chip.ToString("#,##0") + "\"", game.Screen);
 			Assert.Contains("PlayRecordPan/txtWinningRate: \"100% (1W / 0L)\"", game.Screen);
 			Assert.Contains("PlayRecordPan/txtBestHand: \"DOUBLE\"", game.Screen);
@@ -62,9 +66,11 @@ public class ProfileTests
 			game.Run("tap UIMainLobbyView.OnPlayNowBtn");
 			Assert.True(game.WaitFor(() => game.Shows("OwnerSeat/nick_txt: \"" + nick + "\"")), game.Screen);
 			game.Run("tap BQNetOwnerPlayer_Classic.OnBtn");
-			Assert.True(game.WaitFor(() => game.Shows("MyInfoScalePop/PlayerInfoPan/txtNickname: \"" + nick + "\"")), game.Screen);
-			Assert.Contains("MyInfoScalePop/tglPlayRecord: (on)", game.Screen);
-			Assert.Contains("MyInfoScalePop/PlayRecordPan/txtTotalHandsPlayed", game.Screen);
+			Assert.True(game.WaitFor(() => game.Shows("MyInfoScalePop/PlayRecordPan/txtTotalHandsPlayed")), game.Screen);
+			Assert.Contains("MyInfoScalePop/Tabs/tglPlayRecord: (on)", game.Screen);
+			game.Run("tap MyInfoScalePop/Tabs/tglPlayerInfo");
+			Assert.Contains("MyInfoScalePop/PlayerInfoPan/txtNickname: \"" + nick + "\"", game.Screen);
+			Assert.DoesNotContain("MyInfoScalePop/PlayRecordPan", game.Screen);
 		}
 	}
 

@@ -27,13 +27,14 @@ public class ShopTests
 		using (var game = new TestGame())
 		{
 			Lobby(game);
-			Assert.True(game.WaitFor(() => BQSingleton<BQDataManager>.Instance.alertInfo.shop_alert.has_chip_shop_alert, 5));
-			game.Run("tap UIMainLobbyView.OnShopBtn", "wait 1");
+			Assert.True(game.WaitFor(() => game.Shows("btnShop/NoticeBadge"), 5), game.Screen);
+			game.Run("tap btnShop", "wait 1");
 			Assert.Contains("ShopChipListItem(Clone)/txtTotalAmount: \"$600,000\"", game.Screen);
 			Assert.Contains("ShopChipListItem(Clone)/imgTag: [shoptag_hot]", game.Screen);
 			Assert.Contains("ShopChipListItem(Clone)/txtBonus: \"+20%\"", game.Screen);
 			Assert.DoesNotContain("$20,000,000", game.Screen);   // not on sale
 			Assert.True(game.WaitFor(() => { lock (game.Server.Sync) return !game.Account.ChipShopAlert; }, 5));
+			Assert.True(game.WaitFor(() => !game.Shows("tglChip/NoticeBadge") && game.Shows("tglDiamond/NoticeBadge")), game.Screen);   // a tab's badge goes once it is opened
 
 			game.Run("tap ShopPop/Tabs/tglDiamond", "wait 1");
 			Assert.Contains("ShopDiamondListItem(Clone)/txtPurchaseBtn: \"SGD 13.98\"", game.Screen);
@@ -42,6 +43,7 @@ public class ShopTests
 			game.Run("tap UIShopPop.OnCloseBtn", "wait 1", "tap UITicketInfo.OnBtn", "wait 1");
 			Assert.Contains("ShopPop/Tabs/tglTicket: (on)", game.Screen);
 			Assert.Contains("ShopTicketListItem(Clone)/txtTotalAmount: \"65\"", game.Screen);
+			Assert.True(game.WaitFor(() => !game.Shows("btnShop/NoticeBadge")), game.Screen);   // every tab seen
 		}
 	}
 

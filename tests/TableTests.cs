@@ -226,10 +226,10 @@ public class TableTests
 			Server.Table t = SeatedWithWaitingBots(game);
 			Server.Seat me = Me(game, t);
 			BotBets(game, t, 4, "CHECK", 0);
-			Turn(game).Run("tap OwnerSeat/callBtn/btn", "tap OwnerSeat/raiseBtn/btn");   // options CHECK, BET, FOLD
-			Assert.Contains("OwnerSeat/callBtn/btn is not interactable", game.Output.ToString());
-			Assert.Contains("OwnerSeat/raiseBtn/label: \"" + Text("Game.Bet") + "\"", game.Screen);
-			Assert.Contains("OwnerSeat/checkBtn/label: \"" + Text("Game.Check") + "\"", game.Screen);
+			Turn(game).Run("tap bettingBtnGroup/callBtn/btn", "tap bettingBtnGroup/raiseBtn/btn");   // options CHECK, BET, FOLD
+			Assert.Contains("bettingBtnGroup/callBtn/btn is not interactable", game.Output.ToString());
+			Assert.Contains("bettingBtnGroup/raiseBtn/label: \"" + Text("Game.Bet") + "\"", game.Screen);
+			Assert.Contains("bettingBtnGroup/checkBtn/label: \"" + Text("Game.Check") + "\"", game.Screen);
 			Assert.Contains("OwnerSeat/raiseSlider/stepTxt1: \"$300\"", game.Screen);
 			Bet(game, "tap BQRaiseSlider.OnStepBtn 1");   // the pot
 			lock (game.Server.Sync) Assert.Equal(400, me.Pot);
@@ -238,6 +238,7 @@ public class TableTests
 			Assert.True(game.WaitFor(() => game.Shows("totalPotMgr/totalPottxt: \"$ 1,200\"") && t.Taken.All(x => ShowsSeat(game, x))), game.Screen);
 			BotBets(game, t, 4, "CHECK", 0);
 			Assert.True(game.WaitFor(() => Table.ownerPlayer.reserveBettingMgr.isActiveAndEnabled && Table.ownerPlayer.reserveBettingMgr.reservDieBtn.toggle.interactable), game.Screen);
+			Assert.DoesNotContain("bettingBtnGroup/raiseBtn", game.Screen);   // out of turn
 			game.Run("tap reserveBettingMgr/reservDieBtn/toggle");
 			Assert.True(game.WaitFor(() => { lock (game.Server.Sync) return me.Folded; }), game.Screen);
 			lock (game.Server.Sync) Assert.Equal(0, me.Timeouts);   // sent when the turn came, not timed out
@@ -336,7 +337,7 @@ public class TableTests
 			lock (game.Server.Sync) t.Seats[4].Chip = 50000;
 			BotBets(game, t, 4, "BET", 10000);
 			Turn(game);
-			Assert.Contains("OwnerSeat/raiseBtn/label: \"" + Text("Game.Allin") + "\"", game.Screen);   // options ALLIN, FOLD
+			Assert.Contains("bettingBtnGroup/raiseBtn/label: \"" + Text("Game.Allin") + "\"", game.Screen);   // options ALLIN, FOLD
 			Bet(game, "tap BQNetMode_Classic.OnRaise");
 			Server.Seat me = Me(game, t);
 			lock (game.Server.Sync) Assert.Equal((0L, true, 5000L), (me.Chip, me.AllIn, me.Pot));
@@ -353,9 +354,9 @@ public class TableTests
 			Server.Seat me = Me(game, t);
 			BotBets(game, t, 4, "BET", 400);
 			Turn(game);
-			Assert.Contains("OwnerSeat/checkBtn/label: \"" + Text("Game.Call") + "\"", game.Screen);   // options CALL, RAISE, FOLD
-			Assert.Contains("OwnerSeat/checkBtn/goldtxt: \"$400\"", game.Screen);
-			Assert.Contains("OwnerSeat/raiseBtn/label: \"" + Text("Game.Raise") + "\"", game.Screen);
+			Assert.Contains("bettingBtnGroup/checkBtn/label: \"" + Text("Game.Call") + "\"", game.Screen);   // options CALL, RAISE, FOLD
+			Assert.Contains("bettingBtnGroup/checkBtn/goldtxt: \"$400\"", game.Screen);
+			Assert.Contains("bettingBtnGroup/raiseBtn/label: \"" + Text("Game.Raise") + "\"", game.Screen);
 			Bet(game, "tap BQNetMode_Classic.OnCheckOrCall");
 			lock (game.Server.Sync) Assert.Equal(500, me.Pot);   // the call
 			BotBets(game, t, 3, "CALL", 0);
