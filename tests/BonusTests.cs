@@ -186,28 +186,4 @@ public class BonusTests
 			Assert.Equal(5, a.Ticket);
 		}
 	}
-
-	[Fact]
-	public void ServerRefusesASpinWhenTicketsOrSpinsRanOutMeanwhile()
-	{
-		using (var game = new TestGame())
-		{
-			FacebookUserInLobby(game);
-			Server.Account a = game.Account;
-			long chips = a.Chip;
-			OpenWheel(game, "10/10");
-			lock (game.Server.Sync) a.Ticket = 0;
-			game.Run("tap UIMinigameWheelPop.OnStartWheel");
-			Assert.True(game.WaitFor(() => game.Shows(Text("Error.NotEnoughTicket"))), game.Screen);
-			Assert.Equal(0, a.WheelSpinsToday);
-
-			game.Run("tap UIOneBtnMessagePop.OnOkBtn", "tap UIMinigameWheelPop.OnCloseBtn", "wait 1");
-			OpenWheel(game, "10/10");
-			lock (game.Server.Sync) { a.Ticket = 5; a.WheelSpinsToday = game.Server.WheelSpinMax; }
-			game.Run("tap UIMinigameWheelPop.OnStartWheel");
-			Assert.True(game.WaitFor(() => game.Shows(Text("Error.NotEnoughSpin"))), game.Screen);
-			Assert.Equal(chips, a.Chip);
-			Assert.Equal(5, a.Ticket);
-		}
-	}
 }

@@ -215,13 +215,11 @@ public class MailTests
 			Assert.True(game.WaitFor(() => UIFacebookAlertPop.active.isActiveAndEnabled), game.Screen + game.Output);
 			Assert.False(UIMissionPop.active.isActiveAndEnabled);
 
-			// Another player's profile, as the tournament ranking opens it.
-			game.Run("tap UIFacebookAlertPop.OnCloseBtn");
-			long andi;
-			lock (game.Server.Sync) andi = game.Server.Accounts["9001"].Id;
-			UIBaseScene.active.SendToServer_ReqProfileByFriendId(andi);
-			UIOtherUserInfoPop.active.ActivePop();
-			Assert.True(game.WaitFor(() => game.Shows("OtherPlayerInfoPan/txtNickname: \"Andi\"")), game.Screen);
+			// Another player's profile, from the tournament ranking.
+			game.Run("tap UIFacebookAlertPop.OnCloseBtn", "tap UIMainLobbyView.OnTournamentBtn", "wait 1", "tap UITournamentPop.OnRankRewardBtn", "wait 1", "tap UITnmtRankListItem.OnBtn");
+			string nick;
+			lock (game.Server.Sync) nick = game.Server.Leagues[0].Season[0].Account.Nick;
+			Assert.True(game.WaitFor(() => game.Shows("OtherPlayerInfoPan/txtNickname: \"" + nick + "\"")), game.Screen);
 			game.Run("tap UIOtherPlayerInfoPan.OnWriteBtn");
 			Assert.Contains("rtFacebookAlert/txtFacebookAlert: \"" + Text("OtherPlayerInfoPan.FBAlert1") + "\"", game.Screen);
 			Assert.True(game.WaitFor(() => !game.Shows("rtFacebookAlert")), game.Screen);   // it fades out

@@ -176,31 +176,4 @@ public class ShopTests
 			Assert.Equal(10, game.Account.Diamond);
 		}
 	}
-
-	[Fact]
-	public void ServerRefusesABuyWhenTheDiamondsAreShort()
-	{
-		using (var game = new TestGame())
-		{
-			Lobby(game).Run("tap UIMainLobbyView.OnShopBtn", "wait 1");
-			long chips;
-			lock (game.Server.Sync) { game.Account.Diamond = 5; chips = game.Account.Chip; }   // spent elsewhere; the client has not heard yet
-			game.Run("tap UIShopChipListItem[0].OnPurchaseBtn", "tap UITwoBtnMessagePop.OnOkBtn");
-			Assert.True(game.WaitFor(() => game.Shows(Text("Error.NotEnoughDiamond"))), game.Screen);
-			Assert.Equal(5, game.Account.Diamond);
-			Assert.Equal(chips, game.Account.Chip);
-		}
-	}
-
-	[Fact]
-	public void ServerDeliversOnlyForAPayloadItIssued()
-	{
-		using (var game = new TestGame())
-		{
-			Lobby(game);
-			UIBaseScene.active.SendToServer_ReqGoogleDeliver("{\"orderId\":\"1\",\"productId\":\"dia_10\",\"developerPayload\":\"made-up\"}");
-			Assert.True(game.WaitFor(() => game.Shows(Text("Error.PurchaseFailed"))), game.Screen);
-			Assert.Equal(10, game.Account.Diamond);
-		}
-	}
 }

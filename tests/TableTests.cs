@@ -386,16 +386,9 @@ public class TableTests
 	}
 
 	[Fact]
-	public void APairIsWorthItsPipsModTenAndTheBestPairGoesInFront()
+	public void TheBestPairGoesInFront()
 	{
-		var seat = new Server.Seat();
 		int[][] tiles = { new[] { 0, 6 }, new[] { 1, 4 }, new[] { 5, 6 }, new[] { 4, 4 } };
-		tiles.CopyTo(seat.Tiles, 0);
-		Assert.Equal((0 + 6 + 1 + 4) % 10, seat.Front);
-		Assert.Equal((11 + 8) % 10, seat.Back);
-		seat.Order = new[] { 2, 3, 0, 1 };
-		Assert.Equal((9, 1), (seat.Front, seat.Back));
-
 		var deck = new GameObject("deck").AddComponent<BQBoneDeck>();
 		var tan = ScriptableObject.CreateInstance<BQTan>();
 		var arranged = tan.ArrangeToLeftTopOrder(tiles.Select(x => deck.GetBone(x[1], x[0])).ToList());

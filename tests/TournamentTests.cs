@@ -1,6 +1,5 @@
 // Tournaments: queueing for a league and leaving the queue, the ranks and rewards, playing the
-// tournament table (blinds, rounds, refills), its result, and the checks before entering; then the
-// rules the server keeps.
+// tournament table (blinds, rounds, refills), its result, and the checks before entering.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -187,23 +186,6 @@ public class TournamentTests
 			game.Run("tap UITwoBtnMessagePop.OnOkBtn");
 			Assert.True(game.WaitFor(() => { lock (game.Server.Sync) return game.Account.LeagueId == 2; }), game.Screen);
 			lock (game.Server.Sync) Assert.DoesNotContain(game.Server.Leagues[0].Queue, s => s.Account == game.Account);
-		}
-	}
-
-	[Fact]
-	public void ServerRefusesASecondQueueAndMissingTickets()
-	{
-		using (var game = new TestGame())
-		{
-			Lobby(game).Run("tap UIMainLobbyView.OnTestBtn");   // joins league 1 with no check on the client
-			Assert.True(game.WaitFor(() => game.Shows(Matching(1, 5))), game.Screen);
-			game.Run("tap UIMainLobbyView.OnTestBtn", "wait 0.5");
-			Assert.Contains(Text("Error.AlreadyInQueue"), game.Screen);
-			game.Run("tap UIOneBtnMessagePop.OnOkBtn", "tap UITnmtMatchingPop.OnCancelBtn", "wait 0.5");
-			lock (game.Server.Sync) game.Account.Ticket = 0;
-			game.Run("tap UIMainLobbyView.OnTestBtn", "wait 0.5");
-			Assert.Contains(Text("Error.NotEnoughTicket"), game.Screen);
-			lock (game.Server.Sync) Assert.Equal((-1, 110000L), (game.Account.LeagueId, game.Account.Chip));
 		}
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the engine's bridge to the Android device (AndroidJavaClass, AndroidJavaObject,
 // AndroidJavaRunnable): a Java class name is answered by the C# class in stubs/Android that
-// carries the same name in [JavaClass], and its static members are reached by reflection.
+// carries the same name in [JavaClass], any other name by the one [JavaClass] with no name (the
+// game's plug-in class), and its static members are reached by reflection.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -10,7 +11,7 @@ namespace UnityEngine
 	public delegate void AndroidJavaRunnable();
 
 	[AttributeUsage(AttributeTargets.Class)]
-	internal sealed class JavaClass : Attribute { public readonly string name; public JavaClass(string name) { this.name = name; } }
+	internal sealed class JavaClass : Attribute { public readonly string name; public JavaClass(string name = null) { this.name = name; } }
 
 	public class AndroidJavaObject : IDisposable
 	{
@@ -20,9 +21,8 @@ namespace UnityEngine
 		public AndroidJavaObject(string className) : this(null, JavaType(className)) { }
 		static Type JavaType(string className)
 		{
-			Type t = typeof(AndroidJavaObject).Assembly.GetTypes().FirstOrDefault(x => x.GetCustomAttribute<JavaClass>()?.name == className);
-			if (t == null) throw new Exception("java.lang.ClassNotFoundException: " + className);
-			return t;
+			Type[] java = typeof(AndroidJavaObject).Assembly.GetTypes().Where(x => x.IsDefined(typeof(JavaClass))).ToArray();
+			return java.FirstOrDefault(x => x.GetCustomAttribute<JavaClass>().name == className) ?? java.Single(x => x.GetCustomAttribute<JavaClass>().name == null);
 		}
 		object Invoke(string methodName, object[] args, bool isStatic)
 		{

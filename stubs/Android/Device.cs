@@ -29,7 +29,7 @@ namespace UnityEngine
 		public void runOnUiThread(AndroidJavaRunnable runnable) { runnable(); }
 	}
 
-	[JavaClass("com.quarivel.bqplugin.bqmain")]
+	[JavaClass]   // the game's plug-in class, whatever BQPlugin names it
 	internal static class PluginMain
 	{
 		public static bool checkPermission(AndroidJavaObject activity) { return Environment.GetEnvironmentVariable("GAME_PERMISSION") != "denied"; }
@@ -41,13 +41,10 @@ namespace UnityEngine
 			if (!File.Exists(file)) File.WriteAllText(file, Guid.NewGuid().ToString());
 			return File.ReadAllText(file).Trim();
 		}
-		public static string getVersionName(AndroidJavaObject activity) { return "1.0.0"; }
 		public static void createProgressBar(AndroidJavaObject activity, string message) { Device.Show("Progress", "(progress) " + message); }
 		public static void destroyProgressBar() { Device.Hide("Progress"); }
 		public static void showEditText(AndroidJavaObject activity, string init, string send, string cancel) { Device.Show("EditText", "<edit: " + init + "> [" + send + "] [" + cancel + "]"); }
 		public static void destroyEditText(AndroidJavaObject activity) { Device.Hide("EditText"); }
-		public static void copyToClipboard(AndroidJavaObject activity, string text) { Device.Show("Clipboard", "copied " + text); }
 		public static void showAndroidSetting(AndroidJavaObject activity) { Device.Show("Settings", "the app's settings are open"); }
-		public static void cashslideComplete(AndroidJavaObject activity) { Device.Show("Cashslide", "mission complete reported"); }
 	}
 }

@@ -20,21 +20,17 @@ namespace Sfs2X.Entities.Data
 		double GetDouble(string key);
 		string GetUtfString(string key);
 		int[] GetIntArray(string key);
-		long[] GetLongArray(string key);
 		string[] GetUtfStringArray(string key);
 		ISFSObject GetSFSObject(string key);
 		ISFSArray GetSFSArray(string key);
 		void PutBool(string key, bool val);
 		void PutInt(string key, int val);
 		void PutLong(string key, long val);
-		void PutDouble(string key, double val);
 		void PutUtfString(string key, string val);
 		void PutIntArray(string key, int[] val);
-		void PutLongArray(string key, long[] val);
 		void PutUtfStringArray(string key, string[] val);
 		void PutSFSObject(string key, ISFSObject val);
 		void PutSFSArray(string key, ISFSArray val);
-		void RemoveElement(string key);
 	}
 
 	public interface ISFSArray
@@ -49,14 +45,9 @@ namespace Sfs2X.Entities.Data
 		int[] GetIntArray(int index);
 		ISFSObject GetSFSObject(int index);
 		ISFSArray GetSFSArray(int index);
-		void AddBool(bool val);
 		void AddInt(int val);
-		void AddLong(long val);
-		void AddDouble(double val);
 		void AddUtfString(string val);
-		void AddIntArray(int[] val);
 		void AddSFSObject(ISFSObject val);
-		void AddSFSArray(ISFSArray val);
 	}
 
 	internal static class Conv
@@ -76,7 +67,6 @@ namespace Sfs2X.Entities.Data
 	{
 		internal readonly OrderedDictionary<string, object> data = new OrderedDictionary<string, object>();
 
-		public static SFSObject NewInstance() => new SFSObject();
 		/// <summary>Reads plain JSON (types inferred: whole numbers int, or long when too big).</summary>
 
 		object Get(string key) => data.TryGetValue(key, out object v) ? v : null;
@@ -90,28 +80,23 @@ namespace Sfs2X.Entities.Data
 		public double GetDouble(string key) => Conv.To<double>(Get(key));
 		public string GetUtfString(string key) => Conv.To<string>(Get(key));
 		public int[] GetIntArray(string key) => Conv.Arr<int>(Get(key));
-		public long[] GetLongArray(string key) => Conv.Arr<long>(Get(key));
 		public string[] GetUtfStringArray(string key) => Conv.Arr<string>(Get(key));
 		public ISFSObject GetSFSObject(string key) => (ISFSObject)Get(key);
 		public ISFSArray GetSFSArray(string key) => (ISFSArray)Get(key);
 		public void PutBool(string key, bool val) => data[key] = val;
 		public void PutInt(string key, int val) => data[key] = val;
 		public void PutLong(string key, long val) => data[key] = val;
-		public void PutDouble(string key, double val) => data[key] = val;
 		public void PutUtfString(string key, string val) => data[key] = val;
 		public void PutIntArray(string key, int[] val) => data[key] = val;
-		public void PutLongArray(string key, long[] val) => data[key] = val;
 		public void PutUtfStringArray(string key, string[] val) => data[key] = val;
 		public void PutSFSObject(string key, ISFSObject val) => data[key] = val;
 		public void PutSFSArray(string key, ISFSArray val) => data[key] = val;
-		public void RemoveElement(string key) => data.Remove(key);
 	}
 
 	public class SFSArray : ISFSArray
 	{
 		internal readonly List<object> items = new List<object>();
 
-		public static SFSArray NewInstance() => new SFSArray();
 		public int Size() => items.Count;
 		public string ToJson() => Wire.Line(Wire.Plain(this));
 		public bool GetBool(int index) => Conv.To<bool>(items[index]);
@@ -122,13 +107,8 @@ namespace Sfs2X.Entities.Data
 		public int[] GetIntArray(int index) => Conv.Arr<int>(items[index]);
 		public ISFSObject GetSFSObject(int index) => (ISFSObject)items[index];
 		public ISFSArray GetSFSArray(int index) => (ISFSArray)items[index];
-		public void AddBool(bool val) => items.Add(val);
 		public void AddInt(int val) => items.Add(val);
-		public void AddLong(long val) => items.Add(val);
-		public void AddDouble(double val) => items.Add(val);
 		public void AddUtfString(string val) => items.Add(val);
-		public void AddIntArray(int[] val) => items.Add(val);
 		public void AddSFSObject(ISFSObject val) => items.Add(val);
-		public void AddSFSArray(ISFSArray val) => items.Add(val);
 	}
 }

@@ -21,7 +21,6 @@ namespace Sfs2X.Entities
 		int UserCount { get; }
 		int SpectatorCount { get; }
 		List<User> UserList { get; }
-		List<User> PlayerList { get; }
 		List<User> SpectatorList { get; }
 		User GetUserById(int id);
 		bool ContainsVariable(string name);
@@ -56,7 +55,6 @@ namespace Sfs2X.Entities
 		public int UserCount { get; internal set; }
 		public int SpectatorCount { get; internal set; }
 		public List<User> UserList => users.ToList<User>();
-		public List<User> PlayerList => users.Where(u => u.pids[Id] > 0).ToList<User>();
 		public List<User> SpectatorList => users.Where(u => u.pids[Id] <= 0).ToList<User>();
 		public User GetUserById(int id) => users.Find(u => u.Id == id);
 		public bool ContainsVariable(string name) => vars.ContainsKey(name);

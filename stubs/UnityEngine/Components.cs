@@ -66,8 +66,6 @@ namespace UnityEngine
 		/// <summary>A clip plays for its length, a looping one until it is stopped.</summary>
 		public bool isPlaying { get { return playing && (loop || Time.time < endsAt); } }
 		public void Play() { if (clip == null) return; playing = true; endsAt = Time.time + clip.length; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { }
 		public void Stop() { playing = false; }
 		public void Pause() { playing = false; }
 	}

@@ -10,7 +10,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
@@ -18,7 +17,7 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt; deltaTime = dt * timeScale;
+			deltaTime = dt * timeScale;
 			unscaledTime += dt; time += deltaTime; frameCount++;
 		}
 		internal static void Reset() { timeScale = 1f; }
