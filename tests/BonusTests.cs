@@ -172,7 +172,7 @@ public class BonusTests
 			Server.Account a = game.Account;
 			lock (game.Server.Sync) a.WheelLevel = 5;
 			OpenWheel(game, "10/10");
-			Assert.True(game.Shows("btnWheelOfBonus/NoticeBadge"), game.Screen);
+			Assert.True(game.WaitFor(() => game.Shows("btnWheelOfBonus/NoticeBadge")), game.Screen);
 			game.Run("tap UIMinigameWheelPop.OnStartWheel", "wait 1");
 			Assert.Contains(Text("Error.NotEnoughTicket"), game.Screen);
 
