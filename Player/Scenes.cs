@@ -116,12 +116,9 @@ public static class Scenes
 		shop.uiShopTicketList = Child<UIShopTicketList>(shop.gameObject, "ShopTicketList");
 		shop.uiShopTicketList.uiShopTicketListItem = Prefab<UIShopTicketListItem>("ShopTicketListItem");
 		var shopTabs = Child<ToggleGroup>(shop.gameObject, "Tabs");
-		shop.tglChip = Tab(shopTabs, "tglChip", shop.OnChipValueChanged);
-		shop.tglDiamond = Tab(shopTabs, "tglDiamond", shop.OnDiamondValueChanged);
-		shop.tglTicket = Tab(shopTabs, "tglTicket", shop.OnTicketValueChanged);
-		Badge(shop.tglChip, eNoticeBadgeType.NBT_SHOP_CHIP_TAB);
-		Badge(shop.tglDiamond, eNoticeBadgeType.NBT_SHOP_DIAMOND_TAB);
-		Badge(shop.tglTicket, eNoticeBadgeType.NBT_SHOP_TICKET_TAB);
+		shop.tglChip = Tab(shopTabs, "tglChip", shop.OnChipValueChanged, eNoticeBadgeType.NBT_SHOP_CHIP_TAB);
+		shop.tglDiamond = Tab(shopTabs, "tglDiamond", shop.OnDiamondValueChanged, eNoticeBadgeType.NBT_SHOP_DIAMOND_TAB);
+		shop.tglTicket = Tab(shopTabs, "tglTicket", shop.OnTicketValueChanged, eNoticeBadgeType.NBT_SHOP_TICKET_TAB);
 
 		var box = Pop<UIBoxPop>(sliding, "BoxPop");
 		box.uiMessageList = Child<UIBoxMessageList>(box.gameObject, "MessageList");
@@ -138,12 +135,9 @@ public static class Scenes
 		diamonds.transform.position = new Vector3(0f, 5f, 0f);
 		tickets.transform.position = new Vector3(2f, 5f, 0f);
 		var boxTabs = Child<ToggleGroup>(box.gameObject, "Tabs");
-		box.tglMessage = Tab(boxTabs, "tglMessage", box.OnMessageValueChanged);
-		box.tglGift = Tab(boxTabs, "tglGift", box.OnGiftValueChanged);
-		box.tglItem = Tab(boxTabs, "tglItem", box.OnItemValueChanged);
-		Badge(box.tglMessage, eNoticeBadgeType.NBT_BOX_MESSAGE_TAB);
-		Badge(box.tglGift, eNoticeBadgeType.NBT_BOX_GIFT_TAB);
-		Badge(box.tglItem, eNoticeBadgeType.NBT_BOX_ITEM_TAB);
+		box.tglMessage = Tab(boxTabs, "tglMessage", box.OnMessageValueChanged, eNoticeBadgeType.NBT_BOX_MESSAGE_TAB);
+		box.tglGift = Tab(boxTabs, "tglGift", box.OnGiftValueChanged, eNoticeBadgeType.NBT_BOX_GIFT_TAB);
+		box.tglItem = Tab(boxTabs, "tglItem", box.OnItemValueChanged, eNoticeBadgeType.NBT_BOX_ITEM_TAB);
 		UIBoxMessageListItem messageItem = box.uiMessageList.uiBoxMessageListItem;
 		messageItem.animDelete = DeleteClip(messageItem.gameObject);
 		messageItem.btnRead_NotYet = Labelled(messageItem.gameObject, "btnRead_NotYet", "New", typeof(Button)).GetComponent<Button>();
@@ -162,14 +156,10 @@ public static class Scenes
 		friends.uiFriendRequestedList.uiFriendRequestedListItem = Prefab<UIFriendRequestedListItem>("FriendRequestedListItem");
 		friends.uiFriendInviteList = InviteList(friends.gameObject);
 		var friendTabs = Child<ToggleGroup>(friends.gameObject, "Tabs");
-		friends.tglFriend = Tab(friendTabs, "tglFriend", friends.OnFriendTab);
-		friends.tglRecommend = Tab(friendTabs, "tglRecommend", friends.OnRecommendTab);
-		friends.tglRequested = Tab(friendTabs, "tglRequested", friends.OnRequestedTab);
-		friends.tglInvite = Tab(friendTabs, "tglInvite", friends.OnInviteTab);
-		Badge(friends.tglFriend, eNoticeBadgeType.NBT_FRIENDS_MY_TAB);
-		Badge(friends.tglRequested, eNoticeBadgeType.NBT_FRIENDS_REQUEST_TAB);
-		Badge(friends.tglRecommend, eNoticeBadgeType.NBT_FRIENDS_RECOMMENDED_TAB);
-		Badge(friends.tglInvite, eNoticeBadgeType.NBT_FRIENDS_INVITE_TAB);
+		friends.tglFriend = Tab(friendTabs, "tglFriend", friends.OnFriendTab, eNoticeBadgeType.NBT_FRIENDS_MY_TAB);
+		friends.tglRecommend = Tab(friendTabs, "tglRecommend", friends.OnRecommendTab, eNoticeBadgeType.NBT_FRIENDS_RECOMMENDED_TAB);
+		friends.tglRequested = Tab(friendTabs, "tglRequested", friends.OnRequestedTab, eNoticeBadgeType.NBT_FRIENDS_REQUEST_TAB);
+		friends.tglInvite = Tab(friendTabs, "tglInvite", friends.OnInviteTab, eNoticeBadgeType.NBT_FRIENDS_INVITE_TAB);
 		UIFriendList friendList = friends.uiFriendList;
 		var friendFilters = Child<ToggleGroup>(friendList.gameObject, "Filters");
 		friendList.tglOnline = Tab(friendFilters, "tglOnline", friendList.OnOnlineValueChanged);
@@ -189,14 +179,10 @@ public static class Scenes
 		missions.uiMissionSocialList = MissionList(missions.gameObject, "MissionSocialList", missionItem);
 		missions.uiMissionOthersList = MissionList(missions.gameObject, "MissionOthersList", missionItem);
 		var missionTabs = Child<ToggleGroup>(missions.gameObject, "Tabs");
-		missions.tglPlay = Tab(missionTabs, "tglPlay", missions.OnPlayValueChanged);
-		missions.tglMoney = Tab(missionTabs, "tglMoney", missions.OnMoneyValueChanged);
-		missions.tglSocial = Tab(missionTabs, "tglSocial", missions.OnSocialValueChanged);
-		missions.tglOthers = Tab(missionTabs, "tglOthers", missions.OnOthersValueChanged);
-		Badge(missions.tglPlay, eNoticeBadgeType.NBT_MISSION_PLAY_TAB);
-		Badge(missions.tglMoney, eNoticeBadgeType.NBT_MISSION_MONEY_TAB);
-		Badge(missions.tglSocial, eNoticeBadgeType.NBT_MISSION_SOCIAL_TAB);
-		Badge(missions.tglOthers, eNoticeBadgeType.NBT_MISSION_OTHERS_TAB);
+		missions.tglPlay = Tab(missionTabs, "tglPlay", missions.OnPlayValueChanged, eNoticeBadgeType.NBT_MISSION_PLAY_TAB);
+		missions.tglMoney = Tab(missionTabs, "tglMoney", missions.OnMoneyValueChanged, eNoticeBadgeType.NBT_MISSION_MONEY_TAB);
+		missions.tglSocial = Tab(missionTabs, "tglSocial", missions.OnSocialValueChanged, eNoticeBadgeType.NBT_MISSION_SOCIAL_TAB);
+		missions.tglOthers = Tab(missionTabs, "tglOthers", missions.OnOthersValueChanged, eNoticeBadgeType.NBT_MISSION_OTHERS_TAB);
 		missionItem.anim = missionItem.gameObject.AddComponent<Animator>();
 		ClipEvent.Add(missionItem.anim, "Refresh", "OnNextMissionByAni", 0.5f);
 		missionItem.goReward = Child(missionItem.gameObject, "goReward");
@@ -299,12 +285,13 @@ public static class Scenes
 		Child<UITnmtMatchingPop>(canvas, "TnmtMatchingPop");
 	}
 
-	/// <summary>One toggle of a set: it calls its handler, and turning it on turns the others of the set off.</summary>
-	static Toggle Tab(ToggleGroup tabs, string name, UnityEngine.Events.UnityAction<bool> handler)
+	/// <summary>One toggle of a set: it calls its handler, and turning it on turns the others of the set off; a badge type puts that red badge on it.</summary>
+	static Toggle Tab(ToggleGroup tabs, string name, UnityEngine.Events.UnityAction<bool> handler, eNoticeBadgeType badge = eNoticeBadgeType.NBT_NONE)
 	{
 		Toggle t = Child<Toggle>(tabs.gameObject, name);
 		t.group = tabs;
 		t.onValueChanged.AddListener(handler);
+		if (badge != eNoticeBadgeType.NBT_NONE) Badge(t, badge);
 		return t;
 	}
 

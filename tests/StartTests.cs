@@ -54,9 +54,7 @@ public class StartTests
 	{
 		using (var game = new TestGame())
 		{
-			Environment.SetEnvironmentVariable("FB_USER_ID", "777001");
-			game.Start("wait 1", "tap UILoginView.OnFacebookLoginBtn");
-			Assert.True(game.WaitFor(() => UIMainLobbyView.active != null && UIMainLobbyView.active.isActiveAndEnabled), game.Screen);
+			game.FacebookInLobby("777001");
 			Assert.Equal("facebook", game.Account.Type);
 			Assert.Equal("777001", game.Account.Name);
 			Assert.True(BQSingleton<BQDataManager>.Instance.myUserInfo.IsFacebookUser());
