@@ -216,9 +216,11 @@ public class MailTests
 			Assert.False(UIMissionPop.active.isActiveAndEnabled);
 
 			// Another player's profile, from the tournament ranking.
-			game.Run("tap UIFacebookAlertPop.OnCloseBtn", "tap UIMainLobbyView.OnTournamentBtn", "wait 1", "tap UITournamentPop.OnRankRewardBtn", "wait 1", "tap UITnmtRankListItem.OnBtn");
+			game.Run("tap UIFacebookAlertPop.OnCloseBtn", "tap UIMainLobbyView.OnTournamentBtn", "wait 1", "tap UITournamentPop.OnRankRewardBtn");
 			string nick;
 			lock (game.Server.Sync) nick = game.Server.Leagues[0].Season[0].Account.Nick;
+			Assert.True(game.WaitFor(() => game.Shows("TnmtRankListItem(Clone)/txtNickname: \"" + nick + "\"")), game.Screen);
+			game.Run("tap UITnmtRankListItem.OnBtn");
 			Assert.True(game.WaitFor(() => game.Shows("OtherPlayerInfoPan/txtNickname: \"" + nick + "\"")), game.Screen);
 			game.Run("tap UIOtherPlayerInfoPan.OnWriteBtn");
 			Assert.Contains("rtFacebookAlert/txtFacebookAlert: \"" + Text("OtherPlayerInfoPan.FBAlert1") + "\"", game.Screen);

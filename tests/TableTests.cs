@@ -136,7 +136,9 @@ public class TableTests
 			Server.Session me;
 			lock (game.Server.Sync) { game.Account.Chip = 210000; game.Server.PushUserVars(me = game.Server.Sessions.First(x => x.Account == game.Account)); }
 			Server.Table small = MakeTable(game, 101010, "fast", 5);
-			game.Run("wait 1", "tap UIMainLobbyView.OnRoomListBtn", "wait 1", "tap RoomListPop/Classes/tglRookie", "wait 1", "tap UIRoomListItem.OnBtn");
+			game.Run("wait 1", "tap UIMainLobbyView.OnRoomListBtn", "wait 1", "tap RoomListPop/Classes/tglRookie");
+			Assert.True(game.WaitFor(() => game.Shows("RoomListItem(Clone)")), game.Screen);
+			game.Run("tap UIRoomListItem.OnBtn");
 			Assert.Contains(Text("RoomListItem.Popup.TooMuchChips"), game.Screen);
 			game.Run("tap UITwoBtnMessagePop.OnOkBtn");
 			Assert.True(game.WaitFor(() => Table != null && small.Taken.Where(x => x.Bot).All(bot => ShowsSeat(game, bot))), game.Screen);
