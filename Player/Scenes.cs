@@ -341,12 +341,14 @@ public static class Scenes
 		return other;
 	}
 
-	/// <summary>A profile's two tabs beside its play record, which waits hidden behind the player info.</summary>
+	/// <summary>A profile's two tabs beside its play record, which waits hidden behind the player info; the player-info tab is on, as its panel shows.</summary>
 	static (Toggle, Toggle) ProfileTabs(UIPlayRecordPan record, UnityEngine.Events.UnityAction<bool> onPlayerInfo, UnityEngine.Events.UnityAction<bool> onPlayRecord)
 	{
 		record.gameObject.SetActive(false);
 		var tabs = Child<ToggleGroup>(record.transform.parent.gameObject, "Tabs");
-		return (Tab(tabs, "tglPlayerInfo", onPlayerInfo), Tab(tabs, "tglPlayRecord", onPlayRecord));
+		Toggle playerInfo = Tab(tabs, "tglPlayerInfo", onPlayerInfo);
+		playerInfo.isOn = true;
+		return (playerInfo, Tab(tabs, "tglPlayRecord", onPlayRecord));
 	}
 
 	/// <summary>A time-bonus button; its type ("left" or "event") routes the claim's reply to it, and its reward text fades with a canvas group.</summary>

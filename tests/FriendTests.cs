@@ -340,8 +340,11 @@ public class FriendTests
 			Assert.True(game.WaitFor(() => AtTable(game, t, andi) && game.Shows("nick_txt: \"Andi\"")), game.Screen);
 			var seats = Player.ActiveObjects().SelectMany(g => g.GetComponents<BQNetPlayer_Classic>()).ToList();
 			game.Run("tap BQNetPlayer_Classic[" + seats.FindIndex(s => s.nick_txt.text == "Andi") + "].OnProfileBtn");
-			Assert.True(game.WaitFor(() => game.Shows("OtherPlayerInfoPan/txtNickname: \"Andi\"")), game.Screen);
-			Assert.True(UIOtherUserInfoPop.active.tglPlayRecord.isOn);
+			Assert.True(game.WaitFor(() => game.Shows("OtherUserInfoPop/PlayRecordPan/txtTotalHandsPlayed")), game.Screen);
+			Assert.DoesNotContain("OtherPlayerInfoPan", game.Screen);
+			game.Run("tap OtherUserInfoPop/rtToggleLower/tglPlayerInfo");
+			Assert.Contains("OtherPlayerInfoPan/txtNickname: \"Andi\"", game.Screen);
+			Assert.DoesNotContain("OtherUserInfoPop/PlayRecordPan", game.Screen);
 		}
 	}
 

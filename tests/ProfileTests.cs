@@ -68,6 +68,7 @@ public class ProfileTests
 			game.Run("tap BQNetOwnerPlayer_Classic.OnBtn");
 			Assert.True(game.WaitFor(() => game.Shows("MyInfoScalePop/PlayRecordPan/txtTotalHandsPlayed")), game.Screen);
 			Assert.Contains("MyInfoScalePop/Tabs/tglPlayRecord: (on)", game.Screen);
+			Assert.DoesNotContain("MyInfoScalePop/PlayerInfoPan", game.Screen);
 			game.Run("tap MyInfoScalePop/Tabs/tglPlayerInfo");
 			Assert.Contains("MyInfoScalePop/PlayerInfoPan/txtNickname: \"" + nick + "\"", game.Screen);
 			Assert.DoesNotContain("MyInfoScalePop/PlayRecordPan", game.Screen);

@@ -67,8 +67,6 @@ namespace Sfs2X.Entities.Data
 	{
 		internal readonly OrderedDictionary<string, object> data = new OrderedDictionary<string, object>();
 
-		/// <summary>Reads plain JSON (types inferred: whole numbers int, or long when too big).</summary>
-
 		object Get(string key) => data.TryGetValue(key, out object v) ? v : null;
 		public bool ContainsKey(string key) => data.ContainsKey(key);
 		public string[] GetKeys() => data.Keys.ToArray();
