@@ -341,6 +341,7 @@ public class FriendTests
 			var seats = Player.ActiveObjects().SelectMany(g => g.GetComponents<BQNetPlayer_Classic>()).ToList();
 			game.Run("tap BQNetPlayer_Classic[" + seats.FindIndex(s => s.nick_txt.text == "Andi") + "].OnProfileBtn");
 			Assert.True(game.WaitFor(() => game.Shows("OtherUserInfoPop/PlayRecordPan/txtTotalHandsPlayed")), game.Screen);
+			Assert.True(UIOtherUserInfoPop.active.tglPlayRecord.isOn);
 			Assert.DoesNotContain("OtherPlayerInfoPan", game.Screen);
 			game.Run("tap OtherUserInfoPop/rtToggleLower/tglPlayerInfo");
 			Assert.Contains("OtherPlayerInfoPan/txtNickname: \"Andi\"", game.Screen);
