@@ -133,9 +133,8 @@ public class BQBones : MonoBehaviour {
 		// StartCoroutine cannot run on an inactive object, so a tile whose parent is hidden skips
 		// the animation.
 		if( !gameObject.activeInHierarchy ) yield break;
-		// bOpen is not forwarded, so the inner overload plays the deal sound again even for open
-		// deals.
-		yield return StartCoroutine( DealingCrtn( from, to, bSpeaded, bFlip ) );
+		// The deal sound was handled above, so the inner overload is told not to play it again.
+		yield return StartCoroutine( DealingCrtn( from, to, bSpeaded, bFlip, true ) );
 		
 		if( bFlip ) {
             if (!gameObject.activeInHierarchy)

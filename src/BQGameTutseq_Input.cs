@@ -23,17 +23,16 @@ public class BQGameTutseq_Input : BQGameTutseq_Hightlight {
         {
             b.enabled = true;
 			b.interactable = true;
-			// Only the raycaster on the last button is kept in gr, so EndSeq destroys just that
-			// one.
 			gr = b.gameObject.AddComponent<GraphicRaycaster>();
         }
     }
     
     public override void EndSeq() {
-		DestroyImmediate( gr );
         base.EndSeq();
         foreach(Button b in targetbtns)
         {
+			// Each button got its own raycaster in ActiveBtnsCrtn.
+			DestroyImmediate( b.GetComponent<GraphicRaycaster>() );
             b.enabled = false;
 			b.interactable = false;
         }

@@ -784,7 +784,7 @@ public class BQNetMode_Classic : BQGameMode
                               sUserSeat seatinfo = BQSingleton<BQDataManager>.Instance.curGameRoomInfo.GetUserSeat (changedKeys [i].Substring (5));
 
                               // for no awake and enter again
-                              if (bReserveSitup == true) {
+                              if (bReserveSitup == true && seatidx == ownerPlayer.curMyseatnum) {
                                     bool bstillown = false;
                                     if (seatinfo.userId == BQSingleton<BQDataManager>.Instance.myUserInfo.user_id) {
                                           bstillown = true;
@@ -1237,6 +1237,7 @@ public class BQNetMode_Classic : BQGameMode
             foreach (int idx in winners) {
                   bfront = false;
                   bback = false;
+                  wintype = (int)BQConstants.WinType.NOWIN;
                   if (clientPlayerDics.ContainsKey (idx) && clientPlayerDics [idx].IsAlive ()) {
                         foreach (int front in fronthandwinners) {
                               if (front == idx) {

@@ -1081,7 +1081,8 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic
 	public	override void ClearAllEffects()
 	{
 		base.ClearAllEffects();
-		madeEffect.gameObject.SetActive(false);
+		if(madeEffect != null)
+			madeEffect.gameObject.SetActive(false);
 	}
 
 	public	override void ClearOpenBones()

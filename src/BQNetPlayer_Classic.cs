@@ -1186,7 +1186,7 @@ public class BQNetPlayer_Classic : BQGamePlayer
 	{
 		base.NotifyWin(type);
 		// The pip animation is skipped while a special effect is already showing.
-		if(resultPipAnim == null || specialEffect.gameObject.activeInHierarchy)
+		if(resultPipAnim == null || (specialEffect != null && specialEffect.gameObject.activeInHierarchy))
       return;
 
       resultPipAnim.enabled = true;
@@ -1204,7 +1204,8 @@ public class BQNetPlayer_Classic : BQGamePlayer
 	public virtual void ClearAllEffects()
 	{
 		winnerEffect.SetActive(false);
-		specialEffect.gameObject.SetActive(false);
+		if(specialEffect != null)
+			specialEffect.gameObject.SetActive(false);
 	}
 
 	public virtual void ClearOpenBones()

@@ -70,6 +70,7 @@ public class BQPrizeIconFlier : MonoBehaviour
         LeanTween.move(obj, prizepanRT, movingdur).setEase(LeanTweenType.easeInOutSine).setOnComplete((() =>
         {
             img.CrossFadeAlpha(0.0f, fadeoutdur, false);
+            LeanTween.delayedCall(fadeoutdur, () => obj.SetActive(false));
 
         }));
     }

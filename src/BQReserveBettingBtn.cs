@@ -46,7 +46,7 @@ public class BQReserveBettingBtn : MonoBehaviour
 
 	public string GetBtnText()
 	{
-		if( goldtxt != null )
+		if( goldtxt != null && goldtxt.enabled )
 		{
 			return string.Format("{0} {1}",label.text,goldtxt.text);
 		}

@@ -349,9 +349,8 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 					}
 
 					AudioClip ac = rr.asset as AudioClip;
-					// No null check here: a missing asset under strPath gives null and the Add
-					// throws, which ends this coroutine.
-					DicCardrankVoice.Add(ac.name, ac);
+					if (ac != null)
+						DicCardrankVoice.Add(ac.name, ac);
 				}
 			}
 		}
@@ -384,7 +383,8 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 					}
 
 					AudioClip ac = rr.asset as AudioClip;
-					DicGameVoice.Add(ac.name, ac);
+					if (ac != null)
+						DicGameVoice.Add(ac.name, ac);
 				}
 			}
 		}
@@ -420,7 +420,8 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 					}
 
 					ac = rr.asset as AudioClip;
-					DicDealerVoice.Add(ac.name, ac);
+					if (ac != null)
+						DicDealerVoice.Add(ac.name, ac);
 				}
 			}
 		}
@@ -587,6 +588,9 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 
 		if (curSrc != null)
 		{
+			// A fading track is no longer current, so a PlayBGM of the same name starts it anew.
+			if (curSrc == CurBgm)
+				CurBgm = null;
 			StartCoroutine(FadeVolume(curSrc, curSrc.volume, 0f, FadeOutTime));
 		}
 	}
@@ -596,6 +600,8 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 		if (asrc == null)
 			return;
 
+		if (asrc == CurBgm)
+			CurBgm = null;
 		StartCoroutine(FadeVolume(asrc, asrc.volume, 0f, FadeOutTime));
 	}
 

@@ -363,7 +363,7 @@ public class BQTmntMode_Classic : BQNetMode_Classic
 
 					// A pending stand-up stays pending only while the local user still holds this
 					// seat.
-					if (bReserveSitup)
+					if (bReserveSitup && nSeatIdx == ownerPlayer.curMyseatnum)
 					{
 						bool bReserveSituOnGoing = false;
 

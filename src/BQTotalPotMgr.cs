@@ -71,16 +71,15 @@ public class BQTotalPotMgr : MonoBehaviour
 			}
 		}
 
-		// The layout is redone only when the pot count changes. The count includes pots without
-		// players.
-		if( lastActivePotcount != potlist.Count )
+		// The layout is redone only when the count of shown pots changes.
+		if( lastActivePotcount != idx )
 		{
-			lastActivePotcount = potlist.Count;
+			lastActivePotcount = idx;
 			StartCoroutine( DividePotCrtn( lastActivePotcount, 30f ) );
 		}
 
-		// Any running count-up is not stopped first. Both coroutines write roundtotal and the
-		// label, so the later one sets the final text.
+		// A running count-up is stopped first, so only the newest total writes the label.
+		BQUtil.StopCrtn( this, updatetotalCrtn );
 		updatetotalCrtn = StartCoroutine( UpdateRoundtotalpotCrtn(total ) );
 	}
 
@@ -132,7 +131,7 @@ public class BQTotalPotMgr : MonoBehaviour
 			}
 		}
 
-		lastActivePotcount = resultlist.Count;
+		lastActivePotcount = idx;
 		StartCoroutine( DividePotCrtn( lastActivePotcount, 60f ) );
 
 		
@@ -167,11 +166,9 @@ public class BQTotalPotMgr : MonoBehaviour
 						copycount++;
 					}
 				}
-				
+				// Only won pots were packed by the first loop, so only they move idx on.
+				idx++;
 			}
-			// idx counts every result, including unwon ones, while the first loop packed only won
-			// pots. The two can point at different pots.
-			idx++;
 			
 			yield return new WaitForSeconds( movingDur + 0.2f );
 		}

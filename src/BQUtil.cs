@@ -314,15 +314,16 @@ public class BQUtil
 		data = new byte[size];
 		crypto.GetNonZeroBytes(data);
 		StringBuilder result = new StringBuilder(size);
-		foreach (byte b in data) { result.Append(chars[b % (chars.Length - 1)]); }
+		foreach (byte b in data) { result.Append(chars[b % chars.Length]); }
+		crypto.Dispose();
 		return result.ToString();
 	}
 
 	public static void AdjustLimitText(Text txt)
 	{
-		// Cuts the text repeatedly until it fits the rect width, replacing its tail with "..."
-		// each pass.
-		while (txt.preferredWidth > txt.rectTransform.sizeDelta.x) {
+		// Cuts the text repeatedly until it fits the rect width or only "..." is left, replacing
+		// its tail with "..." each pass.
+		while (txt.preferredWidth > txt.rectTransform.sizeDelta.x && txt.text.Length > 3) {
 			txt.text = txt.text.Substring(0, txt.text.Length - 4) + "...";
 		}
 	}
@@ -544,7 +545,7 @@ public class BQUtil
 
 	public static string ByteToString(byte[] strByte)
 	{
-		string str = Encoding.Default.GetString(strByte);
+		string str = Encoding.UTF8.GetString(strByte);
 		return str;
 	}
 

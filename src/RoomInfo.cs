@@ -288,6 +288,7 @@ public class RoomInfo {
 		get
 		{
 			List<sBettingPot> ret = null;
+			_total_betting_pots = 0;
 
 			if (room == null)
 				return null;
@@ -310,9 +311,8 @@ public class RoomInfo {
 						bettingPot.eachBettedAmount	= isfsPot.GetLong("pot_limit");
 						bettingPot.players			= isfsPot.GetIntArray("pot_players");
 						bettingPot.deadChip			= isfsPot.GetLong("dead_chip");
-						// Overwritten per pot, so only the last pot in key order is kept, e.g.
-						// limit 100 × 3 players + 50 dead = 350.
-						_total_betting_pots	= bettingPot.eachBettedAmount*bettingPot.players.Length + bettingPot.deadChip;
+						// Every pot adds to the total, e.g. limit 100 × 3 players + 50 dead = 350.
+						_total_betting_pots	+= bettingPot.eachBettedAmount*bettingPot.players.Length + bettingPot.deadChip;
 						ret.Add(bettingPot);
 					}
 				}

@@ -2,6 +2,7 @@
 // the hand's order, the result), the idle warning, the card-rank chart and the deal generator; then
 // the rules the hand rests on.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -344,6 +345,45 @@ public class TableTests
 			Server.Seat me = Me(game, t);
 			lock (game.Server.Sync) Assert.Equal((0L, true, 5000L), (me.Chip, me.AllIn, me.Pot));
 			Assert.True(game.WaitFor(() => game.Shows("OwnerSeat/statusballoon/statustxt: \"" + Text("Game.Allin") + "\"")), game.Screen);
+		}
+	}
+
+	[Fact]
+	public void ASidePotCountsWithTheMainPotInTheRaisesPotStep()
+	{
+		using (var game = new TestGame())
+		{
+			Server.Table t = SeatedWithWaitingBots(game);
+			BotBets(game, t, 4, "CHECK", 0);
+			lock (game.Server.Sync) t.Seats[4].Chip = 100;
+			Turn(game).Run("tap bettingBtnGroup/raiseBtn/btn");
+			Bet(game, "tap BQRaiseSlider.OnStepBtn 1");   // the pot: 300 on the blind
+			BotBets(game, t, 3, "CALL", 0);
+			BotBets(game, t, 4, "CALL", 0);   // all-in at 200: a main pot of 600 and a side pot of 400
+			Turn(game).Run("tap bettingBtnGroup/raiseBtn/btn");
+			Assert.True(game.Shows("OwnerSeat/raiseSlider/stepTxt1: \"" + BQUtil.ConvertGoldstring(1000, true) + "\""), game.Screen);
+		}
+	}
+
+	[Fact]
+	public void PotsWithNoPlayersAndUnwonPotsAreNotShown()
+	{
+		using (var game = new TestGame())
+		{
+			Server.Table t = SeatedWithWaitingBots(game);
+			int me = Me(game, t).Index;
+			BQPotStacker[] pots = Table.totalPotMgr.pots;
+			Table.totalPotMgr.SetTotalPot(new List<sBettingPot> { new sBettingPot { eachBettedAmount = 200, players = new[] { me, 3, 4 } }, new sBettingPot { players = new int[0] } });
+			game.Run("wait 1");
+			Assert.False(pots[1].gameObject.activeSelf, game.Screen);
+
+			var unwon = new sPotResult { pot_winner = new Dictionary<int, long>(), prize_total = 0 };
+			var won = new sPotResult { pot_winner = new Dictionary<int, long> { { me, 600 } }, prize_total = 600 };
+			Table.totalPotMgr.StartCoroutine(Table.totalPotMgr.SetResultPot(new List<sPotResult> { unwon, won }));
+			game.Run("wait 1");
+			Assert.True(pots[0].gameObject.activeSelf && !pots[1].gameObject.activeSelf, game.Screen);
+			game.Run("wait 3");
+			Assert.False(pots[0].gameObject.activeSelf, game.Screen);   // its chips flew to the winner
 		}
 	}
 

@@ -129,6 +129,8 @@ public class TournamentTests
 			Assert.True(game.WaitFor(() => !game.Shows("TnmtBankruptcyPop") && game.Shows("prizePanel/prizeTxt: \"$25K\""), 100), game.Screen);   // counted up once the next round starts
 			Server.Seat mine = Mine(game, t);
 			lock (game.Server.Sync) Assert.Equal((10 - 3, 1, false, 25000L), (game.Account.Diamond, mine.Refills, mine.Bankrupt, t.WinnerPrize));
+			Transform flier = ((BQTmntMode_Classic)BQGameMode.active).prizeIconflier.transform;   // the prize icon flew to the panel and is put away
+			Assert.True(game.WaitFor(() => flier.Find("PrizeIcon(Clone)") != null && !flier.Find("PrizeIcon(Clone)").gameObject.activeSelf), game.Screen);
 		}
 	}
 
