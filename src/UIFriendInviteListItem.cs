@@ -70,6 +70,11 @@ public class UIFriendInviteListItem : MonoBehaviour
 			WWW www = new WWW(fbUser.profilePicUrl);
 			yield return www;
 
+			// A failed download keeps the portrait as it is and records nothing, so a later row
+			// tries again.
+			if (!string.IsNullOrEmpty(www.error))
+				yield break;
+
 			imgPortrait.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
 
 			BQUtil.SaveImageToCacheFolder(www.texture, fbUser.userId);

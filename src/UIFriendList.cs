@@ -24,6 +24,7 @@ public class UIFriendList : MonoBehaviour {
 	public InputField ifSearch;
 
 	bool bListing = false;
+	Coroutine coListing = null;
 
 	void OnDisable()
 	{
@@ -86,15 +87,20 @@ public class UIFriendList : MonoBehaviour {
 
 		// Started, not awaited, so the progress indicator hides after one frame, before the rows
 		// are built.
-		StartCoroutine(UpdateFriendListbox());
+		if (bListing)
+		{
+			StopCoroutine(coListing);
+			bListing = false;
+		}
+		coListing = StartCoroutine(UpdateFriendListbox());
 
 		BQPlugin.ShowProgress(false, string.Empty);
 	}
 
 	IEnumerator UpdateFriendListbox()
 	{
-		// Guards against a second rebuild while one is yielding per row; a request made meanwhile
-		// is dropped, not queued.
+		// Guards against a second rebuild while one is yielding per row; _SetInfo stops a running
+		// one first, so the newest request builds the rows.
 		if (bListing)
 			yield break;
 

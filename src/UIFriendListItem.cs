@@ -50,9 +50,9 @@ public class UIFriendListItem : MonoBehaviour {
 				if (friendRoom.IsGame)
 				{
 					long pot = 0;
-					// The room variable is cast to UserVariable; a room without "buy_in" makes
-					// GetVariable return null and this throws.
-					Sfs2X.Entities.Data.ISFSObject data = ((UserVariable)friendRoom.GetVariable("buy_in")).GetSFSObjectValue();
+					// A room without "buy_in" shows a pot of 0.
+					UserVariable buyIn = (UserVariable)friendRoom.GetVariable("buy_in");
+					Sfs2X.Entities.Data.ISFSObject data = buyIn != null ? buyIn.GetSFSObjectValue() : null;
 					if (data != null)
 					{
 						pot = data.GetLong("value");

@@ -231,8 +231,9 @@ public class UIFriendRecommendList : MonoBehaviour {
 
 	public void OnRecommendListScrollbarValueChanged(float fVal)
 	{
-		// A value of 0 is the bottom of a vertical scrollbar, which triggers the next page.
-		if (!bFetching && fVal == 0.0f)
+		// A value of 0 is the bottom of a vertical scrollbar, which triggers the next page of the
+		// social tab once its rows are built.
+		if (!bFetching && !bListing && tglFacebook.isOn && fVal == 0.0f)
 		{
 			GetPlayingFBFriendListNextPage();
 		}

@@ -111,6 +111,7 @@ public class UIMissionListItem : MonoBehaviour
                 {
                     goProgress.SetActive(false);
                     btnClaim.gameObject.SetActive(true);
+                    btnClaim.interactable = true;
                 }
             }
         }
@@ -136,8 +137,8 @@ public class UIMissionListItem : MonoBehaviour
         if (missionInfo != null)
         {
             UIBaseScene.active.SendToServer_ReqMissionReward(strMissionCategory, missionInfo.quest_uuid);
-            // Disabled after sending so the reward is not requested twice; SetInfo does not turn
-            // it back on.
+            // Disabled after sending so the reward is not requested twice; SetInfo turns it back
+            // on for the next mission.
             btnClaim.interactable = false;
         }
     }

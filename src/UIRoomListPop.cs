@@ -48,6 +48,7 @@ public class UIRoomListPop : UIBasePop
 	BQGlobal.eRoomListSortType curSortType;
 
 	List<Room> gameRoomList = new List<Room>();
+	int nListing = 0;
 
 	public override void Awake()
 	{
@@ -175,7 +176,8 @@ public class UIRoomListPop : UIBasePop
 	IEnumerator UpdateRoomListbox()
 	{
 		// Sorting runs before the children are rebuilt, so every refresh, including a sort click,
-		// redraws the whole list.
+		// redraws the whole list; a listing still running stops at its next row.
+		int nThisListing = ++nListing;
 		SortRoomList();
 
 		BQUtil.RemoveAllChildren(goRoomList);
@@ -193,6 +195,8 @@ public class UIRoomListPop : UIBasePop
 
 					// Creates one item per frame so a long list does not stall a single frame.
 					yield return 0;
+					if (nThisListing != nListing)
+						yield break;
 				}
 			}
 		}

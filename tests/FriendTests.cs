@@ -45,7 +45,7 @@ public class FriendTests
 
 	static string FriendRows() { return Rows<UIFriendListItem>(r => r.GetNickname()); }
 
-	/// <summary>Waits for these friend rows; a filter tapped while rows are still being made is dropped, so the user lets the list finish.</summary>
+	/// <summary>Waits for these friend rows and lets the list finish.</summary>
 	static void Listed(TestGame game, string rows)
 	{
 		Assert.True(game.WaitFor(() => FriendRows() == rows), game.Screen);
@@ -131,6 +131,8 @@ public class FriendTests
 			Listed(game, "Andi");
 			game.Run("tap FriendList/Filters/tglActive");
 			Listed(game, "Budi");
+			game.Run("tap FriendList/Filters/tglOnline", "tap FriendList/Filters/tglActive");   // while Online's rows are made
+			Listed(game, "Budi");
 			game.Run("tap FriendList/Filters/tglAll");
 			Listed(game, "Andi,Budi,Dewi");
 
@@ -189,6 +191,28 @@ public class FriendTests
 				lock (game.Server.Sync) Assert.Contains(game.Server.FriendRequests, r => r.From == me && r.To == bea.Account);
 				Assert.False(UIOtherUserInfoPop.active.gameObject.activeSelf);
 			}
+		}
+	}
+
+	[Fact]
+	public void RecommendTabsKeepTheirOwnRows()
+	{
+		using (var game = new TestGame())
+		{
+			// A second page of Facebook friends: the first shows 100.
+			Server.Account me = FacebookInLobby(game, string.Join(",", Enumerable.Range(1, 101).Select(i => (700100 + i) + ":Fb" + i)));
+			lock (game.Server.Sync) me.RecentPlayed.Add(Own(game, "9003"));
+			OpenFriends(game);
+			Func<string> rows = () => Rows<UIFriendRecommendListItem>(r => r.GetNickname());
+			game.Run("tap FriendsPop/Tabs/tglRecommend");
+			Assert.True(game.WaitFor(() => rows() == "Citra" && UIFriendsPop.active.uiFriendRecommendList.tglFacebook.interactable), game.Screen);
+			game.Run("tap FriendRecommendList/Tabs/tglFacebook");
+			Assert.True(game.WaitFor(() => game.Shows("txtFacebookCount: \"Facebook (100)\"")), game.Screen);
+
+			game.Run("tap FriendRecommendList/Tabs/tglRecently");
+			Assert.True(game.WaitFor(() => rows() == "Citra" && UIFriendsPop.active.uiFriendRecommendList.tglFacebook.interactable), game.Screen);
+			game.Run("tap UIFriendRecommendList.OnRecommendListScrollbarValueChanged 0", "wait 0.5");   // the bottom of the list
+			Assert.Equal("Citra", rows());
 		}
 	}
 
@@ -308,11 +332,17 @@ public class FriendTests
 	{
 		using (var game = new TestGame())
 		{
-			Server.Account me = FacebookInLobby(game), andi = Own(game, "9001");
+			Server.Account me = FacebookInLobby(game), andi = Own(game, "9001"), citra = Own(game, "9003");
 			Server.Table t = TableWith(game, andi);
+			lock (game.Server.Sync)   // Citra sits in a game room that has no buy-in
+			{
+				game.Server.Friendships.Add(new Server.Friendship { Uuid = "fs-citra", A = me, B = citra });
+				game.Server.JoinRoom(game.Server.SessionOfAccount(citra), game.Server.CreateRoom("Citra's room", new Sfs2X.Entities.Variables.RoomVariable[0]), false);
+			}
 			game.Run("tap UIMainLobbyView.OnFriendBtn");
-			Assert.True(game.WaitFor(() => game.Shows("FriendListItem(Clone)/txtRoomPot: \"" + BQUtil.ConvertGoldstring(5000) + " Room\"")), game.Screen);
-			game.Run("tap UIFriendListItem.OnPlayNowBtn");
+			Assert.True(game.WaitFor(() => game.Shows("FriendListItem(Clone)/txtRoomPot: \"" + BQUtil.ConvertGoldstring(5000) + " Room\"")
+				&& game.Shows("FriendListItem(Clone)/txtRoomPot: \"" + BQUtil.ConvertGoldstring(0) + " Room\"")), game.Screen);
+			game.Run("tap UIFriendListItem[" + Row<UIFriendListItem>(r => r.GetNickname(), "Andi") + "].OnPlayNowBtn");
 			Assert.True(Seated(game, me), game.Screen);
 			Assert.True(game.WaitFor(() => game.Shows("nick_txt: \"Andi\"")), game.Screen);
 			Assert.True(AtTable(game, t, me));

@@ -116,12 +116,15 @@ public class TableTests
 			Lobby(game);
 			Server.Table mine = MakeTable(game, 102010, "normal", 7);
 			MakeTable(game, 102020, "fast", 5);
+			MakeTable(game, 102020, "normal", 7);
 			MakeTable(game, 101010, "fast", 5);   // a rookie table: not in the expert list
-			game.Run("wait 1", "tap UIMainLobbyView.OnRoomListBtn", "wait 1", "tap UIRoomListPop.OnSortBlindBtn", "wait 1");
+			// A sort tapped while the refreshed rows are still being made lists each room once.
+			game.Run("wait 1", "tap UIMainLobbyView.OnRoomListBtn", "wait 1", "tap UIRoomListPop.OnRefreshBtn", "tap UIRoomListPop.OnSortBlindBtn", "wait 1");
 			Assert.Contains("RoomListPop/txtBlindSortBtn: \"Blind▼\"", game.Screen);
 			Assert.Matches("txtBlindBuyIn: \"\\$500K\"(.|\n)*txtBlindBuyIn: \"\\$100K\"", game.Screen);
+			Assert.Equal(3, game.Screen.Split('\n').Count(l => l.Contains("txtBlindBuyIn")));
 			Assert.DoesNotContain("txtBlindBuyIn: \"$5K\"", game.Screen);
-			game.Run("tap UIRoomListItem[1].OnBtn");
+			game.Run("tap UIRoomListItem[2].OnBtn");
 			Assert.True(Seated(game), game.Screen);
 			Assert.Same(mine, ServerTable(game));
 			foreach (Server.Seat bot in mine.Taken.Where(x => x.Bot)) Assert.True(game.WaitFor(() => ShowsSeat(game, bot)), game.Screen);
