@@ -830,7 +830,7 @@ public class UIMainScene: UIBaseScene
 				int quest_id = dt.GetInt("quest_id");
 				var xlMissionData = BQSingleton<BQDataManager>.Instance.xlMission.GetData(quest_id);
 				List<MissionInfo> missionList = null;
-				switch(xlMissionData.catagory)
+				switch(xlMissionData != null ? xlMissionData.catagory : null)
 				{
 				case "play":
 					missionList = BQSingleton<BQDataManager>.Instance.missionPlayList;
@@ -846,7 +846,7 @@ public class UIMainScene: UIBaseScene
 					break;
 				}
 
-				if(xlMissionData != null)
+				if(missionList != null)
 				{
 					// When the server sends a follow-up quest, it replaces the finished one. It is
 					// appended and the lists are then re-sorted. Without a follow-up quest, the

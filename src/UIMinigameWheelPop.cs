@@ -508,7 +508,7 @@ public class UIMinigameWheelPop : UIBasePop
 
         if (result.blvup)
         {
-            BQSingleton<BQSoundManager>.Instance.StopSfx("wheel_level_up");
+            BQSingleton<BQSoundManager>.Instance.PlaySfx("wheel_level_up", false);
 
             if (lvup_effect != null)
             {

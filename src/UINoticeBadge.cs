@@ -320,10 +320,11 @@ public class UINoticeBadge : MonoBehaviour
 			case eNoticeBadgeType.NBT_MISSION_MONEY_TAB:
 				{
 					int loopCount = 0;
-					// Money, Social and Others count every completed mission, rewarded or not.
+					// Money, Social and Others count, as Play does, completed missions whose reward has not
+					// been taken.
 					for(int i=0; i<BQSingleton<BQDataManager>.Instance.missionMoneyList.Count; ++i)
 					{
-						if(BQSingleton<BQDataManager>.Instance.missionMoneyList[i].is_completed == true)
+						if(BQSingleton<BQDataManager>.Instance.missionMoneyList[i].is_completed == true && BQSingleton<BQDataManager>.Instance.missionMoneyList[i].is_rewarded == false)
 						{
 							loopCount++;
 						}
@@ -345,7 +346,7 @@ public class UINoticeBadge : MonoBehaviour
 					int loopCount = 0;
 					for(int i=0; i<BQSingleton<BQDataManager>.Instance.missionSocialList.Count; ++i)
 					{
-						if(BQSingleton<BQDataManager>.Instance.missionSocialList[i].is_completed == true)
+						if(BQSingleton<BQDataManager>.Instance.missionSocialList[i].is_completed == true && BQSingleton<BQDataManager>.Instance.missionSocialList[i].is_rewarded == false)
 						{
 							loopCount++;
 						}
@@ -367,7 +368,7 @@ public class UINoticeBadge : MonoBehaviour
 					int loopCount = 0;
 					for(int i=0; i<BQSingleton<BQDataManager>.Instance.missionOthersList.Count; ++i)
 					{
-						if(BQSingleton<BQDataManager>.Instance.missionOthersList[i].is_completed == true)
+						if(BQSingleton<BQDataManager>.Instance.missionOthersList[i].is_completed == true && BQSingleton<BQDataManager>.Instance.missionOthersList[i].is_rewarded == false)
 						{
 							loopCount++;
 						}

@@ -79,6 +79,7 @@ public class UIOtherPlayerInfoPan : MonoBehaviour
         {
             txtNickname.text    = "??";
             txtLevel.text       = "Lv.??/??";
+            txtRank.text        = "??";
             txtUserId.text      = "??";
             txtFriendsCount.text= "??";
             txtLikesCount.text  = "??";

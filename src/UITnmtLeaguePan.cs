@@ -78,9 +78,8 @@ public class UITnmtLeaguePan : MonoBehaviour {
 													  ContinueCallback,
 													  true,
 													  LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Continue"));
-		} else {
-			// Unlike SetInfo, this indexes TnmtLeagueList without ContainsKey, so an id missing
-			// from the list throws here.
+		} else if(BQSingleton<BQDataManager>.Instance.TnmtLeagueList.ContainsKey(nLeagueId)) {
+			// A league id missing from the list, which SetInfo shows as "??", does nothing.
 			if(BQSingleton<BQDataManager>.Instance.TnmtLeagueList[nLeagueId].buyin > BQSingleton<BQDataManager>.Instance.myUserInfo.chip) {
 				UIBaseScene.active.ActiveTwoBtnMessagePop(LanguageManager.Instance.GetTextValue("TournamentMatchPop.Short.Body"),
 														  NotEnoughChipCallback,
@@ -122,6 +121,9 @@ public class UITnmtLeaguePan : MonoBehaviour {
 		// is unique and cached copies are not reused.
 		WWW www = new WWW(strUrl + "?p=" + System.Guid.NewGuid().ToString().Replace("-", string.Empty));
 		yield return www;
+
+		if(!string.IsNullOrEmpty(www.error))
+			yield break;
 
 		goGift.SetActive(true);
 		// The sprite covers the whole downloaded texture with its pivot at the bottom-left corner
