@@ -5,7 +5,6 @@ using UnityEngine.UI;
 public class BQGameTutseq_Input : BQGameTutseq_Hightlight {
     public Button[] targetbtns;
     public GameObject[] inactiveTarget;
-	GraphicRaycaster gr;
     bool bClicked;
     
     public override void BeginSeq() {
@@ -23,7 +22,7 @@ public class BQGameTutseq_Input : BQGameTutseq_Hightlight {
         {
             b.enabled = true;
 			b.interactable = true;
-			gr = b.gameObject.AddComponent<GraphicRaycaster>();
+			b.gameObject.AddComponent<GraphicRaycaster>();
         }
     }
     
