@@ -120,7 +120,7 @@ public class BQSpriteSet : ScriptableObject {
         if (tableItemList.Count == 0 && tableItemThumb != null && tableItemThumb.Length > 0) {
 
             for (int index = 0; index < tableItemThumb.Length; index++) {
-                Sprite[] spriteArray = (Sprite[])Resources.LoadAll<Sprite>("TableItem/" + tableItemThumb[index].name);
+                Sprite[] spriteArray = Resources.LoadAll<Sprite>("TableItem/" + tableItemThumb[index].name);
                 if (spriteArray != null && spriteArray.Length > 0) {
                     // Thumbs with no frames found are skipped, so lookups for them return null.
                     tableItemList.Add(tableItemThumb[index].name, spriteArray);
@@ -146,7 +146,7 @@ public class BQSpriteSet : ScriptableObject {
     	if (emoticonList.Count == 0 && emoticonThumb != null && emoticonThumb.Length > 0) {
 			
 			for (int index = 0; index < emoticonThumb.Length; index ++) {
-				Sprite[] spriteArray = (Sprite[])Resources.LoadAll<Sprite>("Emoticon/" + emoticonThumb[index].name);
+				Sprite[] spriteArray = Resources.LoadAll<Sprite>("Emoticon/" + emoticonThumb[index].name);
 				if(spriteArray != null && spriteArray.Length > 0) {
 					emoticonList.Add(emoticonThumb[index].name, spriteArray);
 				}

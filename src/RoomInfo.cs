@@ -25,7 +25,7 @@ public class RoomInfo {
 	public	int				userCount				{	get {return room.UserCount;}}				// 방의 유저 수
 	public	int				maxUsers				{	get {return room.MaxUsers;}}				// 방 최대 유저 수
 	// 토너먼트 관련
-	public	int				max_player				{	get {return ((UserVariable)room.GetVariable("max_player")).GetIntValue();}}				// 최대 참여자
+	public	int				max_player				{	get {return room.GetVariable("max_player").GetIntValue();}}				// 최대 참여자
 	/// <summary>
 	/// Missing variable yields 0, so 0 must not be used as a real room type.
 	/// </summary>
@@ -33,10 +33,10 @@ public class RoomInfo {
 	{	
 		get 
 		{
-			RoomVariable roomVar = (RoomVariable)room.GetVariable("room_type");
+			RoomVariable roomVar = room.GetVariable("room_type");
 			if (roomVar != null)
 			{
-				return ((UserVariable)roomVar).GetIntValue();
+				return roomVar.GetIntValue();
 			}
 			return 0;
 		}
@@ -46,10 +46,10 @@ public class RoomInfo {
 	{	
 		get
 		{
-			RoomVariable roomVar = (RoomVariable)room.GetVariable("league_id");
+			RoomVariable roomVar = room.GetVariable("league_id");
 			if (roomVar != null)
 			{
-				return ((UserVariable)roomVar).GetIntValue();
+				return roomVar.GetIntValue();
 			}
 			return 0;
 		}
@@ -60,7 +60,7 @@ public class RoomInfo {
 	{	
 		get
 		{
-			ISFSObject isfs = ((UserVariable)room.GetVariable("blind_amount")).GetSFSObjectValue();
+			ISFSObject isfs = room.GetVariable("blind_amount").GetSFSObjectValue();
 			if (isfs != null)
 			{
 				return isfs.GetLong("value");
@@ -72,7 +72,7 @@ public class RoomInfo {
 	{
 		get
 		{
-			ISFSObject isfs = ((UserVariable)room.GetVariable("buy_in")).GetSFSObjectValue();
+			ISFSObject isfs = room.GetVariable("buy_in").GetSFSObjectValue();
 			if (isfs != null)
 			{
 				return isfs.GetLong("value");
@@ -84,7 +84,7 @@ public class RoomInfo {
 	{
 		get
 		{
-			ISFSObject isfs = ((UserVariable)room.GetVariable("current_bet_amount")).GetSFSObjectValue();
+			ISFSObject isfs = room.GetVariable("current_bet_amount").GetSFSObjectValue();
 			if (isfs != null)
 			{
 				return isfs.GetLong("value");
@@ -100,10 +100,10 @@ public class RoomInfo {
 	{
 		get
 		{
-			RoomVariable roomVar = (RoomVariable)room.GetVariable("mode");
+			RoomVariable roomVar = room.GetVariable("mode");
 			if (roomVar != null)
 			{
-				return ((UserVariable)roomVar).GetStringValue();
+				return roomVar.GetStringValue();
 			}
 			return string.Empty;
 		}
@@ -113,10 +113,10 @@ public class RoomInfo {
 	{
 		get
 		{
-			RoomVariable roomVar = (RoomVariable)room.GetVariable("speed");
+			RoomVariable roomVar = room.GetVariable("speed");
 			if (roomVar != null)
 			{
-				return ((UserVariable)roomVar).GetStringValue();
+				return roomVar.GetStringValue();
 			}
 			return string.Empty;
 		}
@@ -130,10 +130,10 @@ public class RoomInfo {
 	{
 		get
 		{
-			RoomVariable roomVar = (RoomVariable)room.GetVariable("speed");
+			RoomVariable roomVar = room.GetVariable("speed");
 			if (roomVar != null)
 			{
-				switch(((UserVariable)roomVar).GetStringValue())
+				switch(roomVar.GetStringValue())
 				{
 				case "normal":
 					return 11f;
@@ -194,7 +194,7 @@ public class RoomInfo {
 	/// <summary>
 	/// Throws if "game_status" is missing.
 	/// </summary>
-	public string			game_status		{	get {return ((UserVariable)room.GetVariable("game_status")).GetStringValue();}}
+	public string			game_status		{	get {return room.GetVariable("game_status").GetStringValue();}}
 
 	/// <summary>
 	/// Builds a new dictionary on each access; keys are parsed from strings, so a non-numeric key
@@ -205,7 +205,7 @@ public class RoomInfo {
 		get
 		{
 			Dictionary<int, int> ret = new Dictionary<int, int>();
-			RoomVariable roomVar = (RoomVariable)(room.GetVariable("seat_map"));
+			RoomVariable roomVar = room.GetVariable("seat_map");
 			if (roomVar != null)
 			{
 				ISFSObject isfs = (SFSObject)(roomVar).Value;
@@ -227,7 +227,7 @@ public class RoomInfo {
 		List<sUserSeat> userSeats = new List<sUserSeat>();
 		foreach(KeyValuePair<int, int> pair in seat_map)
 		{
-			RoomVariable roomVar = (RoomVariable)(room.GetVariable("SEAT_" + pair.Key.ToString()));
+			RoomVariable roomVar = room.GetVariable("SEAT_" + pair.Key.ToString());
 			if (roomVar != null)
 			{
 				sUserSeat userSeat = GetUserSeat((pair.Key).ToString());
@@ -246,7 +246,7 @@ public class RoomInfo {
 		sUserSeat	ret = new sUserSeat();
 		ret.seatIndex = -1;
 		
-		RoomVariable roomVar = (RoomVariable)(room.GetVariable("SEAT_" + strSeatIdx));
+		RoomVariable roomVar = room.GetVariable("SEAT_" + strSeatIdx);
 		if (roomVar != null)
 		{
 			ISFSObject isfs = (SFSObject)roomVar.Value;
@@ -293,11 +293,11 @@ public class RoomInfo {
 			if (room == null)
 				return null;
 
-			RoomVariable roomVar = (RoomVariable)(room.GetVariable("betting_pots"));
+			RoomVariable roomVar = room.GetVariable("betting_pots");
 			if (roomVar == null)
 				return null;
 
-			ISFSObject isfs = ((UserVariable)roomVar).GetSFSObjectValue();
+			ISFSObject isfs = roomVar.GetSFSObjectValue();
 			if (isfs != null)
 			{
 				ret = new List<sBettingPot>();
@@ -331,22 +331,22 @@ public class RoomInfo {
 	public	int			boss_seat
 	{
 		get {
-			return ((UserVariable)room.GetVariable("boss_seat")).GetIntValue();
+			return room.GetVariable("boss_seat").GetIntValue();
 		}
 	}
-	public	int			current_turn_seat	{	get	{	return ((UserVariable)room.GetVariable("current_turn_seat")).GetIntValue();	}}
+	public	int			current_turn_seat	{	get	{	return room.GetVariable("current_turn_seat").GetIntValue();	}}
 	public	int			round
 	{
 		get 
 		{
-			return ((UserVariable)room.GetVariable("round")).GetIntValue();
+			return room.GetVariable("round").GetIntValue();
 		}
 	}	// 0 ~ 4
 	public long			winner_prize
 	{
 		get
 		{
-			ISFSObject isfs = ((UserVariable)room.GetVariable("winner_prize")).GetSFSObjectValue();
+			ISFSObject isfs = room.GetVariable("winner_prize").GetSFSObjectValue();
 			if (isfs != null)
 			{
 				return isfs.GetLong("value");
