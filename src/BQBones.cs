@@ -145,13 +145,13 @@ public class BQBones : MonoBehaviour {
 	}
 	
 	public IEnumerator SpreadCloseCard() {
-		RectTransform to = mRT.parent.GetComponent<RectTransform>();
+		RectTransform parentRT = mRT.parent.GetComponent<RectTransform>();
 		
-		Quaternion eu = to.localRotation;
+		Quaternion startRot = parentRT.localRotation;
 		// Negating z on the quaternion mirrors the parent's tilt, so the tile starts
 		// counter-rotated and settles back to upright.
-		eu.z = -eu.z;
-		mRT.localRotation = eu;
+		startRot.z = -startRot.z;
+		mRT.localRotation = startRot;
 		
 		float elapse = 0f;
 		

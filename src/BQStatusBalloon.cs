@@ -10,7 +10,7 @@ public class BQStatusBalloon : MonoBehaviour {
 
 	public Text	statustxt;
 
-	CanvasGroup	cr;
+	CanvasGroup	cg;
 
 	public RectTransform	rt;
 
@@ -56,7 +56,7 @@ public class BQStatusBalloon : MonoBehaviour {
 	{
 		// Adds the CanvasGroup at runtime, and Active, UpdateSubmitStatus and the fade coroutine
 		// all check for it being null.
-		cr = this.gameObject.AddComponent< CanvasGroup >();
+		cg = this.gameObject.AddComponent< CanvasGroup >();
 		rt = this.gameObject.GetComponent< RectTransform >();
 		textrt = this.statustxt.gameObject.GetComponent< RectTransform >();
 	}
@@ -77,8 +77,8 @@ public class BQStatusBalloon : MonoBehaviour {
 	/// </summary>
 	public void	Active( bool bact )
 	{
-		if ( bact && cr != null )
-			cr.alpha = 1.0f;
+		if ( bact && cg != null )
+			cg.alpha = 1.0f;
 		
 		this.gameObject.SetActive( bact );
 		StopAllCoroutines();
@@ -128,8 +128,8 @@ public class BQStatusBalloon : MonoBehaviour {
 	{
 		Active( true );
 
-		if ( cr != null )
-			cr.alpha = 1.0f;
+		if ( cg != null )
+			cg.alpha = 1.0f;
 
 		balloon.color = bdone ? BQGlobal.instatur_done : BQGlobal.instatur_submitwait;
 		statustxt.text = bdone ? "Done" : "···";			
@@ -151,15 +151,15 @@ public class BQStatusBalloon : MonoBehaviour {
 	/// </summary>
 	IEnumerator	FadeoutCrtn( float delay )
 	{
-		if ( cr == null )
+		if ( cg == null )
 			yield break;
 				
 		float alpha = 1.0f;
-		cr.alpha = alpha;
+		cg.alpha = alpha;
 		yield return new WaitForSeconds( delay );
 		while ( alpha > 0.0f ) 
 		{
-			cr.alpha = alpha;
+			cg.alpha = alpha;
 			alpha -= Time.deltaTime * 5.0f;
 			yield return null;
 		}

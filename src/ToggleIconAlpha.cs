@@ -17,12 +17,12 @@ public class ToggleIconAlpha : MonoBehaviour
 		if(toggle != null && icon != null)
 		{
 			toggle.onValueChanged.AddListener((bool value) => {
-				handleTextColor(value);
+				handleIconAlpha(value);
 			});
 		}
 	}
 
-	private void handleTextColor(bool bOn)
+	private void handleIconAlpha(bool bOn)
 	{
 		if(icon != null)
 		{
