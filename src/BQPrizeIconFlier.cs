@@ -27,50 +27,50 @@ public class BQPrizeIconFlier : MonoBehaviour
 
     public void FlyPrizeIcon( RectTransform from , float movingdur)
     {
-        GameObject obj = null;
+        GameObject icon = null;
         // Reuses the first inactive spawned icon before instantiating a new one.
         foreach (GameObject o in spawnedIcons)
         {
             if (!o.activeInHierarchy)
             {
-                obj = o;
+                icon = o;
                 break;
             }
         }
 
-        if (obj == null)
+        if (icon == null)
         {
-            obj = Instantiate(iconsrc);
-            if (obj == null)
+            icon = Instantiate(iconsrc);
+            if (icon == null)
             {
                 BQUtil.DebugLog("==Fail Create Tip GameObject  SendDeco() ");
                 return;
             }
-            spawnedIcons.Add(obj);
+            spawnedIcons.Add(icon);
         }
 
-        obj.SetActive(true);
+        icon.SetActive(true);
 
-        Image img = obj.GetComponent<Image>();
+        Image img = icon.GetComponent<Image>();
         // Resets colour and alpha because a reused icon was faded out by CrossFadeAlpha.
         img.enabled = true;
         img.color = Color.white;
 
-        RectTransform rt = obj.GetComponent<RectTransform>();
-        rt.SetParent(this.rt);
-        rt.localPosition = Vector3.zero;
-        rt.localRotation = Quaternion.identity;
-        rt.localScale = Vector3.one;
-        rt.sizeDelta = iconsrc.GetComponent<RectTransform>().sizeDelta;
+        RectTransform iconRT = icon.GetComponent<RectTransform>();
+        iconRT.SetParent(rt);
+        iconRT.localPosition = Vector3.zero;
+        iconRT.localRotation = Quaternion.identity;
+        iconRT.localScale = Vector3.one;
+        iconRT.sizeDelta = iconsrc.GetComponent<RectTransform>().sizeDelta;
         // World position is set after parenting so the icon starts exactly over the source.
-        rt.position = from.position;
+        iconRT.position = from.position;
 
         BQSingleton<BQSoundManager>.Instance.PlaySfx("dealer_tip" , false);
 
-        LeanTween.move(obj, prizepanRT, movingdur).setEase(LeanTweenType.easeInOutSine).setOnComplete((() =>
+        LeanTween.move(icon, prizepanRT, movingdur).setEase(LeanTweenType.easeInOutSine).setOnComplete((() =>
         {
             img.CrossFadeAlpha(0.0f, fadeoutdur, false);
-            LeanTween.delayedCall(fadeoutdur, () => obj.SetActive(false));
+            LeanTween.delayedCall(fadeoutdur, () => icon.SetActive(false));
 
         }));
     }

@@ -53,7 +53,7 @@ public class BQTotalPotMgr : MonoBehaviour
 	public void SetTotalPot( List<sBettingPot> potlist )
 	{
 		int idx = 0;
-		long total = 0;
+		long potstotal = 0;
 		long eachtotal = 0;
 		
 		foreach( var v in potlist )
@@ -61,7 +61,7 @@ public class BQTotalPotMgr : MonoBehaviour
 			if( v.players != null && v.players.Length > 0 )
 			{
 				eachtotal = (v.eachBettedAmount * v.players.Length) + v.deadChip;
-				total += eachtotal;
+				potstotal += eachtotal;
 				if( pots[ idx ].potGold != eachtotal )
 				{
 					pots[ idx ].gameObject.SetActive( true );
@@ -80,7 +80,7 @@ public class BQTotalPotMgr : MonoBehaviour
 
 		// A running count-up is stopped first, so only the newest total writes the label.
 		BQUtil.StopCrtn( this, updatetotalCrtn );
-		updatetotalCrtn = StartCoroutine( UpdateRoundtotalpotCrtn(total ) );
+		updatetotalCrtn = StartCoroutine( UpdateRoundtotalpotCrtn(potstotal ) );
 	}
 
 	/// <summary>
