@@ -40,7 +40,6 @@ public class BQResultPotsMgr : MonoBehaviour
 
 		int rawIdx						= 0;
 		int remain						= winners.Count;
-		float pos_y						= firstgroup_y;
 
 		int idx							= 0;
 

@@ -28,8 +28,7 @@ public class BQStatusBalloon : MonoBehaviour {
 		save.status_ancmax = rt.anchorMax;
 		save.status_lr = rt.localRotation;
 		save.status_sizedelta = rt.sizeDelta;
-		Image img = this.gameObject.GetComponent<Image>();
-		save.statusbg = img.sprite;
+		save.statusbg = this.gameObject.GetComponent<Image>().sprite;
 		save.statustxt_ancpos = this.textrt.anchoredPosition;
 		save.statustxt_ancmin = this.textrt.anchorMin;
 		save.statustxt_ancmax = this.textrt.anchorMax;
@@ -44,8 +43,7 @@ public class BQStatusBalloon : MonoBehaviour {
 		rt.anchorMax = save.status_ancmax;
 		rt.localRotation = save.status_lr;
 		rt.sizeDelta = save.status_sizedelta;
-		Image img = this.gameObject.GetComponent<Image>();
-		img.sprite = save.statusbg;
+		this.gameObject.GetComponent<Image>().sprite = save.statusbg;
 		this.textrt.anchoredPosition = save.statustxt_ancpos;
 		this.textrt.anchorMin = save.statustxt_ancmin;
 		this.textrt.anchorMax = save.statustxt_ancmax;

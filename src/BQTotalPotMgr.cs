@@ -124,9 +124,8 @@ public class BQTotalPotMgr : MonoBehaviour
 		{
 			if( p.pot_winner != null && p.pot_winner.Count > 0 )
 			{
-				long total = p.prize_total;
 				pots[ idx ].gameObject.SetActive(true);
-				pots[ idx ].SetPot( "<color=#FBFF00FF>" + BQUtil.LinearrayStr[ idx ] + "</color>", total, true );
+				pots[ idx ].SetPot( "<color=#FBFF00FF>" + BQUtil.LinearrayStr[ idx ] + "</color>", p.prize_total, true );
 				idx++;				
 			}
 		}

@@ -38,8 +38,7 @@ public class BoxContentInfo
 				string[] keys = title_values.GetKeys();
 				foreach (string key in keys)
 				{
-					string titleString = title_values.GetUtfString(key);
-					lstStrTitle.Add(titleString);
+					lstStrTitle.Add(title_values.GetUtfString(key));
 				}
 			}
 		}
@@ -90,8 +89,7 @@ public class BoxContentInfo
 				string[] keys = body_values.GetKeys();
 				foreach (string key in keys)
 				{
-					string bodyString = body_values.GetUtfString(key);
-					lstBodyStr.Add(bodyString);
+					lstBodyStr.Add(body_values.GetUtfString(key));
 				}
 			}
 		}

@@ -230,8 +230,7 @@ public class RoomInfo {
 			RoomVariable roomVar = room.GetVariable("SEAT_" + pair.Key.ToString());
 			if (roomVar != null)
 			{
-				sUserSeat userSeat = GetUserSeat((pair.Key).ToString());
-				userSeats.Add(userSeat);
+				userSeats.Add(GetUserSeat((pair.Key).ToString()));
 			}
 		}
 		return userSeats;

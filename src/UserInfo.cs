@@ -119,9 +119,7 @@ public class UserInfo
 	{
 		get
 		{
-			Sfs2X.Entities.Data.ISFSObject sfsObject = user.GetVariable("chip").GetSFSObjectValue();
-
-			return sfsObject.GetLong( "value" );
+			return user.GetVariable("chip").GetSFSObjectValue().GetLong( "value" );
 		}
 		
 		// The setter writes only a local field; the getter always reads the server variable.
