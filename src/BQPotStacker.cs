@@ -146,7 +146,7 @@ public class BQPotStacker : MonoBehaviour
 
 		// Only the five leading digits get stacks, one per entry in stacks; for example 1234567
 		// keeps "12345", and unitnum stays 7 so the first stack still uses the millions image.
-		goldstr				= goldstr.Substring(0,Mathf.Min(5,goldstr.Length));
+		goldstr				= goldstr.Substring(0,Mathf.Min(maxStack,goldstr.Length));
 		
 		string unitstr;
 		int unitCount;
@@ -235,7 +235,7 @@ public class BQPotStacker : MonoBehaviour
 		string goldstr		= gold.ToString();
 		int unitnum			= goldstr.Length;
 		
-		goldstr				= goldstr.Substring(0,Mathf.Min(5,goldstr.Length));
+		goldstr				= goldstr.Substring(0,Mathf.Min(maxStack,goldstr.Length));
 		
 		string unitstr;
 		int unitCount;
