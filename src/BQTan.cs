@@ -195,19 +195,19 @@ public class BQTan : ScriptableObject, ISerializationCallbackReceiver
 	public List<CombiOf4Bone> GetAllComb( string pair, BQBoneDeck.Bone[] allbone )
 	{
 		List<CombiOf4Bone> combis = new List<CombiOf4Bone>();
-		for( int bet1st = 0; bet1st < allbone.Length-3; bet1st++ )
+		for( int first = 0; first < allbone.Length-3; first++ )
 		{
-			for( int bet2nd = bet1st + 1; bet2nd < allbone.Length-2; bet2nd++ )
+			for( int second = first + 1; second < allbone.Length-2; second++ )
 			{
-				for( int bet3th = bet2nd + 1; bet3th < allbone.Length-1; bet3th++ )
+				for( int third = second + 1; third < allbone.Length-1; third++ )
 				{
-					for( int bet4th = bet3th + 1; bet4th < allbone.Length; bet4th++ )
+					for( int fourth = third + 1; fourth < allbone.Length; fourth++ )
 					{
 						CombiOf4Bone comb = new CombiOf4Bone();
-						comb.bones.Add( allbone[bet1st] );
-						comb.bones.Add( allbone[bet2nd] );
-						comb.bones.Add( allbone[bet3th] );
-						comb.bones.Add( allbone[bet4th] );
+						comb.bones.Add( allbone[first] );
+						comb.bones.Add( allbone[second] );
+						comb.bones.Add( allbone[third] );
+						comb.bones.Add( allbone[fourth] );
 						comb.bones = ArrangeToLeftTopOrder( comb.bones );
 
 						// 채움
@@ -262,19 +262,19 @@ public class BQTan : ScriptableObject, ISerializationCallbackReceiver
 		if( chancebyseedkeyDic.ContainsKey( minpair ) )
 			minChance = chancebyseedkeyDic[minpair];
 
-		for( int bet1st = 0; bet1st < allbone.Length-3; bet1st++ )
+		for( int first = 0; first < allbone.Length-3; first++ )
 		{
-			for( int bet2nd = bet1st + 1; bet2nd < allbone.Length-2; bet2nd++ )
+			for( int second = first + 1; second < allbone.Length-2; second++ )
 			{
-				for( int bet3th = bet2nd + 1; bet3th < allbone.Length-1; bet3th++ )
+				for( int third = second + 1; third < allbone.Length-1; third++ )
 				{
-					for( int bet4th = bet3th + 1; bet4th < allbone.Length; bet4th++ )
+					for( int fourth = third + 1; fourth < allbone.Length; fourth++ )
 					{
 						CombiOf4Bone comb = new CombiOf4Bone();
-						comb.bones.Add( allbone[bet1st] );
-						comb.bones.Add( allbone[bet2nd] );
-						comb.bones.Add( allbone[bet3th] );
-						comb.bones.Add( allbone[bet4th] );
+						comb.bones.Add( allbone[first] );
+						comb.bones.Add( allbone[second] );
+						comb.bones.Add( allbone[third] );
+						comb.bones.Add( allbone[fourth] );
 						comb.bones = ArrangeToLeftTopOrder( comb.bones );
 
 						
@@ -334,34 +334,34 @@ public class BQTan : ScriptableObject, ISerializationCallbackReceiver
 	public List<BQBoneDeck.Bone> ArrangeToLeftTopOrder( List<BQBoneDeck.Bone> src )
 	{
 		int maximum = 0;
-		int maxbet1 = 0, maxbet2 = 1;
-		int betresult = 0;
-		int bet1 = 0;
-		for( ; bet1 < src.Count-1; bet1++ )
+		int maxFirst = 0, maxSecond = 1;
+		int pairTotal = 0;
+		int first = 0;
+		for( ; first < src.Count-1; first++ )
 		{
-			for( int bet2 = bet1 + 1; bet2 < src.Count; bet2++ )
+			for( int second = first + 1; second < src.Count; second++ )
 			{
-				betresult = ( src[ bet1 ].unitsPipCount + src[ bet2 ].unitsPipCount )%10;
-				if( maximum < betresult )
+				pairTotal = ( src[ first ].unitsPipCount + src[ second ].unitsPipCount )%10;
+				if( maximum < pairTotal )
 				{
-					maxbet1 = bet1;
-					maxbet2 = bet2;
-					maximum = betresult;
+					maxFirst = first;
+					maxSecond = second;
+					maximum = pairTotal;
 				}
 			}
 		}
-		BQBoneDeck.Bone[] sorted = src.ToArray();
+		BQBoneDeck.Bone[] srcBones = src.ToArray();
 		
 		// 큰게 첫카드
 		List<BQBoneDeck.Bone> newlist = new List<BQBoneDeck.Bone>();
 		newlist.Clear();
-		newlist.Add( sorted[ maxbet1 ] );
-		newlist.Add( sorted[ maxbet2 ] );
+		newlist.Add( srcBones[ maxFirst ] );
+		newlist.Add( srcBones[ maxSecond ] );
 		
-		for( int bet3 = 0; bet3 < sorted.Length; bet3++ )
+		for( int i = 0; i < srcBones.Length; i++ )
 		{
-			if( bet3 != maxbet1 && bet3 != maxbet2 )
-				newlist.Add( sorted[ bet3 ] );
+			if( i != maxFirst && i != maxSecond )
+				newlist.Add( srcBones[ i ] );
 		}
 
 		return newlist;

@@ -327,35 +327,35 @@ public class BQTutoPlayer_Classic : BQGamePlayer
 		if (ownBones == null || ownBones.Count == 0)
 			return ;
 
-		int maximumLength = 0 ;
-		int max1 = 0 ;
-		int max2 = 1 ;
+		int maxTotal = 0 ;
+		int maxFirst = 0 ;
+		int maxSecond = 1 ;
 		
 		// Every entry must be non-null here, because unitsPipCount is read from each one.
 		for (int i = 0; i < ownBones.Count - 1; ++i)
 		{
 			for (int j = i + 1; j < ownBones.Count; ++j)
 			{
-				int curLenth = (ownBones[i].unitsPipCount + ownBones[j].unitsPipCount) % 10 ;
-				if (maximumLength < curLenth)
+				int pairTotal = (ownBones[i].unitsPipCount + ownBones[j].unitsPipCount) % 10 ;
+				if (maxTotal < pairTotal)
 				{
-					max1 = i ;
-					max2 = j;
-					maximumLength = curLenth;
+					maxFirst = i ;
+					maxSecond = j;
+					maxTotal = pairTotal;
 				}
 			}
 		}
 		
-		BQBoneDeck.Bone[] pbone = ownBones.ToArray();
+		BQBoneDeck.Bone[] prevBones = ownBones.ToArray();
 		
 		ownBones.Clear() ;
-		ownBones.Add(pbone[max1]) ;
-		ownBones.Add(pbone[max2]) ;
-		for (int i = 0; i < pbone.Length; ++i)
+		ownBones.Add(prevBones[maxFirst]) ;
+		ownBones.Add(prevBones[maxSecond]) ;
+		for (int i = 0; i < prevBones.Length; ++i)
 		{
-			if (i == max1 || i == max2)
+			if (i == maxFirst || i == maxSecond)
 				continue ;
-			ownBones.Add(pbone[i]) ;
+			ownBones.Add(prevBones[i]) ;
 		}
 		
 		RefreshOpenCard() ;
@@ -372,15 +372,15 @@ public class BQTutoPlayer_Classic : BQGamePlayer
 		// only with four tiles.
 		if (ownBones.Count > 2)
 		{
-			int firstAnd = (ownBones[0].unitsPipCount + ownBones[1].unitsPipCount) % 10 ;
+			int firstTotal = (ownBones[0].unitsPipCount + ownBones[1].unitsPipCount) % 10 ;
 			firstPipCount.enabled = true ;
-			firstPipCount.sprite = BQDataManager.Instance.spriteSet.GetTotalPipcountNum(firstAnd) ;
+			firstPipCount.sprite = BQDataManager.Instance.spriteSet.GetTotalPipcountNum(firstTotal) ;
 			
 			if (ownBones.Count == 4)
 			{
-				int secondAnd = (ownBones[2].unitsPipCount + ownBones[3].unitsPipCount) % 10 ;
+				int secondTotal = (ownBones[2].unitsPipCount + ownBones[3].unitsPipCount) % 10 ;
 				secondPipCount.enabled = true ;
-				secondPipCount.sprite = BQDataManager.Instance.spriteSet.GetTotalPipcountNum(secondAnd) ;
+				secondPipCount.sprite = BQDataManager.Instance.spriteSet.GetTotalPipcountNum(secondTotal) ;
 			}
 		}
 	}
@@ -396,32 +396,32 @@ public class BQTutoPlayer_Classic : BQGamePlayer
 	/// </summary>
 	public void RecursiveArrange()
 	{
-		List<BQBoneDeck.Bone> pbone = new List<BQBoneDeck.Bone>() ;
+		List<BQBoneDeck.Bone> order = new List<BQBoneDeck.Bone>() ;
 		if (enableBonecomb.Count == 0)
 		{
 			for (int i = 0; i < ownBones.Count - 1; ++i)
 			{
 				for (int j = i + 1; j < ownBones.Count; ++j)
 				{
-					pbone.Clear() ;
-					pbone.Add(ownBones[i]);
-					pbone.Add(ownBones[j]);
+					order.Clear() ;
+					order.Add(ownBones[i]);
+					order.Add(ownBones[j]);
 					for (int k = 0; k < ownBones.Count; ++k)
 					{
 						if (k == i || k == j)
 							continue ;	
-						pbone.Add(ownBones[k]) ;
+						order.Add(ownBones[k]) ;
 					}
 					
 					// With four tiles, an order is kept only if the front pair's total is at least
 					// the back pair's. Every order of three tiles is kept.
-					if (ownBones.Count == 4 && (pbone[0].unitsPipCount + pbone[1].unitsPipCount) % 10 >= (pbone[2].unitsPipCount + pbone[3].unitsPipCount) % 10
+					if (ownBones.Count == 4 && (order[0].unitsPipCount + order[1].unitsPipCount) % 10 >= (order[2].unitsPipCount + order[3].unitsPipCount) % 10
 					    || ownBones.Count == 3)
 					{
 						BQBoneDeck.Bone[] tempbone = new BQBoneDeck.Bone[ownBones.Count];
 						for (int k = 0; k < tempbone.Length; ++k)
 						{
-							tempbone[k] = pbone[k] ;
+							tempbone[k] = order[k] ;
 						}
 						
 						enableBonecomb.Add(tempbone) ;
@@ -567,8 +567,6 @@ public class BQTutoPlayer_Classic : BQGamePlayer
 	
 	private IEnumerator ShowBettingStateCrtn()
 	{
-		string stateStr = string.Empty;
-		
 		statusballoon.UpdateBettingStatus(this.lastBettingType);
 		
 		yield return null;
