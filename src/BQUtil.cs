@@ -203,14 +203,14 @@ public class BQUtil
 	public static string ConvertGoldstring(long gold, bool bDollarMark = true)
 	{
 		string strResult = string.Empty;
-		long divider = 0;
+		long quotient = 0;
 		string scale = string.Empty;
 		string low = string.Empty;
 
 		foreach (var pair in goldStrCast) {
-			divider = gold / pair.Key;
-			if (divider > 0) {
-				long lower = gold - divider * pair.Key;
+			quotient = gold / pair.Key;
+			if (quotient > 0) {
+				long lower = gold - quotient * pair.Key;
 				if (lower > 0) {
 					// Keeps only the first digit below the unit, e.g. remainder 500 of 1000
 					// becomes 5; remainder 50 becomes 0, so 1050 gives "1.0K".
@@ -223,14 +223,14 @@ public class BQUtil
 			}
 		}
 
-		if (divider == 0) {
+		if (quotient == 0) {
 			strResult = "0";
 		}
 		else if (low != string.Empty) {
-			strResult = string.Format("{0}.{1}{2}", divider, low, scale);
+			strResult = string.Format("{0}.{1}{2}", quotient, low, scale);
 		}
 		else {
-			strResult = string.Format("{0}{1}", divider.ToString("#.#"), scale);
+			strResult = string.Format("{0}{1}", quotient.ToString("#.#"), scale);
 		}
 
 		if (bDollarMark) {
@@ -246,32 +246,30 @@ public class BQUtil
 	/// </summary>
 	public static int ConvertGoldToHundreded(long gold)
 	{
-		long divider = 0;
-		string scale = string.Empty;
+		long quotient = 0;
 		string low = string.Empty;
 
 		foreach (var pair in goldStrCast) {
-			divider = gold / pair.Key;
-			if (divider > 0) {
-				long lower = gold - divider * pair.Key;
+			quotient = gold / pair.Key;
+			if (quotient > 0) {
+				long lower = gold - quotient * pair.Key;
 				if (lower > 0) {
 					lower = lower / (pair.Key / 10);
 					low = lower.ToString().Substring(0, 1);
 				}
 
-				scale = pair.Value;
 				break;
 			}
 		}
 
-		if (divider == 0) {
+		if (quotient == 0) {
 			return 0;
 		}
 		else if (low != string.Empty) {
-			return int.Parse(string.Format("{0}{1}", divider, low));
+			return int.Parse(string.Format("{0}{1}", quotient, low));
 		}
 		else {
-			return int.Parse(string.Format("{0}0", divider));
+			return int.Parse(string.Format("{0}0", quotient));
 		}
 	}
 
@@ -287,13 +285,13 @@ public class BQUtil
 
 	public static string ShortGuid()
 	{
-		long i = 1;
+		long product = 1;
 		// Multiplies (byte + 1) over all Guid bytes, then subtracts the current ticks; the hex of
 		// the result is the key.
 		foreach (byte b in Guid.NewGuid().ToByteArray()) {
-			i *= ((int)b + 1);
+			product *= (b + 1);
 		}
-		return string.Format("{0:x}", i - DateTime.Now.Ticks);
+		return string.Format("{0:x}", product - DateTime.Now.Ticks);
 	}
 
 	/// <summary>
@@ -545,14 +543,12 @@ public class BQUtil
 
 	public static string ByteToString(byte[] strByte)
 	{
-		string str = Encoding.UTF8.GetString(strByte);
-		return str;
+		return Encoding.UTF8.GetString(strByte);
 	}
 
 	public static byte[] StringToByte(string str)
 	{
-		byte[] StrByte = Encoding.UTF8.GetBytes(str);
-		return StrByte;
+		return Encoding.UTF8.GetBytes(str);
 	}
 
 	public static long DateTimeToUnixTime(DateTime datetime)
@@ -564,9 +560,7 @@ public class BQUtil
 
 	public static DateTime UnixTimeToDateTime(long unixtime)
 	{
-		DateTime sTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unixtime);
-
-		return sTime;
+		return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddSeconds(unixtime);
 	}
 
 	public static void SaveImageToCacheFolder(Texture2D tex, string fileName)
