@@ -28,10 +28,10 @@ public class BQPlugin {
 	}
 	
     /// <summary>
-    /// bFlag == true: 자바보호액티비티화면 show
-    /// bFlag == false: 자바보호프로그레스창 hide
+    /// bShow == true: 자바보호액티비티화면 show
+    /// bShow == false: 자바보호프로그레스창 hide
     /// </summary>
-	public static void ShowProgress(bool bFlag, string strMsg = "")
+	public static void ShowProgress(bool bShow, string strMsg = "")
 	{
         // Progress calls are posted with runOnUiThread because Android views may only be touched
         // on the UI thread.
@@ -41,7 +41,7 @@ public class BQPlugin {
 
 		if( activityInstance != null )
 		{
-			if( bFlag )
+			if( bShow )
 			{
 				activityInstance.Call("runOnUiThread", new AndroidJavaRunnable(()=>
 				                                                               {

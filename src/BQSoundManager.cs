@@ -734,11 +734,11 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 			// the enumeration.
 			int rndIdx = Random.Range(0, DicDealerVoice.Count);
 			int idx = 0;
-			foreach (KeyValuePair<string, AudioClip> ac in DicDealerVoice)
+			foreach (KeyValuePair<string, AudioClip> pair in DicDealerVoice)
 			{
 				if (idx == rndIdx)
 				{
-					src.clip = ac.Value;
+					src.clip = pair.Value;
 					break;
 				}
 				idx++;
