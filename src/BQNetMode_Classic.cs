@@ -383,15 +383,15 @@ public class BQNetMode_Classic : BQGameMode
             }
 
             // If curid is not seated, this stays 0 and the search starts at seat 1.
-            int aftercurseat = 0;
+            int curseat = 0;
             foreach (sUserSeat userseat in userseatlist) {
                   if (userseat.userId == curid) {
-                        aftercurseat = userseat.seatIndex;
+                        curseat = userseat.seatIndex;
                         break;
                   }
             }
 
-            for (int nextseatidx = aftercurseat + 1; nextseatidx < GetMaxPlayer (); ++nextseatidx) {
+            for (int nextseatidx = curseat + 1; nextseatidx < GetMaxPlayer (); ++nextseatidx) {
                   foreach (sUserSeat userseat in userseatlist) {
                         if (userseat.seatIndex == nextseatidx && userseat.isPlaying) {
                               return userseat;
@@ -838,20 +838,20 @@ public class BQNetMode_Classic : BQGameMode
 
                               // userId 0 marks "no boss seat found". In that case every seat still
                               // gets the stand-by call, with 0 as the boss id.
-                              sUserSeat seatinfo = new sUserSeat ();
-                              seatinfo.userId = 0;
+                              sUserSeat bossseatinfo = new sUserSeat ();
+                              bossseatinfo.userId = 0;
                               foreach (sUserSeat userseat in curseatlist_atpresent) {
                                     if (userseat.seatIndex == BQSingleton<BQDataManager>.Instance.curGameRoomInfo.boss_seat) {
-                                          seatinfo = userseat;
+                                          bossseatinfo = userseat;
                                           break;
                                     }
                               }
-                              if (seatinfo.userId == 0) {
+                              if (bossseatinfo.userId == 0) {
                                     BQUtil.DebugLog (string.Format ("== Invalid Boss Seat Idx : {0}", BQSingleton<BQDataManager>.Instance.curGameRoomInfo.boss_seat));
                               }
                               foreach (KeyValuePair<int, BQNetPlayer_Classic> kv in clientPlayerDics) {
                                     if (kv.Value != null) {
-                                          kv.Value.SC_StandBy (seatinfo.userId );
+                                          kv.Value.SC_StandBy (bossseatinfo.userId );
                                     }
                               }
                               break;
@@ -1443,8 +1443,8 @@ public class BQNetMode_Classic : BQGameMode
       public override void OnServerCmd_SitDown (int userid)
       {
             base.OnServerCmd_SitDown (userid);
-            foreach (BQNetPlayer_Classic bg in entryOtherplayer) {
-                  bg.NotifyPlayerSit (userid, true);
+            foreach (BQNetPlayer_Classic seatplayer in entryOtherplayer) {
+                  seatplayer.NotifyPlayerSit (userid, true);
             }
             ownerPlayer.NotifyPlayerSit (userid, true);
       }
@@ -1452,16 +1452,16 @@ public class BQNetMode_Classic : BQGameMode
       public override void OnServerCmd_SitUp (int userid)
       {
             base.OnServerCmd_SitUp (userid);
-            foreach (BQNetPlayer_Classic bg in entryOtherplayer) {
-                  bg.NotifyPlayerSit (userid, false);
+            foreach (BQNetPlayer_Classic seatplayer in entryOtherplayer) {
+                  seatplayer.NotifyPlayerSit (userid, false);
             }
             ownerPlayer.NotifyPlayerSit (userid, false);
       }
 
       public void NotifyOwnerSit (bool bdown)
       {
-            foreach (BQNetPlayer_Classic bg in entryOtherplayer) {
-                  bg.NotifyOwnerSit (bdown);
+            foreach (BQNetPlayer_Classic seatplayer in entryOtherplayer) {
+                  seatplayer.NotifyOwnerSit (bdown);
             }
             ownerPlayer.NotifyOwnerSit (bdown);
       }
@@ -1471,21 +1471,21 @@ public class BQNetMode_Classic : BQGameMode
             // or as target.
             if (nTargetSeat < 0) { // toall
                   if (nSenderSeat == 99) {
-                        foreach (KeyValuePair<int, BQNetPlayer_Classic> bneti in clientPlayerDics) { // not include dealer
-                              if (bneti.Value.IsAlive ()) {
-                                    decomgr.SendDeco (data, dealerplayer.rectTrans, bneti.Value.rectTrans);
+                        foreach (KeyValuePair<int, BQNetPlayer_Classic> kv in clientPlayerDics) { // not include dealer
+                              if (kv.Value.IsAlive ()) {
+                                    decomgr.SendDeco (data, dealerplayer.rectTrans, kv.Value.rectTrans);
 
                               }
                         }
                   } else {
-                        BQNetPlayer_Classic bneti = clientPlayerDics [nSenderSeat];
-                        foreach (KeyValuePair<int, BQNetPlayer_Classic> bnetj in clientPlayerDics) { // not include dealer
+                        BQNetPlayer_Classic senderPlayer = clientPlayerDics [nSenderSeat];
+                        foreach (KeyValuePair<int, BQNetPlayer_Classic> kv in clientPlayerDics) { // not include dealer
                               // When sent to all, the sender is left out of its own effect. Only
                               // live seats receive it.
-                              if (bnetj.Value == bneti)
+                              if (kv.Value == senderPlayer)
                                     continue;
-                              if (bnetj.Value.IsAlive ()) {
-                                    decomgr.SendDeco (data, bneti.rectTrans, bnetj.Value.rectTrans);
+                              if (kv.Value.IsAlive ()) {
+                                    decomgr.SendDeco (data, senderPlayer.rectTrans, kv.Value.rectTrans);
                               }
                         }
                   }
@@ -1504,10 +1504,10 @@ public class BQNetMode_Classic : BQGameMode
             base.OnServerCmd_TipDealer (nSeat);
 
             // nSeat must be a key in clientPlayerDics, because the lookup throws otherwise.
-            BQNetPlayer_Classic bClassic = clientPlayerDics [nSeat];
+            BQNetPlayer_Classic tipper = clientPlayerDics [nSeat];
 
 
-            decomgr.SendTip (BQSingleton<BQDataManager>.Instance.spriteSet.dealer_tip, bClassic.rectTrans, dealerplayer.tipRect);
+            decomgr.SendTip (BQSingleton<BQDataManager>.Instance.spriteSet.dealer_tip, tipper.rectTrans, dealerplayer.tipRect);
             BQNetPlayer_Classic bc = clientPlayerDics [nSeat];
             dealerplayer.OnTip (bc != null ? bc.nick_txt.text : string.Empty);
       }
@@ -1566,11 +1566,11 @@ public class BQNetMode_Classic : BQGameMode
 
                   ownerPlayer.gameObject.SetActive (true);
 
-                  foreach (BQNetPlayer_Classic bg in entryOtherplayer) {
-                        if (bg.curMyseatnum == myseatnum) {
+                  foreach (BQNetPlayer_Classic seatplayer in entryOtherplayer) {
+                        if (seatplayer.curMyseatnum == myseatnum) {
 
-                              bg.SeatChange (entryplayerObjectposinfo [0]);
-                              bg.gameObject.SetActive (false);
+                              seatplayer.SeatChange (entryplayerObjectposinfo [0]);
+                              seatplayer.gameObject.SetActive (false);
                               break;
                         }
                   }
@@ -1592,12 +1592,12 @@ public class BQNetMode_Classic : BQGameMode
                         // and the ordinary widget for that seat is shown in its place.
                         ownerPlayer.gameObject.SetActive (false);
 
-                        foreach (BQNetPlayer_Classic bg in entryOtherplayer) {
-                              if (bg.curMyseatnum == ownerPlayer.curMyseatnum) {
-                                    if (bg.gameObject.activeInHierarchy == false) {
-                                          bg.gameObject.SetActive (true);
+                        foreach (BQNetPlayer_Classic seatplayer in entryOtherplayer) {
+                              if (seatplayer.curMyseatnum == ownerPlayer.curMyseatnum) {
+                                    if (seatplayer.gameObject.activeInHierarchy == false) {
+                                          seatplayer.gameObject.SetActive (true);
                                     }
-                                    clientPlayerDics [bg.curMyseatnum] = bg;
+                                    clientPlayerDics [seatplayer.curMyseatnum] = seatplayer;
                                     break;
                               }
                         }
@@ -1652,9 +1652,9 @@ public class BQNetMode_Classic : BQGameMode
       public override void OnServerCmd_InRoomLevelUp (int nUserId, int nLevel)
       {
             base.OnServerCmd_InRoomLevelUp (nUserId, nLevel);
-            foreach (KeyValuePair<int, BQNetPlayer_Classic> bneti in clientPlayerDics) { // not include dealer
-                  if (bneti.Value != null && bneti.Value.netPlayerInfo != null && bneti.Value.netPlayerInfo.user_id == nUserId) {
-                        bneti.Value.PlayerLevelup (nLevel);
+            foreach (KeyValuePair<int, BQNetPlayer_Classic> kv in clientPlayerDics) { // not include dealer
+                  if (kv.Value != null && kv.Value.netPlayerInfo != null && kv.Value.netPlayerInfo.user_id == nUserId) {
+                        kv.Value.PlayerLevelup (nLevel);
                   }
             }
       }
