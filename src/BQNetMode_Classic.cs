@@ -994,8 +994,7 @@ public class BQNetMode_Classic : BQGameMode
                                                 // The amount is shown only for a nonzero call. A
                                                 // check clears it.
                                                 if (_curRaiseGold > 0L) {
-                                                      string goldstr = BQUtil.ConvertGoldstring (_curRaiseGold, true);
-                                                      bettingBtnDic ["CHECK"].SetGoldStr (goldstr);
+                                                      bettingBtnDic ["CHECK"].SetGoldStr (BQUtil.ConvertGoldstring (_curRaiseGold, true));
                                                 }
 
                                           } else {
@@ -1508,8 +1507,7 @@ public class BQNetMode_Classic : BQGameMode
 
 
             decomgr.SendTip (BQSingleton<BQDataManager>.Instance.spriteSet.dealer_tip, tipper.rectTrans, dealerplayer.tipRect);
-            BQNetPlayer_Classic bc = clientPlayerDics [nSeat];
-            dealerplayer.OnTip (bc != null ? bc.nick_txt.text : string.Empty);
+            dealerplayer.OnTip (tipper != null ? tipper.nick_txt.text : string.Empty);
       }
 
 

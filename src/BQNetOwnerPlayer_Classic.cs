@@ -311,8 +311,7 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic
 		// CS_SendHandsOrder relies on these keys.
 		if(bone != null)
 		{
-			int idx = serverBonesArray.Count;
-			serverBonesArray.Add(idx, bone);
+			serverBonesArray.Add(serverBonesArray.Count, bone);
 		}
 	}
 	
@@ -500,8 +499,7 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic
 		for(int i = 0; i < opens.Count; i++)
 		{
 			// The server pair is read as [downpip, uppip], which GetBone takes in swapped order.
-			BQBoneDeck.Bone b = BQSingleton<BQBoneDeck>.Instance.GetBone(opens[i][1], opens[i][0]);
-			AddOwnBone(b);
+			AddOwnBone(BQSingleton<BQBoneDeck>.Instance.GetBone(opens[i][1], opens[i][0]));
 		}
 
 

@@ -639,7 +639,6 @@ public class BQNetPlayer_Classic : BQGamePlayer
   }
   IEnumerator ShowBettingStateCrtn()
   {
-    string stateStr = string.Empty;
     this.statusballoon.UpdateBettingStatus(this.lastBettingType);
 
     yield return null;
