@@ -469,9 +469,9 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic
 		}
 
 		// The hand is rebuilt from the chosen combination with the same tile count.
-		int num = ownBones.Count;
+		int ownboneCount = ownBones.Count;
 		ownBones.Clear();
-		for(int i = 0; i < num; i++)
+		for(int i = 0; i < ownboneCount; i++)
 		{
 			ownBones.Add(enableBonecomb[curSelectBonecomb][i]);
 		}
@@ -531,23 +531,23 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic
 
 		// A CanvasGroup is added on first use so pip counts can fade in. SC_StandBy restores alpha
 		// to 1.
-		CanvasGroup fcg = firstPipCount.gameObject.GetComponent<CanvasGroup>();
-		if(fcg == null)
+		CanvasGroup cg = firstPipCount.gameObject.GetComponent<CanvasGroup>();
+		if(cg == null)
 		{
-			fcg = firstPipCount.gameObject.AddComponent<CanvasGroup>();
+			cg = firstPipCount.gameObject.AddComponent<CanvasGroup>();
 		}
 		
-		fcg.alpha = 0.0f;
-		LeanTween.alphaCanvas(fcg,1,0.4f).setDelay(0.2f) ;
+		cg.alpha = 0.0f;
+		LeanTween.alphaCanvas(cg,1,0.4f).setDelay(0.2f) ;
 
-		fcg = secondPipCount.gameObject.GetComponent<CanvasGroup>();
-		if(fcg == null)
+		cg = secondPipCount.gameObject.GetComponent<CanvasGroup>();
+		if(cg == null)
 		{
-			fcg = secondPipCount.gameObject.AddComponent<CanvasGroup>();
+			cg = secondPipCount.gameObject.AddComponent<CanvasGroup>();
 		}
 		
-		fcg.alpha = 0.0f;
-		LeanTween.alphaCanvas(fcg,1,0.4f).setDelay(0.4f) ;
+		cg.alpha = 0.0f;
+		LeanTween.alphaCanvas(cg,1,0.4f).setDelay(0.4f) ;
 	}
 
 	public override void HiddenMaskOpened()
@@ -1016,11 +1016,11 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic
 		// idx matches no entry adds nothing, so servout can be shorter than the hand.
 		for(int ownidx = 0; ownidx < ownBones.Count; ownidx++)
 		{
-			foreach( KeyValuePair<int, BQBoneDeck.Bone> item in serverBonesArray )
+			foreach( KeyValuePair<int, BQBoneDeck.Bone> slot in serverBonesArray )
 			{
-				if( ownBones[ownidx].idx == item.Value.idx )
+				if( ownBones[ownidx].idx == slot.Value.idx )
 				{
-					servout.Add(item.Key);
+					servout.Add(slot.Key);
 				}
 			}
 		}
@@ -1044,11 +1044,11 @@ public class BQNetOwnerPlayer_Classic : BQNetPlayer_Classic
 		List<int> servout = new List<int>();
 		for(int ownidx = 0; ownidx < ownBones.Count; ownidx++)
 		{
-			foreach( KeyValuePair<int, BQBoneDeck.Bone> item in serverBonesArray )
+			foreach( KeyValuePair<int, BQBoneDeck.Bone> slot in serverBonesArray )
 			{
-				if( ownBones[ownidx].idx == item.Value.idx )
+				if( ownBones[ownidx].idx == slot.Value.idx )
 				{
-					servout.Add(item.Key);
+					servout.Add(slot.Key);
 				}
 			}
 		}

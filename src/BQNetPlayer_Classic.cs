@@ -74,10 +74,10 @@ public class BQNetPlayer_Classic : BQGamePlayer
     base.Awake();
     portraitRect = portraitImg.gameObject.GetComponent<RectTransform>();
     netPlayerInfo = null;
-		foreach(BQBones item in grahpicbones)
+		foreach(BQBones bone in grahpicbones)
 	    {
-	      item.gameObject.SetActive(false);
-        item.transform.SetParent(this.rectTrans);
+	      bone.gameObject.SetActive(false);
+        bone.transform.SetParent(this.rectTrans);
 	    }
 		ownBones.Clear();
 	
@@ -443,14 +443,14 @@ public class BQNetPlayer_Classic : BQGamePlayer
     {
       // The first total covers slots 0 and 1 and is shown only once three or more bones are held.
       // The second total, for slots 2 and 3, is shown only with all four.
-      int myTotal = (this.ownBones[0].unitsPipCount + this.ownBones[1].unitsPipCount) % 10;
+      int firstTotal = (this.ownBones[0].unitsPipCount + this.ownBones[1].unitsPipCount) % 10;
       this.firstPipCount.enabled = true;
-      this.firstPipCount.sprite = BQSingleton<BQDataManager>.Instance.spriteSet.GetTotalPipcountNum(myTotal);
+      this.firstPipCount.sprite = BQSingleton<BQDataManager>.Instance.spriteSet.GetTotalPipcountNum(firstTotal);
       if(this.ownBones.Count == 4)
       {
-        int myTotal2 = (this.ownBones[2].unitsPipCount + this.ownBones[3].unitsPipCount) % 10;
+        int secondTotal = (this.ownBones[2].unitsPipCount + this.ownBones[3].unitsPipCount) % 10;
         this.secondPipCount.enabled = true;
-        this.secondPipCount.sprite = BQSingleton<BQDataManager>.Instance.spriteSet.GetTotalPipcountNum(myTotal2);
+        this.secondPipCount.sprite = BQSingleton<BQDataManager>.Instance.spriteSet.GetTotalPipcountNum(secondTotal);
       }
     }
   }
@@ -763,10 +763,10 @@ public class BQNetPlayer_Classic : BQGamePlayer
   {
     StopAllCoroutines();
     EmptyPlayer();
-		foreach(BQBones item in grahpicbones)
+		foreach(BQBones bone in grahpicbones)
 	    {
-	      item.gameObject.SetActive(false);
-    	item.transform.SetParent(this.rectTrans);
+	      bone.gameObject.SetActive(false);
+    	bone.transform.SetParent(this.rectTrans);
 	    }
     ClearOwnBones();
 
@@ -881,13 +881,13 @@ public class BQNetPlayer_Classic : BQGamePlayer
     float elapse = 0f;
     // The delta may be negative, for example when chips fall after a bet.
     long delta = newchip - curPlayerGold;
-    long cur = curPlayerGold;
-    long anim = 0;
+    long startchip = curPlayerGold;
+    long shownchip = 0;
     while(elapse <= 1f)
     {
-      anim = cur + (long)(delta * Mathf.Lerp(0f, 1f, elapse));
+      shownchip = startchip + (long)(delta * Mathf.Lerp(0f, 1f, elapse));
       elapse += Time.deltaTime;
-      chip_txt.text = anim > 0 ?  "$" + anim.ToString("#,#") : "$0";
+      chip_txt.text = shownchip > 0 ?  "$" + shownchip.ToString("#,#") : "$0";
 
       yield return null;
     }
@@ -1167,16 +1167,16 @@ public class BQNetPlayer_Classic : BQGamePlayer
 	public virtual void TakePrizeEffect()
 	{		
 		chip_txt.rectTransform.localScale = Vector3.one;
-		Vector3 v = new Vector3();
-		v.x = 1.4f;
-		v.y = 0.7f;
-		v.z = 1f;
+		Vector3 scale = new Vector3();
+		scale.x = 1.4f;
+		scale.y = 0.7f;
+		scale.z = 1f;
 		// These are three chained 0.1-second tweens that squash, stretch, then restore the chip
 		// text. The delays of 0.1 and 0.2 seconds keep them in sequence.
-		LeanTween.scale(chip_txt.gameObject, v, 0.1f).setEase(LeanTweenType.easeOutQuad);
-		v.x = 0.85f;
-		v.y = 1.2f;
-		LeanTween.scale(chip_txt.gameObject, v, 0.1f).setEase(LeanTweenType.easeOutQuad).setDelay(0.1f);
+		LeanTween.scale(chip_txt.gameObject, scale, 0.1f).setEase(LeanTweenType.easeOutQuad);
+		scale.x = 0.85f;
+		scale.y = 1.2f;
+		LeanTween.scale(chip_txt.gameObject, scale, 0.1f).setEase(LeanTweenType.easeOutQuad).setDelay(0.1f);
 
 		LeanTween.scale(chip_txt.gameObject, Vector3.one, 0.1f).setEase(LeanTweenType.easeInQuad).setDelay(0.2f);
 	}
