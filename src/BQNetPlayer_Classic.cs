@@ -1192,9 +1192,9 @@ public class BQNetPlayer_Classic : BQGamePlayer
 
 	    switch (type)
 	    {
-	      case 0: {resultPipAnim.Play("score_fx_both", 0, 0f);break;}
-        case -1: {resultPipAnim.Play("score_fx_left", 0, 0f);break;}
-        case 1: {resultPipAnim.Play("score_fx_right", 0, 0f);break;}
+	      case (int)BQConstants.WinType.WIN: {resultPipAnim.Play("score_fx_both", 0, 0f);break;}
+        case (int)BQConstants.WinType.FIRSTWIN: {resultPipAnim.Play("score_fx_left", 0, 0f);break;}
+        case (int)BQConstants.WinType.SECONDWIN: {resultPipAnim.Play("score_fx_right", 0, 0f);break;}
 	    }
 
 
