@@ -220,9 +220,9 @@ public class UIBaseScene : MonoBehaviour {
 		BQSingleton<BQNetManager>.Instance.smartFox.Send(request);
 	}
 	
-	public void SendToServer_ReqFriendRequestOption(bool bFlag) {
+	public void SendToServer_ReqFriendRequestOption(bool bRefuse) {
 		SFSObject outData = new SFSObject();
-		outData.PutBool("refuse_friend_req", bFlag);
+		outData.PutBool("refuse_friend_req", bRefuse);
 		
 		BQSingleton<BQNetManager>.Instance.smartFox.Send(new ExtensionRequest("friend_request_option", outData));
 	}
@@ -282,16 +282,16 @@ public class UIBaseScene : MonoBehaviour {
 	                strDebug += ", value : " + user.GetVariable(key).GetStringValue();
 	                break;
 	            case Sfs2X.Entities.Variables.VariableType.SFS_OBJECT : 
-					ISFSObject objData1 = user.GetVariable(key).GetSFSObjectValue();
-					if(objData1 != null)
-						strDebug += ", value : " + objData1.ToJson();
+					ISFSObject objValue = user.GetVariable(key).GetSFSObjectValue();
+					if(objValue != null)
+						strDebug += ", value : " + objValue.ToJson();
 	                else
 						strDebug += ", value : (null)";
 	                break;
 	            case Sfs2X.Entities.Variables.VariableType.SFS_ARRAY : 
-					ISFSArray arrayData1 = user.GetVariable(key).GetSFSArrayValue();
-					if(arrayData1 != null)
-						strDebug += ", value : " + arrayData1.ToJson();
+					ISFSArray arrayValue = user.GetVariable(key).GetSFSArrayValue();
+					if(arrayValue != null)
+						strDebug += ", value : " + arrayValue.ToJson();
 					else
 						strDebug += ", value : (null)";
 	                break;
@@ -331,16 +331,16 @@ public class UIBaseScene : MonoBehaviour {
 	                strDebug += ", value : " + room.GetVariable(key).GetStringValue();
 	                break;
 	            case Sfs2X.Entities.Variables.VariableType.SFS_OBJECT :
-					ISFSObject objData2 = room.GetVariable(key).GetSFSObjectValue();
-	                if(objData2 != null)
-						strDebug += ", value : " + objData2.ToJson();
+					ISFSObject objValue = room.GetVariable(key).GetSFSObjectValue();
+	                if(objValue != null)
+						strDebug += ", value : " + objValue.ToJson();
 					else
 						strDebug += ", value : (null)";
 	                break;
 	            case Sfs2X.Entities.Variables.VariableType.SFS_ARRAY : 
-					ISFSArray arrayData2 = room.GetVariable(key).GetSFSArrayValue();
-	                if(arrayData2 != null)
-						strDebug += ", value : " + arrayData2.ToJson();
+					ISFSArray arrayValue = room.GetVariable(key).GetSFSArrayValue();
+	                if(arrayValue != null)
+						strDebug += ", value : " + arrayValue.ToJson();
 					else
 						strDebug += ", value : (null)";
 	                break;
@@ -504,27 +504,27 @@ public class UIBaseScene : MonoBehaviour {
 					case "answer_request_friend" : // 본인 수락 내용은 소켓 서버에서 보내지 않기로함
 						SFSObject friendListSFSObject = (SFSObject)data.GetSFSObject("friend_obj");
 						
-						SFSObject friendSFSObject1 = (SFSObject)friendListSFSObject.GetSFSObject("friend_list");
-						if(friendSFSObject1 != null)
+						SFSObject friendMapSFSObject = (SFSObject)friendListSFSObject.GetSFSObject("friend_list");
+						if(friendMapSFSObject != null)
 						{
-							foreach(string sfsObjectKey in friendSFSObject1.GetKeys())
+							foreach(string sfsObjectKey in friendMapSFSObject.GetKeys())
 							{
-								SFSObject friendObject = (SFSObject)friendSFSObject1.GetSFSObject(sfsObjectKey);
+								SFSObject friendObject = (SFSObject)friendMapSFSObject.GetSFSObject(sfsObjectKey);
 								if(friendObject != null)
 								{
-									FriendInfo friendInfo1 = new FriendInfo();
-									friendInfo1 = JsonUtility.FromJson<FriendInfo>(friendObject.ToJson());
-									friendInfo1.friend_uuid = sfsObjectKey;
+									FriendInfo listedFriendInfo = new FriendInfo();
+									listedFriendInfo = JsonUtility.FromJson<FriendInfo>(friendObject.ToJson());
+									listedFriendInfo.friend_uuid = sfsObjectKey;
 									// Every friend starts as able to receive a ticket; the
 									// daily_ticket_obj pass below clears the flag for accounts
 									// already sent one today.
-									friendInfo1.is_sendable_ticket = true;
+									listedFriendInfo.is_sendable_ticket = true;
 									
 									// Dictionary.Add throws on a duplicate account, so the friend
 									// list must be cleared before a full list arrives;
 									// ClearRelatedFriendList runs before request_friend and
 									// answer_request_friend are sent for this reason.
-									BQSingleton<BQDataManager>.Instance.friendList.Add(friendInfo1.account, friendInfo1);
+									BQSingleton<BQDataManager>.Instance.friendList.Add(listedFriendInfo.account, listedFriendInfo);
 								}
 							}
 						}
@@ -540,13 +540,13 @@ public class UIBaseScene : MonoBehaviour {
 						if(data.ContainsKey("max_daily_ticket_send") == true)
 							BQSingleton<BQDataManager>.Instance.dailyTicketInfo.max_daily_ticket_send = data.GetInt("max_daily_ticket_send");
 						
-						SFSObject friendSFSObject2 = (SFSObject)friendListSFSObject.GetSFSObject("daily_ticket_obj");
-						if(friendSFSObject2 != null)
+						SFSObject dailyTicketSFSObject = (SFSObject)friendListSFSObject.GetSFSObject("daily_ticket_obj");
+						if(dailyTicketSFSObject != null)
 						{
-							SFSObject friendAccountsSFSObject1 = (SFSObject)friendSFSObject2.GetSFSObject("friend_accounts");
-							if(friendAccountsSFSObject1 != null)
+							SFSObject friendAccountsSFSObject = (SFSObject)dailyTicketSFSObject.GetSFSObject("friend_accounts");
+							if(friendAccountsSFSObject != null)
 							{
-								string[] sfsObjectKeys = friendAccountsSFSObject1.GetKeys();
+								string[] sfsObjectKeys = friendAccountsSFSObject.GetKeys();
 								foreach(string sfsObjectKey in sfsObjectKeys)
 								{
 									if(BQSingleton<BQDataManager>.Instance.friendList.ContainsKey(sfsObjectKey) == true)
@@ -566,55 +566,55 @@ public class UIBaseScene : MonoBehaviour {
 							}
 						}
 						
-						SFSObject friendSFSObject3 = (SFSObject)friendListSFSObject.GetSFSObject("friend_request");
-						if(friendSFSObject3 != null)
+						SFSObject friendRequestSFSObject = (SFSObject)friendListSFSObject.GetSFSObject("friend_request");
+						if(friendRequestSFSObject != null)
 						{
-							string[] sfsObjectKeys = friendSFSObject3.GetKeys();
+							string[] sfsObjectKeys = friendRequestSFSObject.GetKeys();
 							foreach(string sfsObjectKey in sfsObjectKeys)
 							{
-								SFSObject friendObject = (SFSObject)friendSFSObject3.GetSFSObject(sfsObjectKey);
+								SFSObject friendObject = (SFSObject)friendRequestSFSObject.GetSFSObject(sfsObjectKey);
 								if(friendObject != null)
 								{
-									FriendInfo friendInfo1 = new FriendInfo();
-									friendInfo1 = JsonUtility.FromJson<FriendInfo>(friendObject.ToJson());
-									friendInfo1.friend_uuid = sfsObjectKey;
+									FriendInfo requesterInfo = new FriendInfo();
+									requesterInfo = JsonUtility.FromJson<FriendInfo>(friendObject.ToJson());
+									requesterInfo.friend_uuid = sfsObjectKey;
 									
-									BQSingleton<BQDataManager>.Instance.friendRequestedList.Add(friendInfo1);
+									BQSingleton<BQDataManager>.Instance.friendRequestedList.Add(requesterInfo);
 								}
 							}
 						}
 						
-						SFSArray friendSFSObject4 = (SFSArray)friendListSFSObject.GetSFSArray("requested_accounts");
+						SFSArray requestedAccountsSFSArray = (SFSArray)friendListSFSObject.GetSFSArray("requested_accounts");
 						// "requested_accounts" and "recent_played" are read without a null check,
 						// so every friend response must carry both arrays;
 						// requestedAccountList.Add also throws on a repeated account.
-						for(int i = 0; i < friendSFSObject4.Size(); ++i)
+						for(int i = 0; i < requestedAccountsSFSArray.Size(); ++i)
 						{
-							string strRequestAccount = friendSFSObject4.GetUtfString(i);
+							string strRequestAccount = requestedAccountsSFSArray.GetUtfString(i);
 							BQSingleton<BQDataManager>.Instance.requestedAccountList.Add(strRequestAccount, strRequestAccount);
 						}
 
-						SFSArray friendSFSObject5 = (SFSArray)friendListSFSObject.GetSFSArray("recent_played");
-						for(int i = 0; i < friendSFSObject5.Size(); ++i)
+						SFSArray recentPlayedSFSArray = (SFSArray)friendListSFSObject.GetSFSArray("recent_played");
+						for(int i = 0; i < recentPlayedSFSArray.Size(); ++i)
 						{
-							SFSObject recentObject = (SFSObject)friendSFSObject5.GetSFSObject(i);
-							FriendInfo friendInfo1 = new FriendInfo();
-							friendInfo1 = JsonUtility.FromJson<FriendInfo>(recentObject.ToJson());
+							SFSObject recentObject = (SFSObject)recentPlayedSFSArray.GetSFSObject(i);
+							FriendInfo recentFriendInfo = new FriendInfo();
+							recentFriendInfo = JsonUtility.FromJson<FriendInfo>(recentObject.ToJson());
 							
-							BQSingleton<BQDataManager>.Instance.friendRecentlyList.Add(friendInfo1);
+							BQSingleton<BQDataManager>.Instance.friendRecentlyList.Add(recentFriendInfo);
 						}
 
 						// Only the full friend list carries invite bonus data; request_friend and
 						// answer_request_friend responses leave it unchanged.
 						if(strCmd == "friend_list") {
-							SFSObject inviteBonusSFSObject1 = (SFSObject)data.GetSFSObject("bonus_obj");
-							BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_count_total = inviteBonusSFSObject1.GetInt("invite_count_total");
-							BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_count_today = inviteBonusSFSObject1.GetInt("invite_count_today");
-							BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.daily_max_invite = inviteBonusSFSObject1.GetInt("daily_max_invite");
-							SFSObject rewardIdxSFSObject1 = (SFSObject)inviteBonusSFSObject1.GetSFSObject("invite_reward_idx");
+							SFSObject friendListBonusSFSObject = (SFSObject)data.GetSFSObject("bonus_obj");
+							BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_count_total = friendListBonusSFSObject.GetInt("invite_count_total");
+							BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_count_today = friendListBonusSFSObject.GetInt("invite_count_today");
+							BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.daily_max_invite = friendListBonusSFSObject.GetInt("daily_max_invite");
+							SFSObject friendListRewardIdxSFSObject = (SFSObject)friendListBonusSFSObject.GetSFSObject("invite_reward_idx");
 							BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_reward_index_history.Clear();
-							if(rewardIdxSFSObject1 != null) {
-								string[] keyList = rewardIdxSFSObject1.GetKeys();
+							if(friendListRewardIdxSFSObject != null) {
+								string[] keyList = friendListRewardIdxSFSObject.GetKeys();
 								for(int i = 0; i < keyList.Length; ++i)
 									BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_reward_index_history.Add(int.Parse(keyList[i]));
 							}
@@ -672,8 +672,8 @@ public class UIBaseScene : MonoBehaviour {
 						break;
 						
 					case "set_as_inviter" :
-						bool result = data.GetBool("is_completed");
-						if(result == true) {
+						bool bCompleted = data.GetBool("is_completed");
+						if(bCompleted == true) {
 							ActiveOneBtnMessagePop(string.Format(LanguageManager.Instance.GetTextValue("Referral.Button.Success"), data.GetUtfString("nick")), null, true);
 							
 							if(UIOtherUserInfoPop.active != null)
@@ -898,14 +898,14 @@ public class UIBaseScene : MonoBehaviour {
 		}
 	}
 	
-	void ActiveView(UIBaseView view, bool bact) {
+	void ActiveView(UIBaseView view, bool bActive) {
 		if(view == null) {
 			return;
 		}
 		
-		view.gameObject.SetActive(bact);
+		view.gameObject.SetActive(bActive);
 		
-		if(bact) {
+		if(bActive) {
 			view.NotifyActive();
 		}
 		else {

@@ -102,12 +102,12 @@ public class UIMainScene: UIBaseScene
 		// The invited list is loaded first so that friends who were already invited are filtered
 		// out below.
 		BQSingleton<BQDataManager>.Instance.LoadInvitedFBFriends();
-		var d = JsonMapper.ToObject(result.RawResult);
-		if(d != null)
+		var resultData = JsonMapper.ToObject(result.RawResult);
+		if(resultData != null)
 		{
-			if(d.Keys.Contains("data"))
+			if(resultData.Keys.Contains("data"))
 			{
-				JsonData users = d["data"];
+				JsonData users = resultData["data"];
 				for(int i = 0; i< users.Count; i++)
 				{
 					string id = string.Empty;
@@ -549,11 +549,11 @@ public class UIMainScene: UIBaseScene
 			{
 			case "list_depo":
 				{
-					ISFSArray arrList = dt.GetSFSArray("list_depo");
-					for(int k = 0; k < arrList.Size(); k++)
+					ISFSArray depoArray = dt.GetSFSArray("list_depo");
+					for(int k = 0; k < depoArray.Size(); k++)
 					{
 						BoxContentInfo boxInfo = new BoxContentInfo();
-						SFSObject sfso = (SFSObject)arrList.GetSFSObject(k);
+						SFSObject sfso = (SFSObject)depoArray.GetSFSObject(k);
 						boxInfo = JsonUtility.FromJson<BoxContentInfo>(sfso.ToJson());
 						boxInfo.json_obj = sfso.GetSFSObject("json_obj");
 						// Only "text" and "json_text" items are messages. Every other content type
@@ -791,13 +791,13 @@ public class UIMainScene: UIBaseScene
 					BQSingleton<BQDataManager>.Instance.missionMoneyList.Clear();
 					BQSingleton<BQDataManager>.Instance.missionSocialList.Clear();
 					BQSingleton<BQDataManager>.Instance.missionOthersList.Clear();
-					SFSObject obj = (SFSObject)dt.GetSFSObject("quest_list");
-					foreach(string key in obj.GetKeys())
+					SFSObject questListObject = (SFSObject)dt.GetSFSObject("quest_list");
+					foreach(string key in questListObject.GetKeys())
 					{
-						ISFSArray arr = obj.GetSFSArray(key);
-						for(int k = 0; k < arr.Size(); k++)
+						ISFSArray questArray = questListObject.GetSFSArray(key);
+						for(int k = 0; k < questArray.Size(); k++)
 						{
-							SFSObject sfso = (SFSObject)arr.GetSFSObject(k);
+							SFSObject sfso = (SFSObject)questArray.GetSFSObject(k);
 
 							MissionInfo info = new MissionInfo();
 							info = JsonUtility.FromJson<MissionInfo>(sfso.ToJson());
@@ -1049,14 +1049,14 @@ public class UIMainScene: UIBaseScene
 			case "alert_obj":
 			case "shop_alert_checked":
 				{
-					SFSObject sObject = (SFSObject)dt.GetSFSObject("alert_obj");
-					SFSObject sObjectShop = (SFSObject)sObject.GetSFSObject("shop_alert");
+					SFSObject alertObject = (SFSObject)dt.GetSFSObject("alert_obj");
+					SFSObject shopAlertObject = (SFSObject)alertObject.GetSFSObject("shop_alert");
 					// Alert info is replaced only when "shop_alert" is present. Otherwise the
 					// previous alert info stays.
-					if(sObjectShop != null)
+					if(shopAlertObject != null)
 					{
-						BQSingleton<BQDataManager>.Instance.alertInfo = JsonUtility.FromJson<AlertInfo>(sObject.ToJson());
-						BQSingleton<BQDataManager>.Instance.alertInfo.shop_alert = JsonUtility.FromJson<ShopAlertInfo>(sObjectShop.ToJson());
+						BQSingleton<BQDataManager>.Instance.alertInfo = JsonUtility.FromJson<AlertInfo>(alertObject.ToJson());
+						BQSingleton<BQDataManager>.Instance.alertInfo.shop_alert = JsonUtility.FromJson<ShopAlertInfo>(shopAlertObject.ToJson());
 					}
 					break;
 				}
@@ -1105,9 +1105,9 @@ public class UIMainScene: UIBaseScene
 						var leagueInfo = (SFSObject)leagueInfos.GetSFSObject(key);
 						if(leagueInfo != null)
 						{
-							TnmtLeagueInfo t = new TnmtLeagueInfo();
-							t = JsonUtility.FromJson<TnmtLeagueInfo>(leagueInfo.ToJson());
-							BQSingleton<BQDataManager>.Instance.TnmtLeagueList.Add(t.league_id, t);
+							TnmtLeagueInfo tnmtLeagueInfo = new TnmtLeagueInfo();
+							tnmtLeagueInfo = JsonUtility.FromJson<TnmtLeagueInfo>(leagueInfo.ToJson());
+							BQSingleton<BQDataManager>.Instance.TnmtLeagueList.Add(tnmtLeagueInfo.league_id, tnmtLeagueInfo);
 						}
 					}
 				}
