@@ -321,12 +321,12 @@ public class UIGameScene : UIBaseScene
 		
 		if(changedVars.Count > 0)
 		{
-			List<string> list = new List<string>();
+			List<string> changedVarNames = new List<string>();
 			// Converts the SmartFox ArrayList of changed names into a typed list for BQGameMode.
 			foreach(string key in changedVars)
-				list.Add(key);
+				changedVarNames.Add(key);
 
-			BQGameMode.active.OnServerCmd_RoomVarUpdate(list);
+			BQGameMode.active.OnServerCmd_RoomVarUpdate(changedVarNames);
 		}
 	}
 	
@@ -482,12 +482,12 @@ public class UIGameScene : UIBaseScene
 						List<int[]> cardList = new List<int[]>();
 			            for(int i=0; i<nResendSize-1; i++)
 			            {
-			                int[] array = new int[2];
-			                ISFSArray item = (ISFSArray)obj.GetSFSArray(i.ToString());
-			                array[0] = item.GetInt(0);	// PatternType
-			                array[1] = item.GetInt(1);	// number
+			                int[] card = new int[2];
+			                ISFSArray arrCard = (ISFSArray)obj.GetSFSArray(i.ToString());
+			                card[0] = arrCard.GetInt(0);	// PatternType
+			                card[1] = arrCard.GetInt(1);	// number
 			                
-			                cardList.Add(array);
+			                cardList.Add(card);
 			            }
 			            
 			           BQGameMode.active.OnServerCmd_ResendHand(cardList);
@@ -504,12 +504,12 @@ public class UIGameScene : UIBaseScene
 						List<int[]> cardList = new List<int[]>();
                         for(int i=0; i<nCardSize; i++)
                         {
-                            int[] array = new int[2];
-                            ISFSArray item = (ISFSArray)obj.GetSFSArray(i.ToString());
-                            array[0] = item.GetInt(0);   // PatternType
-                            array[1] = item.GetInt(1);  // number
+                            int[] card = new int[2];
+                            ISFSArray arrCard = (ISFSArray)obj.GetSFSArray(i.ToString());
+                            card[0] = arrCard.GetInt(0);   // PatternType
+                            card[1] = arrCard.GetInt(1);  // number
                             
-                            cardList.Add(array);
+                            cardList.Add(card);
                         }
                         
 						BQGameMode.active.OnServerCmd_MyHand(cardList);
@@ -521,11 +521,11 @@ public class UIGameScene : UIBaseScene
 				{
 				    // Only the card under key "3", the fourth slot, is read as the last dealt
 				    // card.
-				    ISFSArray item = (ISFSArray)obj.GetSFSArray("3");
-                    int[] array = new int[2];
-                    array[0] = item.GetInt(0);   // PatternType
-                    array[1] = item.GetInt(1);  // number
-					BQGameMode.active.OnServerCmd_LastHand(array);
+				    ISFSArray arrCard = (ISFSArray)obj.GetSFSArray("3");
+                    int[] card = new int[2];
+                    card[0] = arrCard.GetInt(0);   // PatternType
+                    card[1] = arrCard.GetInt(1);  // number
+					BQGameMode.active.OnServerCmd_LastHand(card);
 
 				}break;
 
@@ -539,14 +539,14 @@ public class UIGameScene : UIBaseScene
 
 		        case "notice_betting_turn":
 				{
-					ISFSArray arr = (ISFSArray)obj.GetSFSArray("options");
+					ISFSArray arrOptions = (ISFSArray)obj.GetSFSArray("options");
                     // An empty options array means there is no turn to show, so the notice is
                     // skipped.
-                    if ( arr.Size() > 0 )
+                    if ( arrOptions.Size() > 0 )
                     {
 						List<string> options = new List<string>();
-                        for(int i=0; i<arr.Size(); i++)
-							options.Add(arr.GetUtfString(i));
+                        for(int i=0; i<arrOptions.Size(); i++)
+							options.Add(arrOptions.GetUtfString(i));
 
 						int nTurnSeatNum = obj.GetInt("betting_seat");
 						long raise_max = obj.GetLong("raise_max");
@@ -565,15 +565,15 @@ public class UIGameScene : UIBaseScene
 			        if(hands_obj != null)
 			        {
 						string[] aKeys = hands_obj.GetKeys();
-						foreach(string pk in aKeys)
+						foreach(string strUserId in aKeys)
 						{
 						    // Keys of "user_hands" are user ids in text form; a non-number throws
 						    // and drops the whole result.
-						    int nUserId = int.Parse(pk);
+						    int nUserId = int.Parse(strUserId);
 							sUserHand userHand = new sUserHand();
 							userHand.cards = new List<int[]>();
 
-					    	ISFSObject one_user_obj = (ISFSObject)hands_obj.GetSFSObject(pk);
+					    	ISFSObject one_user_obj = (ISFSObject)hands_obj.GetSFSObject(strUserId);
 							// Every revealed hand is read as exactly four cards, keys "0" to "3".
 							for(int i = 0; i < 4; i++)
 							{
@@ -600,16 +600,16 @@ public class UIGameScene : UIBaseScene
 					for(int i = 0; i < arrPot.Size(); i++)
 					{
 						sPotResult pot;
-						ISFSObject one = arrPot.GetSFSObject(i);
-						pot.prize_total = one.GetLong("prize_amount");
+						ISFSObject potObj = arrPot.GetSFSObject(i);
+						pot.prize_total = potObj.GetLong("prize_amount");
 
-						ISFSObject obj2 = (ISFSObject)one.GetSFSObject("pot_winner");
+						ISFSObject potWinnerObj = (ISFSObject)potObj.GetSFSObject("pot_winner");
 						// One entry per winner of this pot: user id mapped to amount won.
 						pot.pot_winner = new Dictionary<int, long>();  // Key: 유저ID / Value: 획득 금액
-						string[] aKeys = obj2.GetKeys();
-						foreach(string pk in aKeys)
+						string[] aKeys = potWinnerObj.GetKeys();
+						foreach(string strUserId in aKeys)
 						{
-							pot.pot_winner.Add(int.Parse(pk), obj2.GetLong(pk));
+							pot.pot_winner.Add(int.Parse(strUserId), potWinnerObj.GetLong(strUserId));
 						}
 
 						aWinners.Add(pot);
@@ -627,13 +627,13 @@ public class UIGameScene : UIBaseScene
 
 		        case "notice_betting_action":
 				{
-					string bettingmoney = obj.GetUtfString("bet_type");
+					string strBetType = obj.GetUtfString("bet_type");
 					int nUserId = obj.GetInt("better");
 					int nSeatNum = obj.GetInt("seat_num");
 					long nRaise = obj.GetLong("raise_amount");
-					bool isallin = obj.GetBool("is_allin");
+					bool bAllIn = obj.GetBool("is_allin");
 
-					BQGameMode.active.OnServerCmd_NoticeBettingAction(nUserId, nSeatNum, bettingmoney, nRaise, isallin);
+					BQGameMode.active.OnServerCmd_NoticeBettingAction(nUserId, nSeatNum, strBetType, nRaise, bAllIn);
 
 				}break;
                 
@@ -655,20 +655,20 @@ public class UIGameScene : UIBaseScene
 			        
 		        case "lobby_invitees":
 				{
-				    ISFSArray arr = (ISFSArray)obj.GetSFSArray("invitees");
-					if(arr != null)
+				    ISFSArray arrInvitees = (ISFSArray)obj.GetSFSArray("invitees");
+					if(arrInvitees != null)
                     {
 						List<InviteeInfo> invite_list = new List<InviteeInfo>();
-				        for(int i=0; i<arr.Size(); i++)
+				        for(int i=0; i<arrInvitees.Size(); i++)
 				        {
-                            ISFSObject iobj = (ISFSObject)arr.GetSFSObject(i);
+                            ISFSObject inviteeObj = (ISFSObject)arrInvitees.GetSFSObject(i);
                             
-							InviteeInfo send = new InviteeInfo();
+							InviteeInfo invitee = new InviteeInfo();
 							// Each invitee is converted through its JSON form, so only fields
 							// whose names match InviteeInfo are filled.
-							send = JsonUtility.FromJson<InviteeInfo>(iobj.ToJson());
+							invitee = JsonUtility.FromJson<InviteeInfo>(inviteeObj.ToJson());
                             
-                            invite_list.Add(send);
+                            invite_list.Add(invitee);
 				        }
 
 						UIHudView.active.uiInvitePlayerPan.BindInvieeListView(invite_list);
@@ -677,19 +677,19 @@ public class UIGameScene : UIBaseScene
 				
 		        case "online_friend_invitees":
 				{
-				    ISFSArray arr = (ISFSArray)obj.GetSFSArray("invitees");
-					if(arr != null)
+				    ISFSArray arrInvitees = (ISFSArray)obj.GetSFSArray("invitees");
+					if(arrInvitees != null)
                     {
 						int nCount = 0;
 						List<InviteeInfo> invite_list = new List<InviteeInfo>();
-				        for(int i=0; i<arr.Size(); i++)
+				        for(int i=0; i<arrInvitees.Size(); i++)
 				        {
-							ISFSObject iobj = (ISFSObject)arr.GetSFSObject(i);
+							ISFSObject inviteeObj = (ISFSObject)arrInvitees.GetSFSObject(i);
 
-							InviteeInfo send = new InviteeInfo();
-							send = JsonUtility.FromJson<InviteeInfo>(iobj.ToJson());
+							InviteeInfo invitee = new InviteeInfo();
+							invitee = JsonUtility.FromJson<InviteeInfo>(inviteeObj.ToJson());
 
-							invite_list.Add(send);
+							invite_list.Add(invitee);
 
 							nCount++;
 							// The friend list stops at 20 entries; the lobby list above has no
@@ -735,10 +735,10 @@ public class UIGameScene : UIBaseScene
 					}
 					else
 					{
-						System.DateTime ctm = System.DateTime.Now;
+						System.DateTime curTime = System.DateTime.Now;
 						// Gap since the previous heartbeat, read before OnReceiveInRoomHeartbeat
 						// records this one; for example 3.2 s shows good and 6 s shows bad.
-						System.TimeSpan tsTerm = ctm - BQSingleton<BQNetManager>.Instance.GetLastInRoomHeartbeat();
+						System.TimeSpan tsTerm = curTime - BQSingleton<BQNetManager>.Instance.GetLastInRoomHeartbeat();
 
 						// Good Network
 						if(tsTerm.TotalSeconds < 5)
