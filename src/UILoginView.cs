@@ -97,10 +97,10 @@ public class UILoginView : UIBaseView{
 	/// Requires a logged-in session: CurrentAccessToken is read without a null check.
 	/// </summary>
 	void FacebookLoginPostProcess(){
-		AccessToken aToken = AccessToken.CurrentAccessToken;
-		BQUtil.DebugLog(aToken.UserId);
+		AccessToken accessToken = AccessToken.CurrentAccessToken;
+		BQUtil.DebugLog(accessToken.UserId);
 		
-		strFbToken = aToken.TokenString;
+		strFbToken = accessToken.TokenString;
 		// The token string is kept so sign-up can send it once the name request returns.
 		FB.API("/me?fields=name,token_for_business", HttpMethod.GET, FacebookUserNameCallback);
 	}

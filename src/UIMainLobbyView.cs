@@ -222,13 +222,13 @@ public class UIMainLobbyView : UIBaseView
         StartCoroutine(CheckTutorialSceneloadedCrtn(SceneManager.GetSceneByName("Tutorial")));     
     }
 
-    IEnumerator CheckTutorialSceneloadedCrtn(Scene tutorialsc)                              //미리 로드된 튜토리얼 씬이 로드끝나면 액티브 씬 교체
+    IEnumerator CheckTutorialSceneloadedCrtn(Scene tutorialScene)                           //미리 로드된 튜토리얼 씬이 로드끝나면 액티브 씬 교체
     {
-        while (!tutorialsc.isLoaded)
+        while (!tutorialScene.isLoaded)
         {
             yield return null;
         }
-        SceneManager.SetActiveScene(tutorialsc);
+        SceneManager.SetActiveScene(tutorialScene);
     }
 
     public void OnMyinfoBtn()
@@ -562,9 +562,9 @@ public class UIMainLobbyView : UIBaseView
         if (FB.IsLoggedIn)
         {
             // AccessToken class will have session details
-            var aToken = AccessToken.CurrentAccessToken;
+            var accessToken = AccessToken.CurrentAccessToken;
 
-            UIBaseScene.active.SendToServer_ReqGuestToFacebook(aToken.TokenString);
+            UIBaseScene.active.SendToServer_ReqGuestToFacebook(accessToken.TokenString);
         }
         else
         {
