@@ -919,7 +919,7 @@ public class UIBaseScene : MonoBehaviour {
 	/// </summary>
 	public void ActiveMessagePop(string strMsg, float fDuration = 1.0f) {
 		if(goMessagePop != null) {
-			GameObject newObj = (GameObject)Instantiate(goMessagePop);
+			GameObject newObj = Instantiate(goMessagePop);
 			newObj.transform.SetParent(goDynamicPopupRoot.transform, false);
 			newObj.transform.localScale = Vector3.one;
 			UIMessagePop uiMessagePop = newObj.GetComponent<UIMessagePop>();
@@ -933,7 +933,7 @@ public class UIBaseScene : MonoBehaviour {
 	
 	public void ActiveOneBtnMessagePop(string strMsg, System.Action callback = null, bool bOkClear = true, string strOkBtn = "") {
 		if(goOneBtnMessagePop != null) {
-			GameObject newObj = (GameObject)Instantiate(goOneBtnMessagePop);
+			GameObject newObj = Instantiate(goOneBtnMessagePop);
 			newObj.transform.SetParent(goDynamicPopupRoot.transform, false);
 			newObj.transform.localScale = Vector3.one;
 			UIOneBtnMessagePop uiOneBtnMessagePop = newObj.GetComponent<UIOneBtnMessagePop>();
@@ -947,7 +947,7 @@ public class UIBaseScene : MonoBehaviour {
 	
 	public void ActiveTwoBtnMessagePop(string strMsg, System.Action callback, bool bOkClear = true, string strOkBtn = "") {
 		if(goTwoBtnMessagePop != null) {
-			GameObject newObj = (GameObject)Instantiate(goTwoBtnMessagePop);
+			GameObject newObj = Instantiate(goTwoBtnMessagePop);
 			newObj.transform.SetParent(goDynamicPopupRoot.transform, false);
 			newObj.transform.localScale = Vector3.one;
 			UITwoBtnMessagePop uiTwoBtnMessagePop = newObj.GetComponent<UITwoBtnMessagePop>();
@@ -961,7 +961,7 @@ public class UIBaseScene : MonoBehaviour {
 	
 	public void ActiveOptionPop() {
 		if(goOptionPop != null) {
-			GameObject newObj = (GameObject)Instantiate(goOptionPop);
+			GameObject newObj = Instantiate(goOptionPop);
 			newObj.transform.SetParent(goDynamicPopupRoot.transform, false);
 			newObj.transform.localScale = Vector3.one;
 			UIOptionPop uiOptionPop = newObj.GetComponent<UIOptionPop>();
@@ -975,7 +975,7 @@ public class UIBaseScene : MonoBehaviour {
 	
 	public void ActiveSendMessagePop(FriendInfo friendInfo) {
 		if(goSendMessagePop != null) {
-			GameObject newObj = (GameObject)Instantiate(goSendMessagePop);
+			GameObject newObj = Instantiate(goSendMessagePop);
 			newObj.transform.SetParent(goDynamicPopupRoot.transform, false);
 			newObj.transform.localScale = Vector3.one;
 			UISendMessagePop uiSendMessagePop = newObj.GetComponent<UISendMessagePop>();
@@ -989,7 +989,7 @@ public class UIBaseScene : MonoBehaviour {
 	
 	public void ActiveSendMessagePop(BoxContentInfo boxContentInfo, string strTitle) {
 		if(goSendMessagePop != null) {
-			GameObject newObj = (GameObject)Instantiate(goSendMessagePop);
+			GameObject newObj = Instantiate(goSendMessagePop);
 			newObj.transform.SetParent(goDynamicPopupRoot.transform, false);
 			newObj.transform.localScale = Vector3.one;
 			UISendMessagePop uiSendMessagePop = newObj.GetComponent<UISendMessagePop>();

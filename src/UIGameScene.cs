@@ -112,7 +112,7 @@ public class UIGameScene : UIBaseScene
 		settings.IsGame = true;
 		// Seven seats plus up to five spectators.
 		settings.MaxUsers = 7;
-		settings.MaxSpectators = (short)5;
+		settings.MaxSpectators = 5;
         settings.MaxVariables = 100;
         
         ISFSObject obj = new SFSObject();
@@ -483,7 +483,7 @@ public class UIGameScene : UIBaseScene
 			            for(int i=0; i<nResendSize-1; i++)
 			            {
 			                int[] card = new int[2];
-			                ISFSArray arrCard = (ISFSArray)obj.GetSFSArray(i.ToString());
+			                ISFSArray arrCard = obj.GetSFSArray(i.ToString());
 			                card[0] = arrCard.GetInt(0);	// PatternType
 			                card[1] = arrCard.GetInt(1);	// number
 			                
@@ -505,7 +505,7 @@ public class UIGameScene : UIBaseScene
                         for(int i=0; i<nCardSize; i++)
                         {
                             int[] card = new int[2];
-                            ISFSArray arrCard = (ISFSArray)obj.GetSFSArray(i.ToString());
+                            ISFSArray arrCard = obj.GetSFSArray(i.ToString());
                             card[0] = arrCard.GetInt(0);   // PatternType
                             card[1] = arrCard.GetInt(1);  // number
                             
@@ -521,7 +521,7 @@ public class UIGameScene : UIBaseScene
 				{
 				    // Only the card under key "3", the fourth slot, is read as the last dealt
 				    // card.
-				    ISFSArray arrCard = (ISFSArray)obj.GetSFSArray("3");
+				    ISFSArray arrCard = obj.GetSFSArray("3");
                     int[] card = new int[2];
                     card[0] = arrCard.GetInt(0);   // PatternType
                     card[1] = arrCard.GetInt(1);  // number
@@ -539,7 +539,7 @@ public class UIGameScene : UIBaseScene
 
 		        case "notice_betting_turn":
 				{
-					ISFSArray arrOptions = (ISFSArray)obj.GetSFSArray("options");
+					ISFSArray arrOptions = obj.GetSFSArray("options");
                     // An empty options array means there is no turn to show, so the notice is
                     // skipped.
                     if ( arrOptions.Size() > 0 )
@@ -561,7 +561,7 @@ public class UIGameScene : UIBaseScene
 				{
 					// All user's hands
 					Dictionary<int, sUserHand> pUserHands = new Dictionary<int, sUserHand>();
-					ISFSObject hands_obj = (ISFSObject)obj.GetSFSObject("user_hands");
+					ISFSObject hands_obj = obj.GetSFSObject("user_hands");
 			        if(hands_obj != null)
 			        {
 						string[] aKeys = hands_obj.GetKeys();
@@ -573,7 +573,7 @@ public class UIGameScene : UIBaseScene
 							sUserHand userHand = new sUserHand();
 							userHand.cards = new List<int[]>();
 
-					    	ISFSObject one_user_obj = (ISFSObject)hands_obj.GetSFSObject(strUserId);
+					    	ISFSObject one_user_obj = hands_obj.GetSFSObject(strUserId);
 							// Every revealed hand is read as exactly four cards, keys "0" to "3".
 							for(int i = 0; i < 4; i++)
 							{
@@ -603,7 +603,7 @@ public class UIGameScene : UIBaseScene
 						ISFSObject potObj = arrPot.GetSFSObject(i);
 						pot.prize_total = potObj.GetLong("prize_amount");
 
-						ISFSObject potWinnerObj = (ISFSObject)potObj.GetSFSObject("pot_winner");
+						ISFSObject potWinnerObj = potObj.GetSFSObject("pot_winner");
 						// One entry per winner of this pot: user id mapped to amount won.
 						pot.pot_winner = new Dictionary<int, long>();  // Key: 유저ID / Value: 획득 금액
 						string[] aKeys = potWinnerObj.GetKeys();
@@ -655,13 +655,13 @@ public class UIGameScene : UIBaseScene
 			        
 		        case "lobby_invitees":
 				{
-				    ISFSArray arrInvitees = (ISFSArray)obj.GetSFSArray("invitees");
+				    ISFSArray arrInvitees = obj.GetSFSArray("invitees");
 					if(arrInvitees != null)
                     {
 						List<InviteeInfo> invite_list = new List<InviteeInfo>();
 				        for(int i=0; i<arrInvitees.Size(); i++)
 				        {
-                            ISFSObject inviteeObj = (ISFSObject)arrInvitees.GetSFSObject(i);
+                            ISFSObject inviteeObj = arrInvitees.GetSFSObject(i);
                             
 							InviteeInfo invitee = new InviteeInfo();
 							// Each invitee is converted through its JSON form, so only fields
@@ -677,14 +677,14 @@ public class UIGameScene : UIBaseScene
 				
 		        case "online_friend_invitees":
 				{
-				    ISFSArray arrInvitees = (ISFSArray)obj.GetSFSArray("invitees");
+				    ISFSArray arrInvitees = obj.GetSFSArray("invitees");
 					if(arrInvitees != null)
                     {
 						int nCount = 0;
 						List<InviteeInfo> invite_list = new List<InviteeInfo>();
 				        for(int i=0; i<arrInvitees.Size(); i++)
 				        {
-							ISFSObject inviteeObj = (ISFSObject)arrInvitees.GetSFSObject(i);
+							ISFSObject inviteeObj = arrInvitees.GetSFSObject(i);
 
 							InviteeInfo invitee = new InviteeInfo();
 							invitee = JsonUtility.FromJson<InviteeInfo>(inviteeObj.ToJson());

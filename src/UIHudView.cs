@@ -29,9 +29,9 @@ public class UIHudView : UIBaseView
 	/// <summary>
 	/// Chat colours: yellow for own messages, white for others, cyan for the whisper target.
 	/// </summary>
-	public Color32 colorMyChat = new Color32((byte)255, (byte)255, (byte)0, (byte)255);
-	public Color32 colorOtherChat = new Color32((byte)255, (byte)255, (byte)255, (byte)255);
-	public Color32 colorWhisperTarget = new Color32((byte)0, (byte)255, (byte)255, (byte)255);
+	public Color32 colorMyChat = new Color32(255, 255, 0, 255);
+	public Color32 colorOtherChat = new Color32(255, 255, 255, 255);
+	public Color32 colorWhisperTarget = new Color32(0, 255, 255, 255);
 
 
 	// ========================================= UNITY FUNCTIONS =========================================

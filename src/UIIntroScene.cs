@@ -351,7 +351,7 @@ public class UIIntroScene : UIBaseScene {
                 }
 
                 int nIdleCheckMsec = dt.GetInt("inroom_idle_check_client_term");
-                BQSingleton<BQNetManager>.Instance.fPingInterval = (float)nIdleCheckMsec / 1000f;
+                BQSingleton<BQNetManager>.Instance.fPingInterval = nIdleCheckMsec / 1000f;
 
                 BQSingleton<BQSceneManager>.Instance.ChangeScene("Main");
             }

@@ -260,7 +260,7 @@ public class UIMainLobbyView : UIBaseView
         if(BQSingleton<BQDataManager>.Instance.myUserInfo.isTnmtMatching)
         {
             UIBaseScene.active.ActiveTwoBtnMessagePop(SmartLocalization.LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Body"),
-                new Action(ContinueCallback), true, SmartLocalization.LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Continue"));
+                ContinueCallback, true, SmartLocalization.LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Continue"));
         }
         else
         {
@@ -419,7 +419,7 @@ public class UIMainLobbyView : UIBaseView
         if (BQSingleton<BQDataManager>.Instance.myUserInfo.isTnmtMatching)
         {
             UIBaseScene.active.ActiveTwoBtnMessagePop(SmartLocalization.LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Body"),
-                new Action(ContinueThirdCallback), true, SmartLocalization.LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Continue"));
+                ContinueThirdCallback, true, SmartLocalization.LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Continue"));
         }
         else
         {

@@ -105,7 +105,7 @@ public class UITnmtGameScene : UIGameScene
 		if(strReason == ClientDisconnectionReason.IDLE)
 		{
 			ActiveOneBtnMessagePop(LanguageManager.Instance.GetTextValue("ConnectLost.IdleTooLong"),
-			                       new Action(GoToIntro),
+			                       GoToIntro,
 			                       true,
 			                       LanguageManager.Instance.GetTextValue("DisconnectWarningPop.RestartButton"));
 		}
