@@ -63,17 +63,17 @@ public class UIChangePhotoPop : UIBasePop
 	/// <summary>
 	/// Decodes the image file at the given path; an empty path or a missing file is ignored.
 	/// </summary>
-	private void OnImagePicked(string result)
+	private void OnImagePicked(string path)
 	{
-		if (result.Length > 0 && File.Exists(result))
+		if (path.Length > 0 && File.Exists(path))
 		{
-			byte[] data = File.ReadAllBytes(result);
+			byte[] data = File.ReadAllBytes(path);
 			// The 2x2 size is only a placeholder; LoadImage resizes the texture to the decoded
 			// image.
-			Texture2D texture2D = new Texture2D(2, 2);
-			texture2D.LoadImage(data);
+			Texture2D tex = new Texture2D(2, 2);
+			tex.LoadImage(data);
 			UICropPhotoPop.active.ActivePop();
-			UICropPhotoPop.active.SetInfo(texture2D, imgVipline.sprite);
+			UICropPhotoPop.active.SetInfo(tex, imgVipline.sprite);
 		}
 	}
 

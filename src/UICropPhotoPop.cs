@@ -62,32 +62,32 @@ public class UICropPhotoPop : UIBasePop
 		{
 			return;
 		}
-		float num = this._sourceImage.width;
-		float num2 = this._sourceImage.height;
+		float width = this._sourceImage.width;
+		float height = this._sourceImage.height;
 		// Works on a re-encoded JPG copy so cropping reads pixels from a readable ARGB32 texture,
 		// not from the source.
-		this._selectedImage = new Texture2D((int)num, (int)num2, TextureFormat.ARGB32, false);
+		this._selectedImage = new Texture2D((int)width, (int)height, TextureFormat.ARGB32, false);
 		this._selectedImage.LoadImage(this._sourceImage.EncodeToJPG(100));
-		float num3 = 1f;
+		float scale = 1f;
 		// One scale for both axes: first fit the width, then shrink further if the height still
 		// overflows. Example: 1450x2000 gives 0.5 from width, then 725x1000 is too tall, so
 		// 512/2000 = 0.256, showing 371x512.
-		if (num > this.MAX_CROP_IMAGE_SIZE.x)
+		if (width > this.MAX_CROP_IMAGE_SIZE.x)
 		{
-			num3 = this.MAX_CROP_IMAGE_SIZE.x / num;
+			scale = this.MAX_CROP_IMAGE_SIZE.x / width;
 		}
-		if (num2 * num3 > this.MAX_CROP_IMAGE_SIZE.y)
+		if (height * scale > this.MAX_CROP_IMAGE_SIZE.y)
 		{
-			num3 = this.MAX_CROP_IMAGE_SIZE.y / num2;
+			scale = this.MAX_CROP_IMAGE_SIZE.y / height;
 		}
-		this._ratioX = num3;
-		this._ratioY = num3;
-		Vector2 vector = new Vector2(Mathf.Floor(num * this._ratioX), Mathf.Floor(num2 * this._ratioY));
-		this._cropSourceImageRectTransform.sizeDelta = vector;
+		this._ratioX = scale;
+		this._ratioY = scale;
+		Vector2 displaySize = new Vector2(Mathf.Floor(width * this._ratioX), Mathf.Floor(height * this._ratioY));
+		this._cropSourceImageRectTransform.sizeDelta = displaySize;
 		// The crop handle is a square as large as the shorter displayed side, centred on the
 		// preview.
-		float num4 = (vector.x >= vector.y) ? vector.y : vector.x;
-		this._cropHandleRectTransform.sizeDelta = new Vector2(num4, num4);
+		float handleSize = (displaySize.x >= displaySize.y) ? displaySize.y : displaySize.x;
+		this._cropHandleRectTransform.sizeDelta = new Vector2(handleSize, handleSize);
 		this._cropHandleRectTransform.localPosition = this._cropSourceImageRectTransform.localPosition;
 		this._cropSourceImage.texture = this._selectedImage;
 		this._cropImage.texture = this._selectedImage;
@@ -108,38 +108,38 @@ public class UICropPhotoPop : UIBasePop
 		// Converts the handle's centre-based position to an offset from the preview's bottom-left
 		// corner, then undoes the display scale to get source pixels. Example: at scale 0.5, an
 		// offset of 100 maps to pixel 200.
-		Vector2 vector = this._cropSourceImageRectTransform.sizeDelta * 0.5f;
-		Vector2 vector2 = this._cropHandleRectTransform.localPosition;
+		Vector2 halfSourceSize = this._cropSourceImageRectTransform.sizeDelta * 0.5f;
+		Vector2 handlePos = this._cropHandleRectTransform.localPosition;
 		Vector2 sizeDelta = this._cropHandleRectTransform.sizeDelta;
-		Vector2 vector3 = vector + (vector2 - sizeDelta * 0.5f);
-		float num = 1f / this._ratioX;
-		float num2 = 1f / this._ratioY;
+		Vector2 cropOffset = halfSourceSize + (handlePos - sizeDelta * 0.5f);
+		float invRatioX = 1f / this._ratioX;
+		float invRatioY = 1f / this._ratioY;
 		// Offsets are clamped at 0 and width and height are trimmed to the image edge so GetPixels
 		// stays in range.
-		int num3 = Mathf.Max(Mathf.FloorToInt(vector3.x * num), 0);
-		int num4 = Mathf.Max(Mathf.FloorToInt(vector3.y * num2), 0);
-		int num5 = Mathf.FloorToInt(sizeDelta.x * num);
-		if (num3 + num5 > this._selectedImage.width)
+		int cropX = Mathf.Max(Mathf.FloorToInt(cropOffset.x * invRatioX), 0);
+		int cropY = Mathf.Max(Mathf.FloorToInt(cropOffset.y * invRatioY), 0);
+		int cropWidth = Mathf.FloorToInt(sizeDelta.x * invRatioX);
+		if (cropX + cropWidth > this._selectedImage.width)
 		{
-			num5 = this._selectedImage.width - num3;
+			cropWidth = this._selectedImage.width - cropX;
 		}
-		int num6 = Mathf.FloorToInt(sizeDelta.y * num2);
-		if (num4 + num6 > this._selectedImage.height)
+		int cropHeight = Mathf.FloorToInt(sizeDelta.y * invRatioY);
+		if (cropY + cropHeight > this._selectedImage.height)
 		{
-			num6 = this._selectedImage.height - num4;
+			cropHeight = this._selectedImage.height - cropY;
 		}
-		Color[] pixels = this._selectedImage.GetPixels(num3, num4, num5, num6);
-		Texture2D texture2D = new Texture2D(num5, num6);
-		texture2D.SetPixels(pixels);
-		texture2D.Apply();
+		Color[] pixels = this._selectedImage.GetPixels(cropX, cropY, cropWidth, cropHeight);
+		Texture2D croppedImage = new Texture2D(cropWidth, cropHeight);
+		croppedImage.SetPixels(pixels);
+		croppedImage.Apply();
 		// The crop is always resampled to IMAGE_SIZE x IMAGE_SIZE before it is handed to the
 		// select-photo pop.
-		TextureScale.Bilinear(texture2D, 100, 100);
+		TextureScale.Bilinear(croppedImage, IMAGE_SIZE, IMAGE_SIZE);
 		this._selectedImage = null;
 		this.ClearPop();
 		UIChangePhotoPop.active.ClearPop();
 		UISelectPhotoPop.active.ActivePop();
-		UISelectPhotoPop.active.SetInfo(texture2D, this.sprVipLine);
+		UISelectPhotoPop.active.SetInfo(croppedImage, this.sprVipLine);
 	}
 
 	public override void ClearPop()
