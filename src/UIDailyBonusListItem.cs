@@ -39,7 +39,7 @@ public class UIDailyBonusListItem : MonoBehaviour
 			}
 			// The index saved the last time the pop was shown; days above it that are now received
 			// are new claims.
-			int @int = PlayerPrefs.GetInt("daily_bonus_index");
+			int nSavedBonusIdx = PlayerPrefs.GetInt("daily_bonus_index");
 			if (dailyBonusData.ind <= BQSingleton<BQDataManager>.Instance.eventInfo.last_weekly_bonus_idx)
 			{
 				this.imgReceived.gameObject.SetActive(true);
@@ -54,7 +54,7 @@ public class UIDailyBonusListItem : MonoBehaviour
 			{
 				// Days already seen as received get a plain check; newly received ones get the
 				// check with effect.
-				if (dailyBonusData.ind <= @int && @int <= BQSingleton<BQDataManager>.Instance.eventInfo.last_weekly_bonus_idx)
+				if (dailyBonusData.ind <= nSavedBonusIdx && nSavedBonusIdx <= BQSingleton<BQDataManager>.Instance.eventInfo.last_weekly_bonus_idx)
 				{
 					this.goCheck.SetActive(true);
 					this.goCheckWithEffect.SetActive(false);

@@ -74,9 +74,9 @@ public class UIEditNickPop : UIBasePop
 			{
 				// Disabled to stop repeated sends; only SetInfo enables it again.
 				this.btnCommit.interactable = false;
-				SFSObject sFSObject = new SFSObject();
-				sFSObject.PutUtfString("nick", this.ifChangeTo.text);
-				BQSingleton<BQNetManager>.Instance.smartFox.Send(new ExtensionRequest("change_nickname", sFSObject));
+				SFSObject outData = new SFSObject();
+				outData.PutUtfString("nick", this.ifChangeTo.text);
+				BQSingleton<BQNetManager>.Instance.smartFox.Send(new ExtensionRequest("change_nickname", outData));
 			}
 		}
 	}

@@ -20,11 +20,11 @@ public class UIEmoticonListItem : MonoBehaviour
 
 		if(imgIcon != null && imgIcon.sprite != null)
 		{
-			ISFSObject rejectObj = new SFSObject();
+			ISFSObject outData = new SFSObject();
 			// The sprite's asset name is what identifies the emoticon to the server extension.
-			rejectObj.PutUtfString("emo_string", imgIcon.sprite.name);
-			ExtensionRequest rejectRequest = new ExtensionRequest("emoticon", rejectObj, null);
-			BQSingleton<BQNetManager>.Instance.smartFox.Send(rejectRequest);
+			outData.PutUtfString("emo_string", imgIcon.sprite.name);
+			ExtensionRequest emoticonRequest = new ExtensionRequest("emoticon", outData, null);
+			BQSingleton<BQNetManager>.Instance.smartFox.Send(emoticonRequest);
 		}
 	}
 }

@@ -19,8 +19,8 @@ public class UIEventNewsPop : UIBasePop
 	public void SetInfo(bool bAuto)
 	{
 		this.bAutoShow = bAuto;
-		int @int = PlayerPrefs.GetInt("event_news_dont_show_today", 0);
-		if (@int == 0)
+		int nDontShowToday = PlayerPrefs.GetInt("event_news_dont_show_today", 0);
+		if (nDontShowToday == 0)
 		{
 			this.tglDontShowToday.isOn = false;
 		}
@@ -30,11 +30,11 @@ public class UIEventNewsPop : UIBasePop
 		}
 		// The web view is placed in screen pixels from the dim and frame rectangles so it sits
 		// inside the popup frame.
-		RectTransform component = this.goBackDim.GetComponent<RectTransform>();
-		RectTransform component2 = this.goPopupFrame.GetComponent<RectTransform>();
-		Rect screenRect = BQUtil.GetScreenRect(component, base.gameObject.GetComponentInParent<Canvas>());
-		Rect screenRect2 = BQUtil.GetScreenRect(component2, base.gameObject.GetComponentInParent<Canvas>());
-		UIBaseScene.active.OpenWebView(BQSingleton<BQNetManager>.Instance.strEventNewsUrl, (int)screenRect.xMax, (int)screenRect.yMax, (int)screenRect2.xMin, (int)screenRect2.yMin, (int)(screenRect.xMax - screenRect2.xMax), (int)(screenRect.yMax - screenRect2.yMax));
+		RectTransform rtDim = this.goBackDim.GetComponent<RectTransform>();
+		RectTransform rtFrame = this.goPopupFrame.GetComponent<RectTransform>();
+		Rect rectDim = BQUtil.GetScreenRect(rtDim, base.gameObject.GetComponentInParent<Canvas>());
+		Rect rectFrame = BQUtil.GetScreenRect(rtFrame, base.gameObject.GetComponentInParent<Canvas>());
+		UIBaseScene.active.OpenWebView(BQSingleton<BQNetManager>.Instance.strEventNewsUrl, (int)rectDim.xMax, (int)rectDim.yMax, (int)rectFrame.xMin, (int)rectFrame.yMin, (int)(rectDim.xMax - rectFrame.xMax), (int)(rectDim.yMax - rectFrame.yMax));
 	}
 
 	public void OnDontShowTodayValueChanged(bool bOn)
