@@ -18,10 +18,10 @@ public class UIChatContents : MonoBehaviour
 		for(int i=1; i<=19; i++)
 		{
 			string dicKey = "QuickWords." + i.ToString("00");
-			UIQuickWordListItem o = Instantiate(uiQuickWordListItem) as UIQuickWordListItem;
-			o.transform.SetParent( goContents.transform, false );
-			o.transform.localScale = Vector3.one;
-			o.SetInfo(dicKey);
+			UIQuickWordListItem listItem = Instantiate(uiQuickWordListItem) as UIQuickWordListItem;
+			listItem.transform.SetParent( goContents.transform, false );
+			listItem.transform.localScale = Vector3.one;
+			listItem.SetInfo(dicKey);
 		}
 
 		tglQuickWords.isOn = true;
@@ -70,10 +70,10 @@ public class UIChatContents : MonoBehaviour
 		// log can stay above 2000. A newline at index 0 or none at all leaves the text unchanged.
 		if(2000 < txtChatLog.text.Length)
 		{
-			int myIndex = txtChatLog.text.IndexOf('\n');
-			if(0 < myIndex)
+			int nFirstNewline = txtChatLog.text.IndexOf('\n');
+			if(0 < nFirstNewline)
 			{
-				txtChatLog.text = txtChatLog.text.Substring(myIndex+1);
+				txtChatLog.text = txtChatLog.text.Substring(nFirstNewline+1);
 			}
 		}
 

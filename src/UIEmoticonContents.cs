@@ -30,10 +30,10 @@ public class UIEmoticonContents : MonoBehaviour
 		{
 			for (int i=0; i<sprList.Length; i++) 
 			{
-				UIEmoticonListItem o = Instantiate( uiEmoticonListItem ) as UIEmoticonListItem;
-				o.transform.SetParent( parentTransform, false );
-				o.transform.localScale = Vector3.one;
-				o.SetInfo(sprList[i]);
+				UIEmoticonListItem listItem = Instantiate( uiEmoticonListItem ) as UIEmoticonListItem;
+				listItem.transform.SetParent( parentTransform, false );
+				listItem.transform.localScale = Vector3.one;
+				listItem.SetInfo(sprList[i]);
 			}
 		}
 	}

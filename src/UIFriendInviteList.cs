@@ -75,26 +75,26 @@ public class UIFriendInviteList : MonoBehaviour
 	/// </summary>
 	public void SetInviteStatus()
 	{
-		int num = 1;
+		int nMaxInvite = 1;
 		for (int i = 0; i < BQSingleton<BQDataManager>.Instance.xlFacebookInvite.data.Count; i++)
 		{
-			if (BQSingleton<BQDataManager>.Instance.xlFacebookInvite.data[i].invite > num)
+			if (BQSingleton<BQDataManager>.Instance.xlFacebookInvite.data[i].invite > nMaxInvite)
 			{
-				num = BQSingleton<BQDataManager>.Instance.xlFacebookInvite.data[i].invite;
+				nMaxInvite = BQSingleton<BQDataManager>.Instance.xlFacebookInvite.data[i].invite;
 			}
 		}
-		this.slInvite.value = (float)BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_count_total / (float)num;
+		this.slInvite.value = (float)BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_count_total / (float)nMaxInvite;
 		this.txtTotalInviteCount.text = BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_count_total.ToString("#,##0");
 	}
 
 	public void UpdateRewardButtonStatus()
 	{
-		UIFriendRewardListItem[] componentsInChildren = this.goFriendRewardList.GetComponentsInChildren<UIFriendRewardListItem>();
-		if (componentsInChildren != null)
+		UIFriendRewardListItem[] listItems = this.goFriendRewardList.GetComponentsInChildren<UIFriendRewardListItem>();
+		if (listItems != null)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < listItems.Length; i++)
 			{
-				componentsInChildren[i].UpdateReceiveStatus();
+				listItems[i].UpdateReceiveStatus();
 			}
 		}
 	}
@@ -153,12 +153,12 @@ public class UIFriendInviteList : MonoBehaviour
 	private void UpdateInviteBtnStatus()
 	{
 		bool interactable = false;
-		UIFriendInviteListItem[] componentsInChildren = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
-		if (componentsInChildren != null)
+		UIFriendInviteListItem[] listItems = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
+		if (listItems != null)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < listItems.Length; i++)
 			{
-				if (componentsInChildren[i].tglCheck.isOn)
+				if (listItems[i].tglCheck.isOn)
 				{
 					interactable = true;
 					break;
@@ -170,45 +170,45 @@ public class UIFriendInviteList : MonoBehaviour
 
 	private List<string> GetInviteTargets()
 	{
-		List<string> list = new List<string>();
-		UIFriendInviteListItem[] componentsInChildren = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
-		if (componentsInChildren != null)
+		List<string> inviteTargets = new List<string>();
+		UIFriendInviteListItem[] listItems = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
+		if (listItems != null)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < listItems.Length; i++)
 			{
-				if (componentsInChildren[i].tglCheck.isOn)
+				if (listItems[i].tglCheck.isOn)
 				{
-					string id = componentsInChildren[i].GetId();
+					string id = listItems[i].GetId();
 					if (!string.IsNullOrEmpty(id))
 					{
-						list.Add(id);
+						inviteTargets.Add(id);
 					}
 				}
 			}
 		}
-		return list;
+		return inviteTargets;
 	}
 
 	private void SelectAllInviteList()
 	{
-		UIFriendInviteListItem[] componentsInChildren = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
-		if (componentsInChildren != null)
+		UIFriendInviteListItem[] listItems = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
+		if (listItems != null)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < listItems.Length; i++)
 			{
-				componentsInChildren[i].Select();
+				listItems[i].Select();
 			}
 		}
 	}
 
 	private void UnselectAllInviteList()
 	{
-		UIFriendInviteListItem[] componentsInChildren = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
-		if (componentsInChildren != null)
+		UIFriendInviteListItem[] listItems = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
+		if (listItems != null)
 		{
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			for (int i = 0; i < listItems.Length; i++)
 			{
-				componentsInChildren[i].Unselect();
+				listItems[i].Unselect();
 			}
 		}
 	}
@@ -268,25 +268,25 @@ public class UIFriendInviteList : MonoBehaviour
 		else if (!string.IsNullOrEmpty(result.RawResult))
 		{
 			BQUtil.DebugLog(result.RawResult);
-			UIFriendInviteListItem[] componentsInChildren = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
-			int num = 0;
-			if (componentsInChildren != null && componentsInChildren.Length > 0)
+			UIFriendInviteListItem[] listItems = this.goFriendInviteList.GetComponentsInChildren<UIFriendInviteListItem>();
+			int nInvited = 0;
+			if (listItems != null && listItems.Length > 0)
 			{
-				for (int i = 0; i < componentsInChildren.Length; i++)
+				for (int i = 0; i < listItems.Length; i++)
 				{
-					string str = DateTime.Now.ToString();
-					if (componentsInChildren[i].tglCheck.isOn)
+					string strDate = DateTime.Now.ToString();
+					if (listItems[i].tglCheck.isOn)
 					{
-						string name = componentsInChildren[i].GetName();
+						string name = listItems[i].GetName();
 						if (!string.IsNullOrEmpty(name))
 						{
-							BQSingleton<BQDataManager>.Instance.AddInvitedFBFriend(name, str);
-							num++;
+							BQSingleton<BQDataManager>.Instance.AddInvitedFBFriend(name, strDate);
+							nInvited++;
 						}
 					}
 				}
 				BQSingleton<BQDataManager>.Instance.SaveInvitedFBFriends();
-				UIBaseScene.active.SendToServer_ReqReportFriendInvite(num);
+				UIBaseScene.active.SendToServer_ReqReportFriendInvite(nInvited);
 			}
 		}
 		else

@@ -23,9 +23,9 @@ public class UIMissionList : MonoBehaviour
         BQUtil.RemoveAllChildren(goMissionList);
     }
 
-    public void SetInfo(string mc)
+    public void SetInfo(string strCategory)
     {
-        strMissionCategory = mc;
+        strMissionCategory = strCategory;
         StartCoroutine(_SetInfo());
     }
     private IEnumerator _SetInfo()
@@ -69,16 +69,16 @@ public class UIMissionList : MonoBehaviour
 
         BQUtil.RemoveAllChildren(goMissionList);
 
-        int o = 0;
-        while (o < missionList.Count)
+        int i = 0;
+        while (i < missionList.Count)
         {
             UIMissionListItem listItem = (UIMissionListItem)Instantiate(uiMissionListItem);
             listItem.transform.SetParent(goMissionList.transform, false);
             listItem.transform.localScale = Vector3.one;
-            listItem.SetInfo(strMissionCategory, missionList[o]);
+            listItem.SetInfo(strMissionCategory, missionList[i]);
             // One item per frame to avoid a stall on long lists.
             yield return null;
-            ++o;
+            ++i;
         }
         bListing = false;
     }
@@ -88,14 +88,14 @@ public class UIMissionList : MonoBehaviour
     /// </summary>
     public void SetMissionItemToComplete(int nMissionId)
     {
-        UIMissionListItem[] tem = goMissionList.GetComponentsInChildren<UIMissionListItem>();
-        if (tem != null && tem.Length > 0)
+        UIMissionListItem[] listItems = goMissionList.GetComponentsInChildren<UIMissionListItem>();
+        if (listItems != null && listItems.Length > 0)
         {
-            for (int i = 0; i < tem.Length; ++i)
+            for (int i = 0; i < listItems.Length; ++i)
             {
-                if (tem[i].GetMissionInfo() != null && tem[i].GetMissionInfo().quest_id == nMissionId)
+                if (listItems[i].GetMissionInfo() != null && listItems[i].GetMissionInfo().quest_id == nMissionId)
                 {
-                    tem[i].SetToComplete();
+                    listItems[i].SetToComplete();
                     break;
                 }
             }
@@ -104,14 +104,14 @@ public class UIMissionList : MonoBehaviour
 
     public void SetMissionItemToNextMission(int nMissionId, MissionInfo nextMissionInfo)
     {
-        UIMissionListItem[] tem = goMissionList.GetComponentsInChildren<UIMissionListItem>();
-        if (tem != null && tem.Length > 0)
+        UIMissionListItem[] listItems = goMissionList.GetComponentsInChildren<UIMissionListItem>();
+        if (listItems != null && listItems.Length > 0)
         {
-            for (int i = 0; i < tem.Length; ++i)
+            for (int i = 0; i < listItems.Length; ++i)
             {
-                if (tem[i].GetMissionInfo() != null && tem[i].GetMissionInfo().quest_id == nMissionId)
+                if (listItems[i].GetMissionInfo() != null && listItems[i].GetMissionInfo().quest_id == nMissionId)
                 {
-                    tem[i].SetToNextMission(nextMissionInfo);
+                    listItems[i].SetToNextMission(nextMissionInfo);
                     break;
                 }
             }
