@@ -55,7 +55,7 @@ public class UIBoxGiftListItem : MonoBehaviour
 	public void PlayDeleteAni(){
 		// A clone of the icon flies to the top counter while the row itself plays the delete
 		// animation.
-		Image imgClone = Instantiate(imgIcon, imgIcon.transform.position, imgIcon.transform.rotation) as Image;
+		Image imgClone = Instantiate(imgIcon, imgIcon.transform.position, imgIcon.transform.rotation);
 		UIBoxPop.active.MoveIcon(imgClone);
 
 		animDelete.enabled = true;

@@ -43,7 +43,7 @@ public class UIBoxItemList : MonoBehaviour
 		BQUtil.RemoveAllChildren(goItemList);
 		
 		for(int i=0; i<BQSingleton<BQDataManager>.Instance.myItemList.Count; i++){
-			UIBoxItemListItem listItem = Instantiate(uiBoxItemListItem) as UIBoxItemListItem;
+			UIBoxItemListItem listItem = Instantiate(uiBoxItemListItem);
 			listItem.transform.SetParent(goItemList.transform, false);
 			listItem.transform.localScale = Vector3.one;
 			// Rows receive no data from myItemList; only the count of entries is used.

@@ -18,7 +18,7 @@ public class UIChatContents : MonoBehaviour
 		for(int i=1; i<=19; i++)
 		{
 			string dicKey = "QuickWords." + i.ToString("00");
-			UIQuickWordListItem listItem = Instantiate(uiQuickWordListItem) as UIQuickWordListItem;
+			UIQuickWordListItem listItem = Instantiate(uiQuickWordListItem);
 			listItem.transform.SetParent( goContents.transform, false );
 			listItem.transform.localScale = Vector3.one;
 			listItem.SetInfo(dicKey);

@@ -30,7 +30,7 @@ public class UIEmoticonContents : MonoBehaviour
 		{
 			for (int i=0; i<sprList.Length; i++) 
 			{
-				UIEmoticonListItem listItem = Instantiate( uiEmoticonListItem ) as UIEmoticonListItem;
+				UIEmoticonListItem listItem = Instantiate( uiEmoticonListItem );
 				listItem.transform.SetParent( parentTransform, false );
 				listItem.transform.localScale = Vector3.one;
 				listItem.SetInfo(sprList[i]);

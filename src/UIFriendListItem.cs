@@ -51,7 +51,7 @@ public class UIFriendListItem : MonoBehaviour {
 				{
 					long pot = 0;
 					// A room without "buy_in" shows a pot of 0.
-					UserVariable buyIn = (UserVariable)friendRoom.GetVariable("buy_in");
+					UserVariable buyIn = friendRoom.GetVariable("buy_in");
 					Sfs2X.Entities.Data.ISFSObject data = buyIn != null ? buyIn.GetSFSObjectValue() : null;
 					if (data != null)
 					{

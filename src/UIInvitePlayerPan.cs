@@ -58,7 +58,7 @@ public class UIInvitePlayerPan : MonoBehaviour {
 
         if (inviteeList.Count > 0) {
             for (int i = 0; i < inviteeList.Count; i++) {
-                UIInvitePlayerListItem uiIpli = (UIInvitePlayerListItem)Instantiate (uiInvitePlayerListItem);
+                UIInvitePlayerListItem uiIpli = Instantiate (uiInvitePlayerListItem);
                 uiIpli.transform.SetParent (goParent.transform, false);
                 uiIpli.transform.localScale = Vector3.one;
                 uiIpli.SetInfo(inviteeList[i]);

@@ -72,7 +72,7 @@ public class UIMissionList : MonoBehaviour
         int i = 0;
         while (i < missionList.Count)
         {
-            UIMissionListItem listItem = (UIMissionListItem)Instantiate(uiMissionListItem);
+            UIMissionListItem listItem = Instantiate(uiMissionListItem);
             listItem.transform.SetParent(goMissionList.transform, false);
             listItem.transform.localScale = Vector3.one;
             listItem.SetInfo(strMissionCategory, missionList[i]);
