@@ -110,8 +110,6 @@ public class UIFriendList : MonoBehaviour {
 
 		foreach (var item in BQSingleton<BQDataManager>.Instance.friendList)
 		{
-			FriendInfo fi = item.Value;
-
 			if ((tglOnline.isOn && item.Value.is_online) ||
 				(tglActive.isOn && item.Value.last_login_ago <= 60 * 60 * 24 * 30 && !item.Value.is_online) ||
 				tglAll.isOn)

@@ -110,17 +110,12 @@ public class UIFriendRecommendList : MonoBehaviour {
 
 		if (root != null)
 		{
-			int nFirstList = 0;
-
 			if (root.Keys.Contains("data"))
 			{
 				System.Collections.Generic.List<FBUser> playingFBFriendList
 					= new System.Collections.Generic.List<FBUser>();
 
 				JsonData fbfriendsData = root["data"];
-				nFirstList = fbfriendsData.Count;
-
-				System.DateTime now = System.DateTime.Now;
 
 				for (int i = 0; i < fbfriendsData.Count; ++i)
 				{
@@ -145,8 +140,7 @@ public class UIFriendRecommendList : MonoBehaviour {
 						// friends.
 						if (!BQSingleton<BQDataManager>.Instance.friendList.ContainsKey(strId))
 						{
-							FBUser item = new FBUser(strId, strName);
-							playingFBFriendList.Add(item);
+							playingFBFriendList.Add(new FBUser(strId, strName));
 						}
 					}
 				}
