@@ -123,7 +123,7 @@ public class UIPlayNowOptionPop : UIBasePop
 					BQSingleton<BQDataManager>.Instance.xlRoomType.data[i].max_chip >= BQSingleton<BQDataManager>.Instance.myUserInfo.chip)
 				{
 					// 바이인 추가
-					UIBuyinListItem uiTemp = Instantiate(uiBuyinListItem) as UIBuyinListItem;
+					UIBuyinListItem uiTemp = Instantiate(uiBuyinListItem);
 					// worldPositionStays is false so the item takes the layout's local space.
 					uiTemp.transform.SetParent(goBuyinListContents.transform, false);
 					uiTemp.transform.localScale = Vector3.one;

@@ -86,8 +86,8 @@ public class UIPlayRecordPan : MonoBehaviour {
             // Losses are derived as hands minus wins, e.g. 120 hands with 45 wins gives "45W /
             // 75L"; win_rate is printed as given, not recomputed.
             txtWinningRate.text = playRecordInfo.win_rate.ToString() + "% (" + playRecordInfo.win_count.ToString("#,##0") + "W / " + (playRecordInfo.hand_count - playRecordInfo.win_count).ToString("#,##0") + "L)";
-            txtHighestBuyinPlayed.text = BQUtil.ConvertGoldstring((long)playRecordInfo.top_buy_in, true);
-            txtBiggestPotWon.text = BQUtil.ConvertGoldstring((long)playRecordInfo.top_won_pot, true);
+            txtHighestBuyinPlayed.text = BQUtil.ConvertGoldstring(playRecordInfo.top_buy_in, true);
+            txtBiggestPotWon.text = BQUtil.ConvertGoldstring(playRecordInfo.top_won_pot, true);
 
             // A best_hand of 0 means no best hand yet, so both the label and the image are hidden.
             if (playRecordInfo.best_hand == 0)

@@ -42,7 +42,7 @@ public class UIPlayerInfoPan : MonoBehaviour {
         {
             txtNickname.text = frInfo.nick;
             txtLevel.text = string.Format("Lv.{0} ({1}/{2})", frInfo.level, frInfo.exp, frInfo.exp_max);
-            txtRank.text = BQUtil.GetVipRankString((int)frInfo.vip_level);
+            txtRank.text = BQUtil.GetVipRankString(frInfo.vip_level);
             txtUserId.text = frInfo.account;
 
             // Nickname and photo editing appear only for Facebook logins; guests get neither. The

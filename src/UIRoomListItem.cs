@@ -87,7 +87,7 @@ public class UIRoomListItem : MonoBehaviour {
 
         // room info
         txtRoomId.text = roomInfo.room_id.ToString();
-        txtBlindBuyIn.text = BQUtil.ConvertGoldstring((long)(roomInfo.buy_in), true);
+        txtBlindBuyIn.text = BQUtil.ConvertGoldstring(roomInfo.buy_in, true);
 
         // Unknown mode or speed strings leave the previous text and sprite unchanged.
         switch (roomInfo.mode)
@@ -140,7 +140,7 @@ public class UIRoomListItem : MonoBehaviour {
 
         if (BQSingleton<BQDataManager>.Instance.myUserInfo.isTnmtMatching) {
             UIBaseScene.active.ActiveTwoBtnMessagePop(LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Body")
-                , new Action(this.ContinueCallback), true, LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Continue"));
+                , this.ContinueCallback, true, LanguageManager.Instance.GetTextValue("TournamentMatchPop.Limit.Continue"));
             return;
         }
 

@@ -188,7 +188,7 @@ public class UIRoomListPop : UIBasePop
 			{
 				if (gameRoomList[i].IsGame)
 				{
-					UIRoomListItem listItem = Instantiate(uiRoomListItem) as UIRoomListItem;
+					UIRoomListItem listItem = Instantiate(uiRoomListItem);
 					listItem.transform.SetParent(goRoomList.transform, false);
 					listItem.transform.localScale = Vector3.one;
 					listItem.SetInfo(new RoomInfo(gameRoomList[i]));
@@ -390,13 +390,13 @@ public class UIRoomListPop : UIBasePop
 						long x_buyIn = 0;
 						// A room with no buy_in object counts as 0, so it sorts first in ascending
 						// order.
-						ISFSObject x_buy_in = ((UserVariable)x.GetVariable("buy_in")).GetSFSObjectValue();
+						ISFSObject x_buy_in = x.GetVariable("buy_in").GetSFSObjectValue();
 						if (x_buy_in != null)
 						{
 							x_buyIn = x_buy_in.GetLong("value");
 						}
 						long y_buyIn = 0;
-						ISFSObject y_buy_in = ((UserVariable)y.GetVariable("buy_in")).GetSFSObjectValue();
+						ISFSObject y_buy_in = y.GetVariable("buy_in").GetSFSObjectValue();
 						if (y_buy_in != null)
 						{
 							y_buyIn = y_buy_in.GetLong("value");
@@ -422,13 +422,13 @@ public class UIRoomListPop : UIBasePop
 					(x, y) =>
 					{
 						long x_buyIn = 0;
-						ISFSObject x_buy_in = ((UserVariable)x.GetVariable("buy_in")).GetSFSObjectValue();
+						ISFSObject x_buy_in = x.GetVariable("buy_in").GetSFSObjectValue();
 						if (x_buy_in != null)
 						{
 							x_buyIn = x_buy_in.GetLong("value");
 						}
 						long y_buyIn = 0;
-						ISFSObject y_buy_in = ((UserVariable)y.GetVariable("buy_in")).GetSFSObjectValue();
+						ISFSObject y_buy_in = y.GetVariable("buy_in").GetSFSObjectValue();
 						if (y_buy_in != null)
 						{
 							y_buyIn = y_buy_in.GetLong("value");
@@ -453,8 +453,8 @@ public class UIRoomListPop : UIBasePop
 				gameRoomList.Sort(
 					(x, y) =>
 					{
-						string x_mode = ((UserVariable)x.GetVariable("mode")).GetStringValue();
-						string y_mode = ((UserVariable)y.GetVariable("mode")).GetStringValue();
+						string x_mode = x.GetVariable("mode").GetStringValue();
+						string y_mode = y.GetVariable("mode").GetStringValue();
 						// The sign is flipped, so "ASC" orders mode strings from Z to A and "DES"
 						// from A to Z, the reverse of the blind and player columns.
 						return x_mode.CompareTo(y_mode) * -1;
@@ -465,8 +465,8 @@ public class UIRoomListPop : UIBasePop
 				gameRoomList.Sort(
 					(x, y) =>
 					{
-						string x_mode = ((UserVariable)x.GetVariable("mode")).GetStringValue();
-						string y_mode = ((UserVariable)y.GetVariable("mode")).GetStringValue();
+						string x_mode = x.GetVariable("mode").GetStringValue();
+						string y_mode = y.GetVariable("mode").GetStringValue();
 						return x_mode.CompareTo(y_mode);
 					}
 				);
@@ -475,8 +475,8 @@ public class UIRoomListPop : UIBasePop
 				gameRoomList.Sort(
 					(x, y) =>
 					{
-						string x_speed = ((UserVariable)x.GetVariable("speed")).GetStringValue();
-						string y_speed = ((UserVariable)y.GetVariable("speed")).GetStringValue();
+						string x_speed = x.GetVariable("speed").GetStringValue();
+						string y_speed = y.GetVariable("speed").GetStringValue();
 						// Same reversal as the mode column: "ASC" gives descending string order.
 						return x_speed.CompareTo(y_speed) * -1;
 					}
@@ -486,8 +486,8 @@ public class UIRoomListPop : UIBasePop
 				gameRoomList.Sort(
 					(x, y) =>
 					{
-						string x_speed = ((UserVariable)x.GetVariable("speed")).GetStringValue();
-						string y_speed = ((UserVariable)y.GetVariable("speed")).GetStringValue();
+						string x_speed = x.GetVariable("speed").GetStringValue();
+						string y_speed = y.GetVariable("speed").GetStringValue();
 						return x_speed.CompareTo(y_speed);
 					}
 				);

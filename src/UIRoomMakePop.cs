@@ -75,7 +75,7 @@ public class UIRoomMakePop : UIBasePop
 			if (BQSingleton<BQDataManager>.Instance.xlRoomType.data[i].min_chip <= BQSingleton<BQDataManager>.Instance.myUserInfo.chip
 			&& (BQSingleton<BQDataManager>.Instance.xlRoomType.data[i].max_chip == 0 || BQSingleton<BQDataManager>.Instance.xlRoomType.data[i].max_chip >= BQSingleton<BQDataManager>.Instance.myUserInfo.chip))
 			{
-				UIBuyinListItem listItem = Instantiate(uiBuyinListItem) as UIBuyinListItem;
+				UIBuyinListItem listItem = Instantiate(uiBuyinListItem);
 				listItem.transform.SetParent(goBuyinListContents.transform, false);
 				listItem.transform.localScale = Vector3.one;
 				listItem.SetInfo(BQSingleton<BQDataManager>.Instance.xlRoomType.data[i]);

@@ -50,7 +50,7 @@ public class UIShopChipList : MonoBehaviour
 
 		for (int i = 0; i < BQSingleton<BQDataManager>.Instance.normalShopChipList.Count; ++i)
 		{
-			UIShopChipListItem listItem = Instantiate(uiShopChipListItem) as UIShopChipListItem;
+			UIShopChipListItem listItem = Instantiate(uiShopChipListItem);
 			listItem.transform.SetParent(goSellList.transform, false);
 			listItem.transform.localScale = Vector3.one;
 			listItem.SetInfo(BQSingleton<BQDataManager>.Instance.normalShopChipList[i]);

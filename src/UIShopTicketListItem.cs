@@ -54,7 +54,7 @@ public class UIShopTicketListItem : MonoBehaviour
 			txtTotalAmount.text = (nsi.product_amount+nsi.product_bonus).ToString("#,##0");
 			txtOrgAmount.text = nsi.product_amount.ToString("#,##0");
 			// The "$" prefix used for chips is left off for ticket amounts.
-			txtBonus.text = "+" + nsi.bonus_rate.ToString();
+			txtBonus.text = "+" + nsi.bonus_rate;
 		} 
 		else 
 		{

@@ -27,7 +27,7 @@ public class UITableItemSelectPop : UIBasePop {
 
         for (int i = 0; i < BQSingleton<BQDataManager>.Instance.xlTableItem.data.Count; i++)
 		{
-			UITableItemListItem uiTabelIi = (UITableItemListItem)Instantiate(uiTableItemListItem);
+			UITableItemListItem uiTabelIi = Instantiate(uiTableItemListItem);
 			uiTabelIi.transform.SetParent(goContents.transform, false);
 			uiTabelIi.transform.localScale = Vector3.one;
 			uiTabelIi.SetInfo(BQSingleton<BQDataManager>.Instance.xlTableItem.data[i]);

@@ -49,13 +49,13 @@ public class UITournamentResultPop : UIBasePop {
         if(BQSingleton<BQDataManager>.Instance.TnmtLeagueList.ContainsKey(BQSingleton<BQDataManager>.Instance.curGameRoomInfo.league_id)) {
             if(BQSingleton<BQDataManager>.Instance.TnmtLeagueList[BQSingleton<BQDataManager>.Instance.curGameRoomInfo.league_id].buyin > BQSingleton<BQDataManager>.Instance.myUserInfo.chip) {
                 UIBaseScene.active.ActiveTwoBtnMessagePop(LanguageManager.Instance.GetTextValue("TournamentMatchPop.Short.Body")
-                , new System.Action(NotEnoughChipCallback)
+                , NotEnoughChipCallback
                 , true
                 , LanguageManager.Instance.GetTextValue("TournamentMatchPop.Short.GoToShop"));
             }
             else if(BQSingleton<BQDataManager>.Instance.TnmtLeagueList[BQSingleton<BQDataManager>.Instance.curGameRoomInfo.league_id].ticket > BQSingleton<BQDataManager>.Instance.myUserInfo.ticket) {
                 UIBaseScene.active.ActiveTwoBtnMessagePop(LanguageManager.Instance.GetTextValue("TournamentMatchPop.Short.Body")
-                , new System.Action(NotEnoughTicketCallback)
+                , NotEnoughTicketCallback
                 , true
                 , LanguageManager.Instance.GetTextValue("TournamentMatchPop.Short.GoToShop"));
             }

@@ -14,7 +14,7 @@ public class UIWhisperContents : MonoBehaviour {
 	        if (userInfoList != null) {
 	            for (int i = 0; i < userInfoList.Count; i++) {
 	                if (!userInfoList[i].IsItMe) {
-	                    UIWhisperUserListItem uiWUli = (UIWhisperUserListItem)Instantiate(uiWhisperUserListItem);
+	                    UIWhisperUserListItem uiWUli = Instantiate(uiWhisperUserListItem);
 	                    uiWUli.transform.SetParent(goContents.transform, false);
 	                    uiWUli.transform.localScale = Vector3.one;
 	                    uiWUli.SetInfo(userInfoList[i]);
