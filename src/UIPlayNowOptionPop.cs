@@ -123,11 +123,11 @@ public class UIPlayNowOptionPop : UIBasePop
 					BQSingleton<BQDataManager>.Instance.xlRoomType.data[i].max_chip >= BQSingleton<BQDataManager>.Instance.myUserInfo.chip)
 				{
 					// 바이인 추가
-					UIBuyinListItem uiTemp = Instantiate(uiBuyinListItem);
+					UIBuyinListItem listItem = Instantiate(uiBuyinListItem);
 					// worldPositionStays is false so the item takes the layout's local space.
-					uiTemp.transform.SetParent(goBuyinListContents.transform, false);
-					uiTemp.transform.localScale = Vector3.one;
-					uiTemp.SetInfo(BQSingleton<BQDataManager>.Instance.xlRoomType.data[i]);
+					listItem.transform.SetParent(goBuyinListContents.transform, false);
+					listItem.transform.localScale = Vector3.one;
+					listItem.SetInfo(BQSingleton<BQDataManager>.Instance.xlRoomType.data[i]);
 				}
 			}
 		}

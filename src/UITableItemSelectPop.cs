@@ -27,18 +27,18 @@ public class UITableItemSelectPop : UIBasePop {
 
         for (int i = 0; i < BQSingleton<BQDataManager>.Instance.xlTableItem.data.Count; i++)
 		{
-			UITableItemListItem uiTabelIi = Instantiate(uiTableItemListItem);
-			uiTabelIi.transform.SetParent(goContents.transform, false);
-			uiTabelIi.transform.localScale = Vector3.one;
-			uiTabelIi.SetInfo(BQSingleton<BQDataManager>.Instance.xlTableItem.data[i]);
+			UITableItemListItem listItem = Instantiate(uiTableItemListItem);
+			listItem.transform.SetParent(goContents.transform, false);
+			listItem.transform.localScale = Vector3.one;
+			listItem.SetInfo(BQSingleton<BQDataManager>.Instance.xlTableItem.data[i]);
 		}
 	}
 
     public void UnselectAllItem() {
-        UITableItemListItem[] uiCiList = goContents.GetComponentsInChildren<UITableItemListItem>();
-        if(uiCiList != null && uiCiList.Length > 0) {
-            for (int i = 0; i < uiCiList.Length; i++) {
-                uiCiList[i].Unselect();
+        UITableItemListItem[] uiItemList = goContents.GetComponentsInChildren<UITableItemListItem>();
+        if(uiItemList != null && uiItemList.Length > 0) {
+            for (int i = 0; i < uiItemList.Length; i++) {
+                uiItemList[i].Unselect();
             }
         }
     }
@@ -53,11 +53,11 @@ public class UITableItemSelectPop : UIBasePop {
 
     int GetSelectedTableItemId() {
         int nItemId = 0;
-        UITableItemListItem[] uiCiList = goContents.GetComponentsInChildren<UITableItemListItem>();
-        if(uiCiList != null && uiCiList.Length > 0) {
-            for (int i = 0; i < uiCiList.Length; i++) {
-                if(uiCiList[i].IsSelected()){
-                    nItemId = uiCiList[i].GetItemIndex();
+        UITableItemListItem[] uiItemList = goContents.GetComponentsInChildren<UITableItemListItem>();
+        if(uiItemList != null && uiItemList.Length > 0) {
+            for (int i = 0; i < uiItemList.Length; i++) {
+                if(uiItemList[i].IsSelected()){
+                    nItemId = uiItemList[i].GetItemIndex();
                     break;
                 }
             }

@@ -14,10 +14,10 @@ public class UIWhisperContents : MonoBehaviour {
 	        if (userInfoList != null) {
 	            for (int i = 0; i < userInfoList.Count; i++) {
 	                if (!userInfoList[i].IsItMe) {
-	                    UIWhisperUserListItem uiWUli = Instantiate(uiWhisperUserListItem);
-	                    uiWUli.transform.SetParent(goContents.transform, false);
-	                    uiWUli.transform.localScale = Vector3.one;
-	                    uiWUli.SetInfo(userInfoList[i]);
+	                    UIWhisperUserListItem listItem = Instantiate(uiWhisperUserListItem);
+	                    listItem.transform.SetParent(goContents.transform, false);
+	                    listItem.transform.localScale = Vector3.one;
+	                    listItem.SetInfo(userInfoList[i]);
 	                }
 	            }
 	        }
