@@ -108,8 +108,8 @@ public class UIRoomListPop : UIBasePop
 			if (BQSingleton<BQNetManager>.Instance.smartFox.RoomList[i].IsGame)
 			{
 				// 바이인 타입을 이용하여 리스트 추가
-				int buyIn = BQSingleton<BQNetManager>.Instance.smartFox.RoomList[i].GetVariable("room_type").GetIntValue();
-				Xl_RoomType.Data data = BQSingleton<BQDataManager>.Instance.xlRoomType.GetData(buyIn);
+				int roomType = BQSingleton<BQNetManager>.Instance.smartFox.RoomList[i].GetVariable("room_type").GetIntValue();
+				Xl_RoomType.Data data = BQSingleton<BQDataManager>.Instance.xlRoomType.GetData(roomType);
 				if (data != null)
 				{
 					// Several toggles can match, so this keeps any room whose class is switched
@@ -390,16 +390,16 @@ public class UIRoomListPop : UIBasePop
 						long x_buyIn = 0;
 						// A room with no buy_in object counts as 0, so it sorts first in ascending
 						// order.
-						ISFSObject x_buy_in = x.GetVariable("buy_in").GetSFSObjectValue();
-						if (x_buy_in != null)
+						ISFSObject x_buyInObj = x.GetVariable("buy_in").GetSFSObjectValue();
+						if (x_buyInObj != null)
 						{
-							x_buyIn = x_buy_in.GetLong("value");
+							x_buyIn = x_buyInObj.GetLong("value");
 						}
 						long y_buyIn = 0;
-						ISFSObject y_buy_in = y.GetVariable("buy_in").GetSFSObjectValue();
-						if (y_buy_in != null)
+						ISFSObject y_buyInObj = y.GetVariable("buy_in").GetSFSObjectValue();
+						if (y_buyInObj != null)
 						{
-							y_buyIn = y_buy_in.GetLong("value");
+							y_buyIn = y_buyInObj.GetLong("value");
 						}
 
 						if (x_buyIn == y_buyIn)
@@ -422,16 +422,16 @@ public class UIRoomListPop : UIBasePop
 					(x, y) =>
 					{
 						long x_buyIn = 0;
-						ISFSObject x_buy_in = x.GetVariable("buy_in").GetSFSObjectValue();
-						if (x_buy_in != null)
+						ISFSObject x_buyInObj = x.GetVariable("buy_in").GetSFSObjectValue();
+						if (x_buyInObj != null)
 						{
-							x_buyIn = x_buy_in.GetLong("value");
+							x_buyIn = x_buyInObj.GetLong("value");
 						}
 						long y_buyIn = 0;
-						ISFSObject y_buy_in = y.GetVariable("buy_in").GetSFSObjectValue();
-						if (y_buy_in != null)
+						ISFSObject y_buyInObj = y.GetVariable("buy_in").GetSFSObjectValue();
+						if (y_buyInObj != null)
 						{
-							y_buyIn = y_buy_in.GetLong("value");
+							y_buyIn = y_buyInObj.GetLong("value");
 						}
 
 						if (x_buyIn == y_buyIn)

@@ -34,15 +34,15 @@ public class UITableItemListItem : MonoBehaviour {
 
     public void Unselect() { imgCheck.gameObject.SetActive(false); }
 
-    public int GetItemIndex()
+    public int GetItemId()
 	{
-		int nItemIndex = 0;
+		int nItemId = 0;
 
 		if(tableItemData != null){
-            nItemIndex = tableItemData.item_id;
+            nItemId = tableItemData.item_id;
         }
 
-		return nItemIndex;
+		return nItemId;
 	}
 
 	public bool IsSelected() {

@@ -57,7 +57,7 @@ public class UITableItemSelectPop : UIBasePop {
         if(uiItemList != null && uiItemList.Length > 0) {
             for (int i = 0; i < uiItemList.Length; i++) {
                 if(uiItemList[i].IsSelected()){
-                    nItemId = uiItemList[i].GetItemIndex();
+                    nItemId = uiItemList[i].GetItemId();
                     break;
                 }
             }
