@@ -175,18 +175,18 @@ public class UINoticeBadge : MonoBehaviour
 			case eNoticeBadgeType.NBT_BOX_MESSAGE_TAB:
 				// 안 읽은 메세지가 있을 경우 알림을 표시.
 				{
-					int loopCount = 0;
+					int nUnreadCount = 0;
 					// Counts the messages whose read_check is false.
 					for (int i = 0; i < BQSingleton<BQDataManager>.Instance.myMessageList.Count; ++i)
 					{
 						if (!BQSingleton<BQDataManager>.Instance.myMessageList[i].read_check)
 						{
-							loopCount++;
+							nUnreadCount++;
 						}
 					}
-					if (loopCount > 0)
+					if (nUnreadCount > 0)
 					{
-						ShowBadgeWithAmount(loopCount);
+						ShowBadgeWithAmount(nUnreadCount);
 					}
 					else
 					{
@@ -251,7 +251,7 @@ public class UINoticeBadge : MonoBehaviour
 			case eNoticeBadgeType.NBT_FRIENDS_INVITE_TAB:
 				// 초대 보너스를 수령할 수 있으면 알림을 표시.
 				{
-					int loopCount = 0;
+					int nClaimableCount = 0;
 					// A tier counts when the total invites reach its invite threshold and the
 					// reward for that tier's ind has not been taken. For example, with 5 invites
 					// and tiers at 3 and 10, only tier 3 can count.
@@ -262,13 +262,13 @@ public class UINoticeBadge : MonoBehaviour
 							bool bIsRewarded = BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.IsRewardGot(BQSingleton<BQDataManager>.Instance.xlFacebookInvite.data[i].ind);
 							if (bIsRewarded == false)
 							{
-								loopCount++;
+								nClaimableCount++;
 							}
 						}
 					}
-					if (loopCount > 0)
+					if (nClaimableCount > 0)
 					{
-						ShowBadgeWithAmount(loopCount);
+						ShowBadgeWithAmount(nClaimableCount);
 					}
 					else
 					{
@@ -294,7 +294,7 @@ public class UINoticeBadge : MonoBehaviour
 			case eNoticeBadgeType.NBT_MISSION_PLAY_TAB:
 				// 완료했는데 보상을 받지 않은 경우가 있으면 알림을 표시.
 				{
-					int loopCount = 0;
+					int nUnclaimedCount = 0;
 					// Play counts completed missions whose reward has not been taken.
 					for(int i=0; i<BQSingleton<BQDataManager>.Instance.missionPlayList.Count; ++i)
 					{
@@ -302,12 +302,12 @@ public class UINoticeBadge : MonoBehaviour
 						   BQSingleton<BQDataManager>.Instance.missionPlayList[i].is_rewarded == false	
 						   )
 						{
-							loopCount++;
+							nUnclaimedCount++;
 						}
 					}
-					if(loopCount > 0)
+					if(nUnclaimedCount > 0)
 					{
-						ShowBadgeWithAmount(loopCount);
+						ShowBadgeWithAmount(nUnclaimedCount);
 					}
 					else
 					{
@@ -319,19 +319,19 @@ public class UINoticeBadge : MonoBehaviour
 			#region 미션 MONEY TAB
 			case eNoticeBadgeType.NBT_MISSION_MONEY_TAB:
 				{
-					int loopCount = 0;
+					int nUnclaimedCount = 0;
 					// Money, Social and Others count, as Play does, completed missions whose reward has not
 					// been taken.
 					for(int i=0; i<BQSingleton<BQDataManager>.Instance.missionMoneyList.Count; ++i)
 					{
 						if(BQSingleton<BQDataManager>.Instance.missionMoneyList[i].is_completed == true && BQSingleton<BQDataManager>.Instance.missionMoneyList[i].is_rewarded == false)
 						{
-							loopCount++;
+							nUnclaimedCount++;
 						}
 					}
-					if(loopCount > 0)
+					if(nUnclaimedCount > 0)
 					{
-						ShowBadgeWithAmount(loopCount);
+						ShowBadgeWithAmount(nUnclaimedCount);
 					}
 					else
 					{
@@ -343,17 +343,17 @@ public class UINoticeBadge : MonoBehaviour
 			#region 미션 SOCIAL TAB
 			case eNoticeBadgeType.NBT_MISSION_SOCIAL_TAB:
 				{
-					int loopCount = 0;
+					int nUnclaimedCount = 0;
 					for(int i=0; i<BQSingleton<BQDataManager>.Instance.missionSocialList.Count; ++i)
 					{
 						if(BQSingleton<BQDataManager>.Instance.missionSocialList[i].is_completed == true && BQSingleton<BQDataManager>.Instance.missionSocialList[i].is_rewarded == false)
 						{
-							loopCount++;
+							nUnclaimedCount++;
 						}
 					}
-					if(loopCount > 0)
+					if(nUnclaimedCount > 0)
 					{
-						ShowBadgeWithAmount(loopCount);
+						ShowBadgeWithAmount(nUnclaimedCount);
 					}
 					else
 					{
@@ -365,17 +365,17 @@ public class UINoticeBadge : MonoBehaviour
 			#region 미션 OTHERS TAB
 			case eNoticeBadgeType.NBT_MISSION_OTHERS_TAB:
 				{
-					int loopCount = 0;
+					int nUnclaimedCount = 0;
 					for(int i=0; i<BQSingleton<BQDataManager>.Instance.missionOthersList.Count; ++i)
 					{
 						if(BQSingleton<BQDataManager>.Instance.missionOthersList[i].is_completed == true && BQSingleton<BQDataManager>.Instance.missionOthersList[i].is_rewarded == false)
 						{
-							loopCount++;
+							nUnclaimedCount++;
 						}
 					}
-					if(loopCount > 0)
+					if(nUnclaimedCount > 0)
 					{
-						ShowBadgeWithAmount(loopCount);
+						ShowBadgeWithAmount(nUnclaimedCount);
 					}
 					else
 					{
