@@ -121,9 +121,7 @@ public class UISelectPhotoPop : UIBasePop
 	{
 		if (BQSingleton<BQDataManager>.Instance.myUserInfo.diamond < BQSingleton<BQDataManager>.Instance.nChangePhotoCost)
 		{
-			SmartLocalization.LanguageManager smartLocalizationManager = SmartLocalization.LanguageManager.Instance;
-
-			UIBaseScene.active.ActiveTwoBtnMessagePop(smartLocalizationManager.GetTextValue("NotEnoughDiamond"), this.NotEnoughDiamondPopupOKCallback, true);
+			UIBaseScene.active.ActiveTwoBtnMessagePop(SmartLocalization.LanguageManager.Instance.GetTextValue("NotEnoughDiamond"), this.NotEnoughDiamondPopupOKCallback, true);
 		}
 		else
 		{
