@@ -125,7 +125,7 @@ public class BQTotalPotMgr : MonoBehaviour
 			if( p.pot_winner != null && p.pot_winner.Count > 0 )
 			{
 				pots[ idx ].gameObject.SetActive(true);
-				pots[ idx ].SetPot( "<color=#FBFF00FF>" + BQUtil.LinearrayStr[ idx ] + "</color>", p.prize_total, true );
+				pots[ idx ].SetPot( "<color=#FBFF00FF>" + BQUtil.OrdinalStr[ idx ] + "</color>", p.prize_total, true );
 				idx++;				
 			}
 		}

@@ -16,7 +16,7 @@ public class BQUtil
 	/// <summary>
 	/// Zero-based position to ordinal label, covering positions 0 to 7 only; other keys are absent.
 	/// </summary>
-	public static Dictionary<int, string> LinearrayStr = new Dictionary<int, string>() { { 0, "1st" },
+	public static Dictionary<int, string> OrdinalStr = new Dictionary<int, string>() { { 0, "1st" },
 		{ 1, "2nd" },
 		{ 2, "3rd" },
 		{ 3, "4th" },
