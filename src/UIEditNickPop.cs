@@ -55,7 +55,7 @@ public class UIEditNickPop : UIBasePop
 	{
 		if (BQSingleton<BQDataManager>.Instance.myUserInfo.diamond < BQSingleton<BQDataManager>.Instance.nChangeNickCost)
 		{
-			UIBaseScene.active.ActiveTwoBtnMessagePop(LanguageManager.Instance.GetTextValue("NotEnoughDiamond"), new Action(NotEnoughDiamondPopupOKCallback), true, string.Empty);
+			UIBaseScene.active.ActiveTwoBtnMessagePop(LanguageManager.Instance.GetTextValue("NotEnoughDiamond"), NotEnoughDiamondPopupOKCallback, true, string.Empty);
 		}
 		else
 		{

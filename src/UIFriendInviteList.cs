@@ -234,7 +234,7 @@ public class UIFriendInviteList : MonoBehaviour
 		// Past the daily limit the user is warned, but can still confirm and send the invite.
 		if (BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.invite_count_today >= BQSingleton<BQDataManager>.Instance.fbFriendInviteBonusInfo.daily_max_invite)
 		{
-			UIBaseScene.active.ActiveTwoBtnMessagePop(SmartLocalization.LanguageManager.Instance.GetTextValue("FriendsPop.InviteDailyLimitWarning"), new Action(this.DoInvite), true, string.Empty);
+			UIBaseScene.active.ActiveTwoBtnMessagePop(SmartLocalization.LanguageManager.Instance.GetTextValue("FriendsPop.InviteDailyLimitWarning"), this.DoInvite, true, string.Empty);
 		}
 		else
 		{

@@ -16,7 +16,6 @@ using UnityEngine.UI;
 /// </summary>
 public class UITnmtGameScene : UIGameScene
 {
-	static Dictionary<string, int> me;
 	/// <summary>
 	/// Listeners go on before the ready request is sent so that the ROOM_JOIN it triggers is not
 	/// missed.
