@@ -586,13 +586,7 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 			}
 		}
 
-		if (curSrc != null)
-		{
-			// A fading track is no longer current, so a PlayBGM of the same name starts it anew.
-			if (curSrc == CurBgm)
-				CurBgm = null;
-			StartCoroutine(FadeVolume(curSrc, curSrc.volume, 0f, FadeOutTime));
-		}
+		StopBGM(curSrc);
 	}
 
 	public void StopBGM(AudioSource asrc)
@@ -600,6 +594,7 @@ public class BQSoundManager : BQSingleton<BQSoundManager>
 		if (asrc == null)
 			return;
 
+		// A fading track is no longer current, so a PlayBGM of the same name starts it anew.
 		if (asrc == CurBgm)
 			CurBgm = null;
 		StartCoroutine(FadeVolume(asrc, asrc.volume, 0f, FadeOutTime));
